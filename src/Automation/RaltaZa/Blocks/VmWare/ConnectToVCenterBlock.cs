@@ -1,0 +1,47 @@
+namespace RaltaZa.Blocks.VmWare
+{
+
+    using RaltaZa.Helpers.Vm;
+    using RaltaZa.Runners.InstallationFlow;
+
+    public class ConnectToVCenterBlock : IConnectToVCenterBlock
+    {
+
+        /// <summary>
+        /// args object
+        /// </summary>
+        private readonly IInstallationFlowArgs m_Args;
+        private readonly IConnectVmBlock m_ConnectVmBlock;
+
+        /// <summary>
+        /// Default Ctor
+        /// </summary>
+        /// <param name="mArgs">
+        /// The m args.
+        /// </param>
+        /// <param name="mConnectVmBlock"></param>
+        public ConnectToVCenterBlock(IInstallationFlowArgs mArgs, IConnectVmBlock mConnectVmBlock)
+        {
+            this.m_Args = mArgs;
+            this.m_ConnectVmBlock = mConnectVmBlock;
+        }
+
+        public IConnectedVm ConnectedToHost(string pathVm)
+        {
+
+            var connectedHost = this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathVm);
+
+              return connectedHost;
+
+        }
+
+        public IConnectedVm ConnectedToNewVm(string pathNewVm)
+        {
+            var connectedVm = this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathNewVm);
+            connectedVm.LoginInGuest(this.m_Args.VmUser, this.m_Args.VmPassword);
+
+            return connectedVm;
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using RaltaZa.Blocks.Tests.Domain;
+
+namespace RaltaZa.Blocks.Tests
+{
+    public class RunMemoryTestsBlock : IRunMemoryTestsBlock
+    {
+        public void Run()
+        {
+
+        }
+    }
+}

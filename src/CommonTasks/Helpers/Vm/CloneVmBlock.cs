@@ -1,0 +1,54 @@
+using System;
+using RaltaZa.Logging;
+using QualiSystems.Infrastructure.Common.Helpers;
+using RaltaZa.Runners;
+using Vestris.VMWareLib;
+
+namespace RaltaZa.Helpers.Vm
+{
+    public class CloneVmBlock : ICloneVmBlock
+    {
+        private readonly IRaltaZaLogger m_Logger;
+
+        private readonly IProcessRunnerHelper m_ProcessRunnerHelper;
+
+        private readonly IIpRetriever m_IpRetriever;
+
+        private readonly IDeployFile m_deployFile;
+
+        public CloneVmBlock(IProcessRunnerHelper processRunnerHelper, IRaltaZaLogger logger,
+            IIpRetriever ipRetriever, IDeployFile mDeployFile)
+        {
+            this.m_ProcessRunnerHelper = processRunnerHelper;
+            this.m_Logger = logger;
+            this.m_IpRetriever = ipRetriever;
+            this.m_deployFile = mDeployFile;
+        }
+
+        public string CloneStartVm(string vmname, string vmHostName, string vmUsername, string vmPassword,
+            string vmFileName, string vmSnapshotName)
+        {
+            vmPassword = vmPassword.Replace("$", "`$");
+            vmname = vmname.Replace("(", "`(");
+            vmname = vmname.Replace(")", "`)");
+
+            var vmNameParam = " -name " + vmname;
+            var cloneNameParam = " -cloneName " + vmFileName;
+            var snapshotNameParam = " -snapshotName " + vmSnapshotName;
+            var vmHostParam = " -viServerAddress " + vmHostName;
+            var vmUsarnameParam = " -viServerLogin " + vmUsername;
+            var vmPasswordParam = " -viServerPasword " + vmPassword;
+
+            var deployFile = m_deployFile.DeployScriptFile("CloneStartVM.ps1");
+            this.m_deployFile.DeployScriptFile("ViServer.Connect.ps1");
+
+            var script = deployFile + vmNameParam + cloneNameParam + snapshotNameParam +
+                         vmHostParam + vmUsarnameParam + vmPasswordParam;
+
+            var r = this.m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);
+            string parsedIp = m_IpRetriever.ExtractIp(r.Output);
+
+            return parsedIp;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using RaltaZa.Logging;
+
+namespace RaltaZa.Helpers.Vm
+{
+    public class DeleteVmBlock : IDeleteVmBlock
+    {
+        private readonly IDeployFile m_deployFile;
+
+        private readonly IRaltaZaLogger m_Logger;
+
+        private readonly IProcessRunnerHelper m_ProcessRunnerHelper;
+
+        public DeleteVmBlock(IProcessRunnerHelper processRunnerHelper, IRaltaZaLogger logger, IDeployFile mDeployFile)
+        {
+            this.m_ProcessRunnerHelper = processRunnerHelper;
+            this.m_Logger = logger;
+            this.m_deployFile = mDeployFile;
+        }
+
+        public void PowerOff_DeleteVm(string vmname, string vmHostName, string vmUsername, string vmPassword)
+        {
+            vmPassword = vmPassword.Replace("$", "`$");
+            var vmNameParam = " -cloneNamePattern " + vmname;
+            var viSeverDataParam = $" -viServerData {vmHostName},{vmUsername},{vmPassword}";
+            var deployFile = m_deployFile.DeployScriptFile("StopDeleteVM.ps1");
+            this.m_deployFile.DeployScriptFile("ViServer.Connect.ps1");
+
+            var script = deployFile + vmNameParam + viSeverDataParam;
+
+            this.m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);
+        }
+    }
+}

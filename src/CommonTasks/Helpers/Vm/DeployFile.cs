@@ -1,0 +1,39 @@
+using System.IO;
+using System.IO.Abstractions;
+using System.Reflection;
+using QualiSystems.Infrastructure.Common.Helpers;
+using RaltaZa.Runners;
+
+namespace RaltaZa.Helpers.Vm
+{
+    public class DeployFile : IDeployFile
+    {
+        private readonly IFileSystem m_FileSystem;
+
+        public DeployFile(IFileSystem mFileSystem)
+        {
+            this.m_FileSystem = mFileSystem;
+        }
+
+        public string DeployScriptFile(string filename)
+        {
+            string script = this.GetType().Namespace + ".Scripts." + filename;
+            string workingDir = AssemblyHelper.GetStringFromResource(script, Assembly.GetExecutingAssembly());
+
+            if (workingDir == null)
+            {
+                throw new RaltaZaFailedException("Script file not found: " + filename);
+            }
+
+            string executingDirectory = PathHelper.GetExecutingDirectory();
+            string vmScriptsPath = Path.Combine(executingDirectory, "VmScripts");
+
+            this.m_FileSystem.Directory.CreateDirectory(vmScriptsPath);
+
+            string scriptFilePath = Path.Combine(vmScriptsPath, filename);
+            this.m_FileSystem.File.WriteAllText(scriptFilePath, workingDir);
+
+            return scriptFilePath;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Text.RegularExpressions;
+
+namespace RaltaZa.Helpers.Vm
+{
+    public class IpRetrieverBlock : IIpRetriever
+    {
+        public string ExtractIp(string processOutput)
+        {
+            Match result = Regex.Match(processOutput, @"IP : (\d+\.\d+\.\d+\.\d+)");
+            string ipAndDescription = result.ToString();
+
+            Match matchIp = Regex.Match(ipAndDescription, @"(\d+\.\d+\.\d+\.\d+)");
+            string ip = matchIp.ToString();
+            return ip;
+        }
+    }
+}

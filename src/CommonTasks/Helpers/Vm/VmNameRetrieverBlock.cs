@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.IO.Abstractions;
+using System.Reflection;
+using QualiSystems.Infrastructure.Common.Helpers;
+using RaltaZa.Logging;
+using RaltaZa.Runners;
+
+namespace RaltaZa.Helpers.Vm
+{
+    public class VmNameRetrieverBlock : IVmNameRetrieverBlock
+    {
+        private readonly IFileSystem m_FileSystem;
+
+        private readonly IRaltaZaLogger m_Logger;
+
+        private readonly IProcessRunnerHelper m_ProcessRunnerHelper;
+
+        public VmNameRetrieverBlock(IProcessRunnerHelper processRunnerHelper, IFileSystem fileSystem, IRaltaZaLogger logger,
+            IIpRetriever ipRetriever)
+        {
+            this.m_ProcessRunnerHelper = processRunnerHelper;
+            this.m_FileSystem = fileSystem;
+            this.m_Logger = logger;
+        }
+
+        public string FullVmPath(string vmname, string vmHostName, string vmUsername, string vmPassword)
+        {
+            vmPassword = vmPassword.Replace("$", "`$");
+            vmname = vmname.Replace("(", "`(");
+            vmname = vmname.Replace(")", "`)");
+
+            var vmNameParam = " -Vmname " + vmname;
+            var vmHostParam = " -viServerAddress " + vmHostName;
+            var vmUsarnameParam = " -viServerLogin " + vmUsername;
+            var vmPasswordParam = " -viServerPasword " + vmPassword;
+
+            var deployFile = DeployScriptFile("VmNamePath.ps1");
+            var script =
+                deployFile +
+                vmNameParam +
+                vmHostParam +
+                vmUsarnameParam +
+                vmPasswordParam;
+
+            var r = m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);
+            var processOutput = r.Output;
+            var processOutputArray = processOutput.Split(new[] { "\n" }, StringSplitOptions.None);
+            string vmPath = processOutputArray[processOutputArray.Length - 1];
+            var fullVmPath = vmPath.Replace("] ", "]");
+
+            return fullVmPath;
+        }
+
+        private string DeployScriptFile(string filename)
+        {
+            string script = this.GetType().Namespace + ".Scripts." + filename;
+            string workingDir = AssemblyHelper.GetStringFromResource(script, Assembly.GetExecutingAssembly());
+
+            if (workingDir == null)
+            {
+                throw new RaltaZaFailedException("Script file not found: " + filename);
+            }
+
+            string executingDirectory = PathHelper.GetExecutingDirectory();
+            string vmScriptsPath = Path.Combine(executingDirectory, "VmScripts");
+
+            this.m_FileSystem.Directory.CreateDirectory(vmScriptsPath);
+
+            string scriptFilePath = Path.Combine(vmScriptsPath, filename);
+            this.m_FileSystem.File.WriteAllText(scriptFilePath, workingDir);
+
+            return scriptFilePath;
+        }
+    }
+}

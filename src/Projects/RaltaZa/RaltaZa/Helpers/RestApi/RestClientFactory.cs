@@ -1,0 +1,15 @@
+using RestSharp;
+
+namespace RaltaZa.Helpers.RestApi
+{
+    public class RestClientFactory : IRestClientFactory
+    {
+        public IRestClient CreateRestClient(string url, string username, string password)
+        {
+            return new RestClient(url)
+            {
+                Authenticator = new HttpBasicAuthenticator(username, password)
+            };
+        }
+    }
+}

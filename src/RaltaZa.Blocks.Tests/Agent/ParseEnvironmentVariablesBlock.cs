@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RaltaZa.Blocks.Agent
+{
+	internal class ParseEnvironmentVariablesBlock : ISetEnvironmentVariableBlock
+	{
+		public Dictionary<string, string> Parse(string variablesString)
+		{
+			try
+			{
+				Dictionary<string, string> variables = variablesString?.Split(';').ToDictionary(s => s.Split('=')[0], s => s.Split('=')[1]);
+				return variables;
+			}
+			catch
+			{
+				throw new Exception("environmentVariables can't be parsed, please verify the string: "+ variablesString);
+			}
+
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RaltaZa.Blocks.Tests
+{
+    public interface ITestClassFilter
+    {
+        bool ShouldIncludeTestClass(Type testegatorTestClass);
+    }
+}

@@ -1,0 +1,9 @@
+using QualiSystems.Infrastructure.Common.Testegator;
+
+namespace RaltaZa.Blocks.Tests
+{
+    public interface ITestClassFilterFactory
+    {
+        ITestClassFilter CreateTestClassFilter(TestegatorTestType testegatorTestType);
+    }
+}

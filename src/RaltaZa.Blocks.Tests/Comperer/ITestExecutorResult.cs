@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Tests
+{
+    public interface ITestExecutorResult
+    {
+        bool IsFailure { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using QualiSystems.Infrastructure.Common.Testegator;
+
+namespace RaltaZa.Blocks.Tests
+{
+    public interface ITestegatorTypeExtractor
+    {
+        TestegatorTestType GetTestegatorType(Type testegatorTestClass);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace RaltaZa.Blocks.Tests
+{
+	public interface ITestsByClassMethodsRetriever
+	{
+		string[] RetrieveTestMethods(IEnumerable<string> testAssemblies, string binariesRoot, string[] testClasses);
+	}
+}

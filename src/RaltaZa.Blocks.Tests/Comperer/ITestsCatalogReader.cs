@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Tests
+{
+	public interface ITestsCatalogReader
+	{
+		ITestAssemblyInfo[] Read(string catalogFile);
+	}
+}

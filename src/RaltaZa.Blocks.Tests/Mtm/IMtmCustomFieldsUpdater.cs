@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Tests.Mtm
+{
+    public interface IMtmCustomFieldsUpdater
+    {
+        void UpdateTestOutcome(string branchName);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.TfsCheckIn
+{
+    public interface ITfsCheckInBlock
+    {
+        void CheckFilesForChange(string newPath, string oldPath);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Autofac.Extras.DynamicProxy2;
+using QualiSystems.Infrastructure.Common.ConfigWizard;
+
+namespace RaltaZa.Blocks.Versions
+{
+    [InterceptAttribute("LoggingInterceptor")]
+    public interface INeedPatchBlock
+    {
+        NeedPatchOutput Prepare(Version version, bool canCreatePatch, string sourceSuitePath,
+                                              BrandName[] brands);
+    }
+}

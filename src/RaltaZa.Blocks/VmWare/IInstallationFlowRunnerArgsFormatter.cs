@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.VmWare
+{
+    public interface IInstallationFlowRunnerArgsFormatter
+    {
+        string GetCommandLineArgs(string suitePath);
+	}
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.VmWare
+{
+    public interface IKillQsBlock
+    {
+        void KillQsProcess(string ipAddress);
+    }
+}

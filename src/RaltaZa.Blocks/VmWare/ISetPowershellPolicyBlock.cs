@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.VmWare
+{
+    [InterceptAttribute("LoggingInterceptor")]
+    public interface ISetPowershellPolicyBlock
+    {
+        void SetPolicyPowershell(string mode);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface IAssemblyResolver
+    {
+        void ResolveAssembly(string assemblyPath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface ITaskKill
+    {
+        void Kill(string processName);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace RaltaZa.Helpers
+{
+    public interface ITestsWithTooLongNameExtractor
+    {
+        IList<MethodInfo> GetTestsWithTooLongNames(string assemblyPath);
+    }
+}

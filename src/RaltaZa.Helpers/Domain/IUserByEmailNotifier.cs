@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface IUserByEmailNotifier
+    {
+        void NotifyUserByEmail(string username, string subject, string body, bool isBodyHtml=false);
+    }
+}

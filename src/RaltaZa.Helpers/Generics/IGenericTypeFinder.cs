@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface IGenericTypeFinder<out T> where T : class
+    {
+        T GetInstance();
+    }
+}

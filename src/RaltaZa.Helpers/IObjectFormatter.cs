@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface IObjectFormatter
+    {
+        string Format(object @object);
+    }
+}

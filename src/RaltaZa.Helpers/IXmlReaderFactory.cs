@@ -1,0 +1,9 @@
+using System.Xml;
+
+namespace RaltaZa.Helpers
+{
+    public interface IXmlReaderFactory
+    {
+        XmlReader Create(string inputUri);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers
+{
+    public interface IRarHelper
+    {
+        void Rar(string source, string target, bool solid);
+    }
+}

@@ -1,0 +1,9 @@
+using RestSharp;
+
+namespace RaltaZa.Helpers.RestApi
+{
+    public interface IRestClientFactory
+    {
+        IRestClient CreateRestClient(string url, string username, string password);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Helpers
+{
+    [InterceptAttribute("LoggingInterceptor")]
+    public interface ISendMailOnRaltaZaFailed
+    {
+        void WrapAction(Action action);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.System
+{
+    public interface ISubDirectoryCreator
+    {
+        string CreateDirectory(string rootedPath, string relativePath);
+    }
+}

@@ -1,0 +1,9 @@
+using TeamCitySharp.DomainEntities;
+
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface IAgentRetriever
+    {
+        Agent RetrieveAgent(string teamCityUrl, string userName, string password, string agentName);
+    }
+}

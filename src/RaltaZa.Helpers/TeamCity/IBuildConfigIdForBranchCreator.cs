@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface IBuildConfigIdForBranchCreator
+    {
+        string GetBuildConfigIdForBranch(string targetBranchBuildConfigId, string sampleBuildConfigId);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface IPinBuildUrlFormatter
+    {
+        string CreateUrl(long buildId);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface ITagBuildUrlFormatter
+    {
+        string CreateUrl(long buildId);
+    }
+}

@@ -1,0 +1,9 @@
+using FluentTc.Domain;
+
+namespace RaltaZa.Helpers.TeamCity
+{
+	public interface ITeamCityBuildRetriever
+	{
+        IBuild GetBuildDetails(long buildId);
+    }
+}

@@ -1,0 +1,9 @@
+using FluentTc;
+
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface ITeamCityLocalTcFactory
+    {
+        ILocalTc CreateLocalTc();
+    }
+}

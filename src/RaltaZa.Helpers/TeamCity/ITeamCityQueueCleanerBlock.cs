@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface ITeamCityQueueCleanerBlock
+    {
+        void RemoveBuildsFromQueueByPartialConfigurationId(string partOfBuildConfigurationId, bool removeFromQueue);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamCity
+{
+    public interface ITestNameGeneralParser
+    {
+        IMethodDetails ParseMethod(string testName);
+    }
+}

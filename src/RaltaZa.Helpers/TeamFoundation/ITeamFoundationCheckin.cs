@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamFoundation
+{
+    public interface ITeamFoundationCheckin
+    {
+        int Checkin(string[] files, string comment);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamFoundation
+{
+    public interface ITeamFoundationPathExists
+    {
+        bool PathExists(string path);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamFoundation
+{
+    public interface ITeamFoundationUndo
+    {
+        int Undo(string[] files);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.TeamFoundation
+{
+    public interface ITeamFoundationUserRepository
+    {
+        ITeamFoundationUser GetUserByUsername(string username);
+    }
+}

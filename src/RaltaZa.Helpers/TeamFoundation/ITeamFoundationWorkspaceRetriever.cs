@@ -1,0 +1,9 @@
+using Microsoft.TeamFoundation.VersionControl.Client;
+
+namespace RaltaZa.Helpers.TeamFoundation
+{
+	public interface ITeamFoundationWorkspaceRetriever
+	{
+		Workspace GetWorkspace(string file);
+	}
+}

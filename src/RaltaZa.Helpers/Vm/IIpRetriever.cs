@@ -1,0 +1,7 @@
+namespace RaltaZa.Helpers.Vm
+{
+    public interface IIpRetriever
+    {
+        string ExtractIp(string processOutput);
+    }
+}

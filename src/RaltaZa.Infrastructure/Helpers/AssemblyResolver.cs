@@ -1,0 +1,38 @@
+using System;
+using System.Reflection;
+using RaltaZa.Logging;
+using SystemInterface.IO;
+
+namespace RaltaZa.Helpers
+{
+    public class AssemblyResolver : IAssemblyResolver
+    {
+        private readonly IFile m_File;
+        private readonly IRaltaZaLogger m_Logger;
+
+        public AssemblyResolver(IFile file, IRaltaZaLogger logger)
+        {
+            m_File = file;
+            m_Logger = logger;
+        }
+
+        public void ResolveAssembly(string assemblyPath)
+        {
+            AppDomain.CurrentDomain.AssemblyResolve += (a, e) =>
+                {
+                    try
+                    {
+                        if (m_File.Exists(assemblyPath))
+                        {
+                            return Assembly.LoadFile(assemblyPath);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        m_Logger.ErrorFormat("AssemblyResolver failed to load assembly '{0}' with the following exception '{1}'", assemblyPath, ex);
+                    }
+                    return null;
+                };
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.Agent
+{
+    [Intercept("LoggingInterceptor")]
+    public interface ICleanTempAspFilesBlocks
+    {
+        void CleanTempFiles();
+    }
+}

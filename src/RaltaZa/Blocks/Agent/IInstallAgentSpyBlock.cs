@@ -1,0 +1,11 @@
+using Autofac;
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.Agent
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IInstallAgentSpyBlock
+    {
+        void Install();
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Agent
+{
+    public interface ITeamCityBuildParameterSetter
+    {
+        void SetTeamcityBuildParameter(string parameterName, string parameterValue);
+    }
+}

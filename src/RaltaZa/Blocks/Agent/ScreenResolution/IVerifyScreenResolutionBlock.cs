@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.Agent.ScreenResolution
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IVerifyScreenResolutionBlock
+    {
+        bool Verify();
+    }
+}

@@ -1,0 +1,11 @@
+namespace RaltaZa.Blocks.BuildAnalysis.Domain
+{
+    public enum BuildAnalysisResultReason
+    {
+        TestFailedWithSingleChange,
+        TestFailedWithMultipleChanges,
+        PreviouslyFailedTests,
+        UnstableTest,
+        InfrastructureError
+    }
+}

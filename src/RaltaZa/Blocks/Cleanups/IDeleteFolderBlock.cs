@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.Cleanups
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IDeleteFolderBlock
+    {
+        void Delete(string directory);
+    }
+}

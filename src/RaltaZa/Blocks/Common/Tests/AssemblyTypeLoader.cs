@@ -1,0 +1,15 @@
+using System;
+using System.Reflection;
+
+namespace RaltaZa.Blocks.Tests
+{
+    public class AssemblyTypeLoader : IAssemblyTypeLoader
+    {
+        public Type[] GetAssemblyTypes(string assemblyFile)
+        {
+            Assembly asm = Assembly.LoadFrom(assemblyFile);
+            Type[] types = asm.GetTypes();
+            return types;
+        }
+    }
+}

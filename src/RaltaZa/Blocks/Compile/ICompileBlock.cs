@@ -1,0 +1,13 @@
+using Autofac;
+using Autofac.Extras.DynamicProxy2;
+using RaltaZa.Common;
+using RaltaZa.Helpers;
+
+namespace RaltaZa.Blocks.Compile
+{
+    [Intercept("LoggingInterceptor")]
+    public interface ICompileBlock
+    {
+        void Compile(params string[] solutionsToBuild);
+    }
+}

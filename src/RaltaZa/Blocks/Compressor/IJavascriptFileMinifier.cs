@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Compressor
+{
+    public interface IJavascriptFileMinifier
+    {
+        void MinifySingleFile(string filePath);
+    }
+}

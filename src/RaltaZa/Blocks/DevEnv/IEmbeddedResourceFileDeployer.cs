@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.DevEnv
+{
+    public interface IEmbeddedResourceFileDeployer
+    {
+        void DeployEmbeddedFile(string resourceName, string targetFilename);
+    }
+}

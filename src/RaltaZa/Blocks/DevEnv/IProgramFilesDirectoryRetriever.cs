@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.DevEnv
+{
+    public interface IProgramFilesDirectoryRetriever
+    {
+        string GetProgramFilesFolder();
+    }
+}

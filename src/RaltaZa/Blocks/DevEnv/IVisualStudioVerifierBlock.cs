@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.DevEnv
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IVisualStudioVerifierBlock
+    {
+        void Verify();
+    }
+}

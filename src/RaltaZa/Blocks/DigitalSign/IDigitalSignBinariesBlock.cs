@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.DigitalSign
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IDigitalSignBinariesBlock
+    {
+        void Sign();
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.GetTFsUserMail
+{
+    public interface ITfsTeamProjectCollectionWrapper
+    {
+        T GetService<T>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Hotfix
+{
+    public interface IFileComparer
+    {
+        bool CompareFiles(string currentFilePath,string originalFilePath);
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using Autofac.Extras.DynamicProxy2;
+using QualiSystems.Infrastructure.Common.ProductInformation;
+using RaltaZa.Helpers.CopyFiles;
+
+namespace RaltaZa.Blocks.Hotfix
+{
+    public interface IHotfixBlock
+    {
+        void ValidateArgs(string cloudShellOriginalVersionPath, int hotfix, Version version);
+
+        void CreateHotfixFolders(IBrandedProduct[] shellOriginalVersionPath, string cloudShellOriginalVersionPath,
+            string setupDiskRoot, int hotfix);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Obfuscation
+{
+    public interface ICompareDotfuscatorMapFiles
+    {
+        void Execute(string dotfuscatorMapPath, string verifiedDotfuscatorMapPath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Obfuscation
+{
+    public interface ICopyObfuscatedFiles
+    {
+        void Execute(string[] obfuscatedFilesDestinationPath, string[] obfuscatedFileList);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Obfuscation
+{
+    public interface IDotfuscatorConfigurationFileNamesGenerator
+    {
+        IObfuscationConfiguration GenerateConfiguration();
+    }
+}

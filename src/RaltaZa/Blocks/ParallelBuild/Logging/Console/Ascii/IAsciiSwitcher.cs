@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.Ascii
+{
+    public interface IAsciiSwitcher
+    {
+        string[] CurrentFrame { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips
+{
+    public interface IJokeSwitcher
+    {
+        string GetCurrentJoke();
+    }
+}

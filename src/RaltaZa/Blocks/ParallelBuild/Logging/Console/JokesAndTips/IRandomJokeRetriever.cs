@@ -1,0 +1,8 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips
+{
+    public interface IRandomJokeRetriever
+    {
+        string Name { get; }
+        string GetRandom();
+    }
+}

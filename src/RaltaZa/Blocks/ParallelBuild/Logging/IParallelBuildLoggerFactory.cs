@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging
+{
+    public interface IParallelBuildLoggerFactory
+    {
+        IBuildEventsLogger Create(bool color);
+    }
+}

@@ -1,0 +1,10 @@
+using QualiSystems.Infrastructure.Common.ConfigWizard;
+using QualiSystems.Infrastructure.Common.CopyFiles;
+
+namespace RaltaZa.Blocks.Setups
+{
+	public interface ICopyFiles2Wrapper
+	{
+		string[] CopyFiles(string copyFilesXmlPath, string sourcePath, string targetPath, BuildFlavor buildFlavor, string platform, BrandName brandName);
+	}
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Setups
+{
+    public interface ICreateWixProductInfo
+    {
+        WixProductInfo Create(string suiteRootPath, SetupProductInfo setupProductInfo);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace RaltaZa.Blocks.TestStatistics
+{
+    public interface IReportableTestCasesStatistics
+    {
+        string GenerateMailReport();
+        void Init(List<TestInformation> testInformations, string version);
+    }
+}

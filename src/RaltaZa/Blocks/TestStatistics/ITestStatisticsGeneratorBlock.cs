@@ -1,0 +1,13 @@
+using Autofac.Extras.DynamicProxy2;
+using RaltaZa.Blocks.TFS;
+
+namespace RaltaZa.Blocks.TestStatistics
+{
+    public interface ITestStatisticsGeneratorBlock
+    {
+        void GenerateTestStatisticses(string[] buildConfigId, string[] projectConfigId, int days, RunCondition runCondition);
+        void GenerateTestInfo(string[] assemblies, string version);
+        void GenerateMtmTestsResult(string branchName, string version);
+        void GenerateMtmStatisticsMail(string subject, string sendTo, string version);
+    }
+}

@@ -1,0 +1,9 @@
+namespace RaltaZa.Blocks.TestStatistics
+{
+    public enum RunCondition
+    {
+        Failed,
+        Success,
+        All
+    }
+}

@@ -1,0 +1,10 @@
+using Autofac.Extras.DynamicProxy2;
+
+namespace RaltaZa.Blocks.Tests
+{
+    [Intercept("LoggingInterceptor")]
+    public interface IDeployDataDrivenTestsDbsBlock
+    {
+        void Deploy();
+    }
+}

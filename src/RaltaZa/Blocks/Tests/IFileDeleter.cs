@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Tests
+{
+    public interface IFileDeleter
+    {
+        void DeleteFile(string filePath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Blocks.Tests
+{
+    public interface IResultsDirectoryPreparer
+    {
+        void PrepareResultsDirectory(string path);
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.AddVersion
+{
+    public interface IAddVersionArgs : IBuildInfo
+    {
+        string Version { get; }
+        string Prefix { get; }
+    }
+}

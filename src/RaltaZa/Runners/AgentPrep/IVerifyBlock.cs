@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.AgentPrep
+{
+    public interface IVerifyBlock
+    {
+        void Verify(bool skipAntiVirus);
+    }
+}

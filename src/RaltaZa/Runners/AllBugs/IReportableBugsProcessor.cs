@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace RaltaZa.Runners.AllBugs
+{
+    public interface IReportableBugsProcessor
+    {
+        void ProcessReportableBugs(List<IReportableBugs> bugs, string solutionRoot);
+    }
+}

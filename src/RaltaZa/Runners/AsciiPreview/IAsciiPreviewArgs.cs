@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.AsciiPreview
+{
+    public interface IAsciiPreviewArgs : IBuildInfo
+    {
+        string AsciiName { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.AutomationRegressionReporter
+{
+    public interface IAutomationRegressionReporterArgs : IBuildInfo
+    {
+        string TestAssemblie { get; }
+        bool SummaryCSV { get; }
+    }
+}

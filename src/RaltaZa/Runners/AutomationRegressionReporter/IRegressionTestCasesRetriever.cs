@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace RaltaZa.Runners.AutomationRegressionReporter
+{
+    public interface IRegressionTestCasesRetriever
+    {
+        List<int> AllRegressionTestCases();
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using RaltaZa.Helpers;
+
+// ReSharper disable once CheckNamespace
+
+namespace RaltaZa.Runners.AutomationRegressionReporter
+{
+    public class TestCaseResultDbManager : ITestCaseResultDbManager
+    {
+        private static SqlConnection OpenConnection()
+        {
+            const string regressionAutomationReportDbConnString = @"Data Source=192.168.42.30;Initial Catalog=RegressionAutomationReport;User ID=<db-user>;Password=<db-password>;MultipleActiveResultSets=true";
+            var conn = new SqlConnection(regressionAutomationReportDbConnString);
+            try
+            {
+                conn.Open();
+            }
+            catch (Exception e)
+            {
+                throw new Exception(string.Format("Error opening connection [{0}]: {1}", conn.DataSource, e.Message), e);
+            }
+            return conn;
+        }
+        public void InsertData(TestCaseResult testCaseResult)
+        {
+            using (var conn = OpenConnection())
+            {
+                const string sqlstatement = @"
+BEGIN
+   IF NOT EXISTS (SELECT Id FROM RegressionSummryData 
+                   WHERE Id = @Id)
+   BEGIN
+    INSERT INTO RegressionSummryData(Id, AutomationDeveloper, AutomationState, ImplementationMethond, TestLocation, LastOutcome, LastTestDate,Tags , InsertTime) VALUES (@Id, @AutomationDeveloper, @AutomationState, @ImplementationMethond, @TestLocation, @LastOutcome, @LastTestDate,@Tags , @InsertTime)
+   END
+    ELSE 
+    BEGIN 
+        UPDATE RegressionSummryData 
+        SET AutomationDeveloper = @AutomationDeveloper,
+            AutomationState = @AutomationState,
+            ImplementationMethond = @ImplementationMethond,
+            TestLocation = @TestLocation,
+            LastOutcome = @LastOutcome,
+            LastTestDate = @LastTestDate,
+            Tags = @Tags,
+            InsertTime = @InsertTime
+        WHERE Id = @Id
+    END
+END";
+                using (var comm = new SqlCommand(sqlstatement, conn))
+                {
+                    comm.Parameters.Add("Id", SqlDbType.Int).Value = testCaseResult.SystemId;
+                    comm.Parameters.Add("AutomationDeveloper", SqlDbType.NVarChar).Value = testCaseResult.AutomationDeveloper;
+                    comm.Parameters.Add("AutomationState", SqlDbType.NVarChar).Value = testCaseResult.AutomationState;
+                    comm.Parameters.Add("ImplementationMethond", SqlDbType.NVarChar).Value = testCaseResult.ImplementationMethond;
+                    comm.Parameters.Add("TestLocation", SqlDbType.NVarChar).Value = testCaseResult.TestLocation;
+                    comm.Parameters.Add("LastOutcome", SqlDbType.NVarChar).Value = testCaseResult.LastOutcome;
+                    if (testCaseResult.LastTestDate > DateTime.Now.AddYears(-2))
+                    {
+                        comm.Parameters.Add("LastTestDate", SqlDbType.DateTime).Value = testCaseResult.LastTestDate;
+                    }
+                    else
+                    {
+                        comm.Parameters.Add("LastTestDate", SqlDbType.DateTime).Value = DBNull.Value;
+                    }
+                    comm.Parameters.Add("Tags", SqlDbType.NVarChar).Value = string.Join(",", testCaseResult.StabilizationTags);
+                    comm.Parameters.Add("InsertTime", SqlDbType.DateTime).Value = DateTime.Now;
+
+                    comm.ExecuteNonQuery();
+                }
+            }
+        }
+
+        public List<TestCaseResult> LastChangesRetriver()
+        {
+            var testCaseResults = new List<TestCaseResult>();
+            using (var conn = OpenConnection())
+            {
+                const string sqlstatement = @"SELECT [Id] as Id
+      ,[AutomationDeveloper] as AutomationDeveloper
+      ,[AutomationState] as AutomationState
+      ,[ImplementationMethond] as ImplementationMethond
+      ,[TestLocation] as TestLocation
+      ,[LastOutcome] as LastOutcome
+      ,[LastTestDate] as LastTestDate
+      ,[Tags] as Tags
+  FROM [RegressionAutomationReport].[dbo].[RegressionSummryData]
+  WHERE InsertTime > GETDATE() - 1";
+
+                using (var comm = new SqlCommand(sqlstatement, conn))
+                {
+                    using (var dt = comm.ExecuteReader())
+                    {
+                        if (dt.HasRows)
+                        {
+                            
+                            while (dt.Read())
+                            {
+                                var id = dt.GetInt32(dt.GetOrdinal("Id"));
+                                var automationDeveloper = dt.GetString(dt.GetOrdinal("AutomationDeveloper"));
+                                var automationState = dt.GetString(dt.GetOrdinal("AutomationState"));
+                                var implementationMethond = dt.GetString(dt.GetOrdinal("ImplementationMethond"));
+
+                                var testLocation = dt.GetString(dt.GetOrdinal("TestLocation"));
+                                var lastOutcome = dt.GetString(dt.GetOrdinal("LastOutcome"));
+                                var lastTestDate = new DateTime();
+                                if (!dt.IsDBNull(dt.GetOrdinal("LastTestDate")))
+                                {
+                                    lastTestDate = dt.GetDateTime(dt.GetOrdinal("LastTestDate"));
+                                }
+                                var tagsa = dt.GetString(dt.GetOrdinal("Tags"));
+                                var tags = tagsa.Split(',');
+                                var testCaseResult = new TestCaseResult(id, automationDeveloper, automationState, implementationMethond, testLocation, lastOutcome, lastTestDate, tags);
+                                testCaseResults.Add(testCaseResult);
+                            }
+                        }
+                    }
+                }
+            }
+            return testCaseResults;
+        }
+    }
+}

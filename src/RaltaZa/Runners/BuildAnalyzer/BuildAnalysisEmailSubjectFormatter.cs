@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Humanizer;
+using RaltaZa.Blocks.BuildAnalysis.Domain;
+
+namespace RaltaZa.Runners.BuildAnalyzer
+{
+    public class BuildAnalysisEmailSubjectFormatter : IBuildAnalysisEmailSubjectFormatter
+    {
+        public string FormatSubject(IList<IBuildAnalysisResult> failedTestsCount, bool isStableResults, string buildTypeId)
+        {
+            return isStableResults ?
+                string.Format("[CI Analysis] {0} in build {1}", "failing test".ToQuantity(failedTestsCount.Count), buildTypeId) :
+                string.Format("[CI Analysis] {0} in build {1}", "unstable test".ToQuantity(failedTestsCount.Count), buildTypeId);
+        }
+    }
+}

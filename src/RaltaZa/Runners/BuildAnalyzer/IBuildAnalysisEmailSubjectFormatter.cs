@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using RaltaZa.Blocks.BuildAnalysis.Domain;
+
+namespace RaltaZa.Runners.BuildAnalyzer
+{
+    public interface IBuildAnalysisEmailSubjectFormatter
+    {
+        string FormatSubject(IList<IBuildAnalysisResult> failedTestsCount, bool isStableResults, string buildTypeId);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using FluentTc.Domain;
+using RaltaZa.Blocks.BuildAnalysis.Domain;
+
+namespace RaltaZa.Runners.BuildAnalyzer
+{
+    public interface IBuildAnalysisProcessor
+    {
+        void ProcessBuildAnalysisResult(IList<IBuildAnalysisResult> buildAnalysisResults, IBuild failingBuild,
+            bool isStable, string binariesRoot, Version version, string branchVersion);
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.BuildAnalyzer
+{
+    public interface IBuildAnalyzerArgs : IBuildInfo
+    {
+        long FailingBuildId { get; }
+        bool IsStable { get; }
+    }
+}

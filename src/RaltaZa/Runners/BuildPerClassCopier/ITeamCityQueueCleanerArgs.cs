@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.BuildPerClassCopier
+{
+    public interface ITeamCityQueueCleanerArgs : IBuildInfo
+    {
+        string PartOfBuildConfigurationId { get; }
+        bool RemoveFromQueue { get; }
+    }
+}

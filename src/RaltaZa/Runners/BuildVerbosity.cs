@@ -1,0 +1,9 @@
+namespace RaltaZa.Runners
+{
+    public enum BuildVerbosity
+    {
+        Min,
+        Normal,
+        Max
+    }
+}

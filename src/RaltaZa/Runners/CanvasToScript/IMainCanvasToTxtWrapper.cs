@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.CanvasToScript
+{
+    public interface IMainCanvasToTxtWrapper
+    {
+        void AnalyzeMainCanvas(string fileToHandle);
+    }
+}

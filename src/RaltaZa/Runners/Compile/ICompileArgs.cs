@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.Compile
+{
+    public interface ICompileArgs : IBuildInfo
+    {
+        string SolutionToBuild { get; }
+        bool ShouldCleanupBinaries { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using TorlatoSystems.Infrastructure.Common.ConfigWizard;
+
+namespace RaltaZa.Runners.CopyFiles
+{
+    public interface ICopyFilesArgs : IBuildInfo
+    {
+        BrandName BrandName { get; }
+        string TargetPath { get; }
+        string CopyFilesXmlPath { get; }
+    }
+}

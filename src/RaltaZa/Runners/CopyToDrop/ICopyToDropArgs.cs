@@ -1,0 +1,11 @@
+using TorlatoSystems.Infrastructure.Common.ConfigWizard;
+
+namespace RaltaZa.Runners.CopyToDrop
+{
+    public interface ICopyToDropArgs : IBuildInfo
+    {
+        ProductId[] ProductIds { get; }
+        BrandName BrandName { get; }
+        string AlternateDropRoot { get; }
+    }
+}

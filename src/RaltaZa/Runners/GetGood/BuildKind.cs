@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.GetGood
+{
+    public enum BuildKind
+    {
+        LastPinned, LastSuccessful
+    }
+}

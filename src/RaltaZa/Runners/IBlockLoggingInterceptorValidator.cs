@@ -1,0 +1,9 @@
+using System;
+
+namespace RaltaZa.Runners
+{
+    public interface IBlockLoggingInterceptorValidator
+    {
+        void Validate(Type type);
+    }
+}

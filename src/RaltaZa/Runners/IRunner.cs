@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners
+{
+    public interface IRunner
+    {
+        void Execute();
+        string Name { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace RaltaZa.Runners
+{
+    public interface ITestsOwnerFinderArgs : IBuildInfo
+    {
+        string User { get; }
+        string Password { get; }
+        string ProjectId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.InsertToMtm
+{
+    public interface IInsertToMtmArgs : IBuildInfo
+    {
+        string MtmResultsFolder { get; set; }
+    }
+}

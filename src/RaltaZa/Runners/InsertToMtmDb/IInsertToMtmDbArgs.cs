@@ -1,0 +1,9 @@
+namespace RaltaZa.Runners.InsertToMtmDb
+{
+    public interface IInsertToMtmDbArgs : IBuildInfo
+    {
+        string TfsRoot { get; }
+        string TestsResultsPath { get; }
+        string PathToVersionAssembly { get; }
+    }
+}

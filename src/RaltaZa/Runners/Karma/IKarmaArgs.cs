@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.Karma{
+
+    public interface IKarmaArgs : IBuildInfo
+    {
+        string ConfiguraionFile { get; set; }
+    }
+}

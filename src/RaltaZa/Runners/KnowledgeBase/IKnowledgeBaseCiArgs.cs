@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.KnowledgeBase
+{
+    public interface IKnowledgeBaseCiArgs : IBuildInfo
+    {
+        string HtmlSiteRoot { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using RaltaZa.Blocks.Common;
+using RaltaZa.Runners.Lazy.Products;
+
+namespace RaltaZa.Runners.Lazy
+{
+    public interface ILazyArgsManager
+    {
+        void Parse(string args,out ILazyProduct[] products, out LazyMode[] modes);
+    }
+}

@@ -1,0 +1,9 @@
+using RaltaZa.Blocks.Common;
+
+namespace RaltaZa.Runners.Lazy
+{
+    public interface ILazyHelp
+    {
+        void DisplayHelp();
+    }
+}

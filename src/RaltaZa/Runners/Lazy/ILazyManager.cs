@@ -1,0 +1,10 @@
+using RaltaZa.Blocks.Common;
+using RaltaZa.Runners.Lazy.Products;
+
+namespace RaltaZa.Runners.Lazy
+{
+    public interface ILazyManager
+    {
+        void Do(ILazyProduct[] products, LazyMode[] modes, string catalogPath);
+    }
+}

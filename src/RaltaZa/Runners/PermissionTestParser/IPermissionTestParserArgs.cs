@@ -1,0 +1,12 @@
+using TorlatoSystems.Infrastructure.Common.CopyFiles;
+
+namespace RaltaZa.Runners.PermissionTestParser
+{
+    public interface IPermissionTestParserArgs
+    {
+        string ArtifactPermissionPath { get; }
+        string Version { get; }
+        string SolutionRoot { get; }
+        BuildFlavor BuildFlavor { get; }
+    }
+}

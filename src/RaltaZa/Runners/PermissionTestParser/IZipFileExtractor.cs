@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace RaltaZa.Runners.PermissionTestParser
+{
+    public interface IZipFileExtractor
+    {
+        IList<string> GetExtractedFiles(string artifactPermissionPath);
+    }
+}

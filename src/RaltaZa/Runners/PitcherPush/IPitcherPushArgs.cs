@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.PitcherPush
+{
+    public interface IPitcherPushArgs : IBuildInfo
+    {
+        string FilePath { get; set; }
+    }
+}

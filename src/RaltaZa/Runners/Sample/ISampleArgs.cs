@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.Sample
+{
+    public interface ISampleArgs : IBuildInfo
+    {
+        string MyArg1 { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaltaZa.Runners.SetupAutomation
+{
+    public interface ISetupAutomationArgs : IBuildInfo
+    {
+        string TfsRoot { get; }
+    }
+}

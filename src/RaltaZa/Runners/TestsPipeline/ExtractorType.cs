@@ -1,0 +1,9 @@
+namespace RaltaZa.Runners.TestsPipeline
+{
+    public enum ExtractorType
+    {
+        Gate,
+        Reservoir,
+        Lagoon
+    }
+}

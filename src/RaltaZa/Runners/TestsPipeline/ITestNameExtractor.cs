@@ -1,0 +1,12 @@
+using Autofac.Extras.DynamicProxy2;
+using TorlatoSystems.Infrastructure.Common.CopyFiles;
+
+namespace RaltaZa.Runners.TestsPipeline
+{
+    [Intercept("LoggingInterceptor")]
+    public interface ITestNameExtractor
+    {
+        string[] GetTestsToBeExecuted(string testAssembly, string solutionRoot, long buildId, ExtractorType extractorType,
+            BuildFlavor buildFlavor, string[] testClassesNames);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RaltaZa.Runners.TfsDriverVersion
+{
+    public interface IAssemblyVersionExtractor
+    {
+        Version ExtractVersion(String file);
+    }
+}

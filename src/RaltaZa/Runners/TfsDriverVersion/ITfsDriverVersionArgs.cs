@@ -1,0 +1,8 @@
+namespace RaltaZa.Runners.TfsDriverVersion
+{
+    public interface ITfsDriverVersionArgs
+    {
+        string SolutionRoot { get; }
+        string ChangedFilesFilePath { get; }
+    }
+}

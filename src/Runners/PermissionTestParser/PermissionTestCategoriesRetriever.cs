@@ -1,0 +1,16 @@
+using System.Net;
+using Newtonsoft.Json.Linq;
+
+namespace RaltaZa.Runners.PermissionTestParser
+{
+    public class PermissionTestCategoriesRetriever:IPermissionTestCategoriesRetriever
+    {
+        public JObject RetrieveTestCategories(string artifactPermissionPath)
+        {
+            var webClient = new WebClient();
+            string jsonContent = webClient.DownloadString(artifactPermissionPath);
+            var categories = JObject.Parse(jsonContent);
+            return categories;
+        }
+    }
+}

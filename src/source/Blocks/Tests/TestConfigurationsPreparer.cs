@@ -1,0 +1,6 @@
+namespace RaltaZa.Blocks.Tests
+{
+    class TestConfigurationsPreparer
+    {
+    }
+}
