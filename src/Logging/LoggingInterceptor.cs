@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using RaltaZa.Health;
 using RaltaZa.Helpers;
 
 namespace RaltaZa.Logging

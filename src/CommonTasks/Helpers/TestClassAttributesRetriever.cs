@@ -5,8 +5,8 @@ using System.Reflection;
 using RaltaZa.Blocks;
 using Castle.Core.Internal;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using QualiSystems.Infrastructure.Common;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common;
+using ValraLor.Infrastructure.Common.Helpers;
 
 namespace RaltaZa.Helpers
 {

@@ -24,7 +24,7 @@ namespace RaltaZa.Helpers
 
         public IList<MethodInfo> GetTestsWithTooLongNames(string assemblyPath)
         {
-            var testClassFilter = this.m_TestClassFilterFactory.CreateTestClassFilter(QualiSystems.Infrastructure.Common.Testegator.TestegatorTestType.All);
+            var testClassFilter = this.m_TestClassFilterFactory.CreateTestClassFilter(ValraLor.Infrastructure.Common.Testegator.TestegatorTestType.All);
 
             return this.m_AssemblyTestClassesRetriever.RetrieveTestClasses(assemblyPath, testClassFilter)
                 .SelectMany(c => c.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.HasAttribute<TestMethodAttribute>()))

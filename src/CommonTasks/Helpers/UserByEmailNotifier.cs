@@ -1,4 +1,4 @@
-using QualiSystems.Infrastructure.Common.Authentication;
+using ValraLor.Infrastructure.Common.Authentication;
 
 namespace RaltaZa.Helpers
 {

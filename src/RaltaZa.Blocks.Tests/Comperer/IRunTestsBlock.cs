@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Autofac.Extras.DynamicProxy2;
 using RaltaZa.Blocks.Tests.Domain;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 
 namespace RaltaZa.Blocks.Tests
 {

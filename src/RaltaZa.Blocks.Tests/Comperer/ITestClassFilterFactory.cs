@@ -1,4 +1,4 @@
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 
 namespace RaltaZa.Blocks.Tests
 {

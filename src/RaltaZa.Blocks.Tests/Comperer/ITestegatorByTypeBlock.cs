@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 using RaltaZa.Blocks.Tests.Domain;
 using Autofac.Extras.DynamicProxy2;
 

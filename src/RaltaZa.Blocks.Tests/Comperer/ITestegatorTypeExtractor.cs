@@ -1,5 +1,5 @@
 using System;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 
 namespace RaltaZa.Blocks.Tests
 {

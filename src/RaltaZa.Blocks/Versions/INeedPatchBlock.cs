@@ -1,6 +1,6 @@
 using System;
 using Autofac.Extras.DynamicProxy2;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Blocks.Versions
 {

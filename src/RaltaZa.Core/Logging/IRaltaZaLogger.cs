@@ -1,4 +1,4 @@
-using QualiSystems.Infrastructure.Common.Attributes;
+using ValraLor.Infrastructure.Common.Attributes;
 
 namespace RaltaZa.Logging
 {

@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.Mail;
 using MoreLinq;
 using RaltaZa.Runners;
-using QualiSystems.Infrastructure.Common.Email;
+using ValraLor.Infrastructure.Common.Email;
 
 namespace RaltaZa.Helpers
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
-using QualiSystems.Infrastructure.Common.Exceptions;
-using QualiSystems.Infrastructure.Common.Threading;
+using ValraLor.Infrastructure.Common.Exceptions;
+using ValraLor.Infrastructure.Common.Threading;
 using RaltaZa.Logging;
 
 namespace RaltaZa.Helpers

@@ -12,14 +12,14 @@ namespace RaltaZa.Runners
         private bool m_DebugMode;
         private bool m_Debug;
 
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public RunnerType RunnerType
         {
             get { return m_RunnerType; }
             set { m_RunnerType = value; }
         }
 
-        [CmdLineArg(Required = false, ShowInUsage = true, Usage = "True|False")]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "True|False")]
         [Description("Specifies whether is executed from TeamCity or not")]
         public bool IsTeamCity
         {
@@ -27,7 +27,7 @@ namespace RaltaZa.Runners
             set { m_IsTeamCity = value; }
         }
 
-        [CmdLineArg(Required = false, ShowInUsage = true, Usage = "<True|False>")]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "<True|False>")]
         [Description("Launches Visual Studio debugger if true")]
         public bool DebugMode
         {
@@ -35,7 +35,7 @@ namespace RaltaZa.Runners
             set { m_DebugMode = value; }
         }
 
-        [CmdLineArg(Required = false, ShowInUsage = true, Usage = "<True|False>")]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "<True|False>")]
         [Description("Launches Visual Studio debugger if true")]
         public bool Debug
         {

@@ -4,6 +4,7 @@ namespace RaltaZa.Runners
     {
         Min,
         Normal,
-        Max
+        Max,
+        Default = Normal
     }
 }

@@ -1,4 +1,4 @@
-using TorlatoSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners
 {

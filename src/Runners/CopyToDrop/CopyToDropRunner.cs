@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using RaltaZa.Blocks.Pitcher;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.ProductInformation;
-using QualiSystems.Infrastructure.Common.ProductInformation.Repository;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Logging;
 

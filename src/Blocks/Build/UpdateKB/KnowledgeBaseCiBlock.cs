@@ -1,5 +1,5 @@
-using QualiSystems.Infrastructure.Common;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 using RaltaZa.Helpers;
 using RaltaZa.Logging;
 using RaltaZa.Runners;

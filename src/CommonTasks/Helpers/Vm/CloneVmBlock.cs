@@ -1,6 +1,6 @@
 using System;
 using RaltaZa.Logging;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.Helpers;
 using RaltaZa.Runners;
 using Vestris.VMWareLib;
 

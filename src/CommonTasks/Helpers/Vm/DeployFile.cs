@@ -1,7 +1,7 @@
 using System.IO;
 using System.IO.Abstractions;
 using System.Reflection;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.Helpers;
 using RaltaZa.Runners;
 
 namespace RaltaZa.Helpers.Vm

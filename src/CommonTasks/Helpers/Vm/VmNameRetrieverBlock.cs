@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Abstractions;
 using System.Reflection;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.Helpers;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
 

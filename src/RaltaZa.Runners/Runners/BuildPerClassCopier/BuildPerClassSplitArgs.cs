@@ -1,7 +1,7 @@
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.Testegator;
 using System.ComponentModel;
 
 namespace RaltaZa.Runners.BuildPerClassCopier

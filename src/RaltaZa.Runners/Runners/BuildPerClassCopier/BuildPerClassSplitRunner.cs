@@ -11,7 +11,7 @@ using RaltaZa.Blocks.Tests;
 using RaltaZa.Helpers.TeamCity;
 using RaltaZa.Helpers.TeamCity.Domain;
 using RaltaZa.Logging;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 
 namespace RaltaZa.Runners.BuildPerClassCopier
 {

@@ -1,6 +1,6 @@
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 using System.ComponentModel;
 
 namespace RaltaZa.Runners.BuildPerClassCopier

@@ -2,8 +2,8 @@ using System.ComponentModel;
 using System.IO;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.Suite
 {

@@ -13,9 +13,9 @@ using RaltaZa.Blocks.Versions;
 using RaltaZa.Helpers;
 using RaltaZa.Helpers.TeamCity;
 using RaltaZa.Helpers.TeamFoundation;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.ProductInformation;
-using QualiSystems.Infrastructure.Common.ProductInformation.Repository;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
 
 namespace RaltaZa.Runners.Suite
 {

@@ -1,6 +1,6 @@
 using Microsoft.Win32;
 using RaltaZa.Logging;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 
 
 namespace RaltaZa.Blocks.Agent

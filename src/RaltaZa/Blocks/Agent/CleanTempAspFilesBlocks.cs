@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 
 namespace RaltaZa.Blocks.Agent
 {

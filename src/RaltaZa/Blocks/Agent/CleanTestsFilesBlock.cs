@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using RaltaZa.Logging;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 using RaltaZa.Runners;
 
 namespace RaltaZa.Blocks.Agent

@@ -1,5 +1,5 @@
 using System;
-using QualiSystems.Infrastructure.Common;
+using ValraLor.Infrastructure.Common;
 
 namespace RaltaZa.Blocks.ConfigKeysDocGenerator
 {

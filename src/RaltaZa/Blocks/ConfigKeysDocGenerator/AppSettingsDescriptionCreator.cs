@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
-using QualiSystems.Infrastructure.Common;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common;
+using ValraLor.Infrastructure.Common.Helpers;
 
 namespace RaltaZa.Blocks.ConfigKeysDocGenerator
 {

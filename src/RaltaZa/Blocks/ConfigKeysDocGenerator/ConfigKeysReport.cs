@@ -32,7 +32,7 @@ namespace RaltaZa.Blocks.ConfigKeysDocGenerator
                 string repositoryName = pair.Key;
                 foreach (var appSetting in pair.Value)
                 {
-                    if (appSetting.Visibility != default(QualiSystems.Infrastructure.Common.AppSettingVisibility) || includeHiddenKeys)
+                    if (appSetting.Visibility != default(ValraLor.Infrastructure.Common.AppSettingVisibility) || includeHiddenKeys)
                     {
                         line = CreateCsvLine(repositoryName, appSetting.Key, appSetting.Visibility.ToString(), appSetting.DefaultValue, appSetting.Description);
                         sb.AppendLine(line);

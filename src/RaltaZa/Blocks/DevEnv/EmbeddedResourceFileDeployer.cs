@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
-using QualiSystems.Infrastructure.Common.FileSystem;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.Helpers;
 
 namespace RaltaZa.Blocks.DevEnv
 {

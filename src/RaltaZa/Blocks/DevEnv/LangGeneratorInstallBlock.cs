@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using RaltaZa.Helpers;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
-using QualiSystems.Infrastructure.Common.FileSystem;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.Helpers;
 using Microsoft.Win32;
 
 namespace RaltaZa.Blocks.DevEnv

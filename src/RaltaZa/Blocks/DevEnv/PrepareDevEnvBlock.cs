@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 
 namespace RaltaZa.Blocks.DevEnv
 {

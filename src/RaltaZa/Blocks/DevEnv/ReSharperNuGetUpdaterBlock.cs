@@ -3,7 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 using Environment = System.Environment;
 
 namespace RaltaZa.Blocks.DevEnv

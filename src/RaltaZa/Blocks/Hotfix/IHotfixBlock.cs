@@ -1,6 +1,6 @@
 using System;
 using Autofac.Extras.DynamicProxy2;
-using QualiSystems.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ProductInformation;
 using RaltaZa.Helpers.CopyFiles;
 
 namespace RaltaZa.Blocks.Hotfix

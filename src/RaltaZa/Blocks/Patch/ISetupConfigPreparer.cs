@@ -1,6 +1,6 @@
 using System;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.Setup.Config;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.Setup.Config;
 
 namespace RaltaZa.Blocks.Patch
 {

@@ -1,5 +1,5 @@
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Blocks.Setups
 {

@@ -1,4 +1,4 @@
-using QualiSystems.Infrastructure.Common.Exceptions;
+using ValraLor.Infrastructure.Common.Exceptions;
 
 namespace RaltaZa.Helpers.TeamFoundation
 {

@@ -1,4 +1,4 @@
-using TorlatoSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Testegator;
 
 namespace RaltaZa.Runners.BuildPerClassCopier
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.CopyEverything
 {

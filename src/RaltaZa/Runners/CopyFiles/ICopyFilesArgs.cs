@@ -1,4 +1,4 @@
-using TorlatoSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Runners.CopyFiles
 {

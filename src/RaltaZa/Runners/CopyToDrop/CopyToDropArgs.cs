@@ -1,7 +1,7 @@
 using System.ComponentModel;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.CopyToDrop
 {

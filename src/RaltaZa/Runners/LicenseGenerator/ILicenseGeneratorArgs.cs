@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using TorlatoSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Runners.LicenseGenerator
 {

@@ -1,5 +1,5 @@
 using System;
-using TorlatoSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Runners.Suite
 {

@@ -1,5 +1,5 @@
 using Autofac.Extras.DynamicProxy2;
-using TorlatoSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.TestsPipeline
 {

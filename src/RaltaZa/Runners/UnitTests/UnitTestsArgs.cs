@@ -11,14 +11,14 @@ namespace RaltaZa.Runners.UnitTests
         private BuildFlavor m_BuildFlavor;
 
         [Description("Specifies path to solution root")]
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "SOLUTION_ROOT")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "SOLUTION_ROOT")]
         public override string SolutionRoot
         {
             get { return m_SolutionRoot; }
             set { m_SolutionRoot = value; }
         }
 
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "Debug|Release")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "Debug|Release")]
         public override BuildFlavor BuildFlavor
         {
             get { return m_BuildFlavor; }

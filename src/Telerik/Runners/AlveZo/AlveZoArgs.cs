@@ -1,20 +1,20 @@
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.AlveZo
 {
     [CmdLineOptions(AssignmentDelimiter = '=')]
     public class AlveZoArgs : BuildArgsAndInfo, IAlveZoArgs
     {
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string PackagePath { get; set; }
 
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string PitcherRelativePath { get; set; }
 
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string PackageName { get; set; }
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public bool IgnoreCheckout { get; set; }
 
 

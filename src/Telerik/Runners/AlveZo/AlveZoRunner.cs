@@ -2,7 +2,7 @@ using System.IO.Abstractions;
 using RaltaZa.Blocks.Pitcher;
 using RaltaZa.Blocks.AlveZo;
 using RaltaZa.Helpers.TeamFoundation;
-using QualiSystems.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.Helpers;
 
 namespace RaltaZa.Runners.AlveZo
 {

@@ -1,5 +1,5 @@
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 using System.ComponentModel;
 using System.IO;
 
@@ -11,23 +11,23 @@ namespace RaltaZa.Runners.PermissionTestParser
         [CmdLineArg]
         public bool Wait { get; set; }
 
-        [CmdLineArg(Alias = "debug", ShowInUsage = true)]
+        [CmdLineArg(Alias = "debug", ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public bool IsDebug { get; set; }
 
-        [CmdLineArg(Alias = "path", ShowInUsage = true, Required = true)]
+        [CmdLineArg(Alias = "path", ShowInUsage = BizArk.Core.DefaultBoolean.True, Required = true)]
         [Description("Path to results file of permisisons tests")]
         public string ArtifactPermissionPath { get; set; }
 
 
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "SOLUTION_ROOT")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "SOLUTION_ROOT")]
         [Description("Specifies path to solution root")]
         public override string SolutionRoot { get; set; }
 
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "Debug|Release")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "Debug|Release")]
         public override BuildFlavor BuildFlavor { get; set; }
 
 
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         [Description("ChangeSet Number on Teamcity")]
         public string Version { get; set; }
 

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.Sample
 {
@@ -8,7 +8,7 @@ namespace RaltaZa.Runners.Sample
     public class SampleArgs : BuildArgsAndInfo, ISampleArgs, IBuildInfo
     {
         private string m_SolutionRoot;
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "SOLUTION_ROOT")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "SOLUTION_ROOT")]
         [Description("Specifies path to solution root")]
         public override string SolutionRoot
         {
@@ -17,14 +17,14 @@ namespace RaltaZa.Runners.Sample
         }
 
         private BuildFlavor m_BuildFlavor;
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "Debug|Release")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "Debug|Release")]
         public override BuildFlavor BuildFlavor
         {
             get { return m_BuildFlavor; }
             set { m_BuildFlavor = value; }
         }
 
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string MyArg1 { get; set; }
     }
 }

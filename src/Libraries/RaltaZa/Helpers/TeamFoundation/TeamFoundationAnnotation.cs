@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
-using QualiSystems.Infrastructure.Common.Threading;
+using ValraLor.Infrastructure.Common.Threading;
 
 namespace RaltaZa.Helpers.TeamFoundation
 {

@@ -5,8 +5,8 @@ using System.Reflection;
 using Castle.Core.Internal;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using QualiSystems.Infrastructure.Common.Helpers;
-using QualiSystems.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.Helpers;
+using ValraLor.Infrastructure.Common.Testegator;
 using RaltaZa.Blocks.TestStatistics;
 
 namespace RaltaZa.Runners.TestsPipeline

@@ -1,4 +1,4 @@
-using TorlatoSystems.Infrastructure.Common.ProductInformation.Repository;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
 using RaltaZa.Blocks.Setups;
 
 namespace RaltaZa.Runners.Lazy.Products

@@ -1,4 +1,4 @@
-using TorlatoSystems.Infrastructure.Common.ProductInformation.Repository;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
 using RaltaZa.Blocks.Common;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Runners.Lazy.Config2;

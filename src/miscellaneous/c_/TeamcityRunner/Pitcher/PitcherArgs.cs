@@ -1,7 +1,7 @@
 using System;
 using BizArk.Core.CmdLine;
 using RaltaZa.Args.RunFlavors;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.Pitcher
 {

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
 using RaltaZa.Args.RunFlavors;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.PrepareVm
 {

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
 using RaltaZa.Args.Enums;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.PvReport
 {

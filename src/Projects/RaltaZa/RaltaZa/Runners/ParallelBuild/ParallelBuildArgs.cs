@@ -17,7 +17,7 @@ namespace RaltaZa.Runners.ParallelBuild
         private BuildFlavor m_BuildFlavor;
 
         [Description("Specifies path to solution root")]
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "SOLUTION_ROOT")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "SOLUTION_ROOT")]
         public override string SolutionRoot
         {
             get { return m_SolutionRoot; }
@@ -25,7 +25,7 @@ namespace RaltaZa.Runners.ParallelBuild
         }
 
         [Description("Specifies path to solution to build")]
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string Solution
         {
             get { return m_Solution; }
@@ -33,7 +33,7 @@ namespace RaltaZa.Runners.ParallelBuild
         }
 
         [Description("Specifies path to catalog solution")]
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string Catalog
         {
             get { return m_Catalog; }
@@ -41,14 +41,14 @@ namespace RaltaZa.Runners.ParallelBuild
         }
 
         [Description("Number of processors cores (specify 0 to use all)")]
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public int Cores
         {
             get { return m_Cores; }
             set { m_Cores = value; }
         }
 
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "Debug|Release")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "Debug|Release")]
         public override BuildFlavor BuildFlavor
         {
             get { return m_BuildFlavor; }

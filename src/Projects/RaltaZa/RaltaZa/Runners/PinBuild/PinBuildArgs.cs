@@ -13,7 +13,7 @@ namespace RaltaZa.Runners.PinBuild
         private string m_Tag;
 
         [Description("Specifies TeamCity user, identical to domain user acoount without the domain name")]
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string User
         {
             get { return m_User; }
@@ -21,7 +21,7 @@ namespace RaltaZa.Runners.PinBuild
         }
 
         [Description("Specifies TeamCity password, identical to domain password")]
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string Password
         {
             get { return m_Password; }
@@ -29,7 +29,7 @@ namespace RaltaZa.Runners.PinBuild
         }
 
         [Description("Specifies TeamCity unique numeric build id of the build to pin")]
-        [CmdLineArg(Required = true, ShowInUsage = true)]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public long BuildId
         {
             get { return m_BuildId; }
@@ -37,7 +37,7 @@ namespace RaltaZa.Runners.PinBuild
         }
 
         [Description("Specifies TeamCity tag to mark the build with")]
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string Tag
         {
             get { return m_Tag; }

@@ -14,7 +14,7 @@ namespace RaltaZa.Runners.Playground
         private string m_MsBuildArgs;
 
         [Description("Specifies path to solution root")]
-        [CmdLineArg(Required = true, ShowInUsage = true, Usage = "SOLUTION_ROOT")]
+        [CmdLineArg(Required = true, ShowInUsage = BizArk.Core.DefaultBoolean.True, Usage = "SOLUTION_ROOT")]
         public override string SolutionRoot
         {
             get { return m_SolutionRoot; }
@@ -28,7 +28,7 @@ namespace RaltaZa.Runners.Playground
         }
 
         [Description("Specifies path to solution root (optional)")]
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string SolutionToBuild
         {
             get { return m_SolutionToBuild; }
@@ -36,7 +36,7 @@ namespace RaltaZa.Runners.Playground
         }
 
         [Description("Path to tests catalog file (optional)")]
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string TestsCatalogFile
         {
             get { return m_TestsCatalogFile; }
@@ -44,7 +44,7 @@ namespace RaltaZa.Runners.Playground
         }
 
         [Description("Args to send to MSBuild (optional)")]
-        [CmdLineArg(Required = false, ShowInUsage = true)]
+        [CmdLineArg(Required = false, ShowInUsage = BizArk.Core.DefaultBoolean.True)]
         public string MsBuildArgs
         {
             get { return m_MsBuildArgs; }

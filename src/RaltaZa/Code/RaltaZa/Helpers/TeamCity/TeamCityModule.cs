@@ -1,7 +1,7 @@
 using System.Linq;
 using Autofac;
 using Autofac.Extras.DynamicProxy2;
-using QualiSystems.Infrastructure.Common.ConfigWizard.Config;
+using ValraLor.Infrastructure.Common.ConfigWizard.Config;
 using RaltaZa.IoC;
 
 namespace RaltaZa.Helpers.TeamCity

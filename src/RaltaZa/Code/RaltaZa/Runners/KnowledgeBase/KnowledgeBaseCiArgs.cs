@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.KnowledgeBase
 {

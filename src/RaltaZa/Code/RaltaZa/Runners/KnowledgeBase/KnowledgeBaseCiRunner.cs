@@ -1,7 +1,7 @@
 using System.IO;
 using Autofac.Extras.DynamicProxy2;
-using QualiSystems.Infrastructure.Common.CopyFiles;
-using QualiSystems.Infrastructure.Common.Utilities;
+using ValraLor.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.Utilities;
 using RaltaZa.Blocks.HtmlIndexing;
 using RaltaZa.Blocks.KnowledgeBase;
 using RaltaZa.Blocks.Setups;

@@ -1,7 +1,7 @@
 using System;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using QualiSystems.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.TriggerBuild
 {
@@ -25,7 +25,7 @@ namespace RaltaZa.Runners.TriggerBuild
 
         public override BuildFlavor BuildFlavor
         {
-            get { return global::QualiSystems.Infrastructure.Common.CopyFiles.BuildFlavor.Debug; }
+            get { return global::ValraLor.Infrastructure.Common.CopyFiles.BuildFlavor.Debug; }
             set { throw new InvalidOperationException(); }
         }
     }

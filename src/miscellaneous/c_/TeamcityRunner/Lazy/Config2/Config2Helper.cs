@@ -4,8 +4,8 @@ using System.Linq;
 using RaltaZa;
 using RaltaZa.Blocks;
 using RaltaZa.Runners.Lazy.Config2;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ProductInformation;
 
 namespace RaltaZa.Runners.Lazy.Config2
 {

@@ -1,4 +1,4 @@
-using QualiSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Runners.Lazy.Products
 {

@@ -6,8 +6,8 @@ using RaltaZa.Blocks.Setups;
 using RaltaZa.Runners.Lazy.Config2;
 using RaltaZa.SystemInterface;
 using RaltaZa.SystemInterface.RetriesWrappers;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
-using QualiSystems.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ProductInformation;
 
 namespace RaltaZa.Runners.Lazy.Products
 {

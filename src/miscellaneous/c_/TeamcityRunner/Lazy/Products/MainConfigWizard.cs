@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using QualiSystems.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 
 namespace RaltaZa.Runners.Lazy.Products
 {

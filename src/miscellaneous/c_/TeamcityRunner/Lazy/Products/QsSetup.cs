@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using RaltaZa.Blocks.Setups;
-using QualiSystems.Infrastructure.Common.FileSystem;
+using ValraLor.Infrastructure.Common.FileSystem;
 
 namespace RaltaZa.Runners.Lazy.Products
 {

@@ -1,0 +1,8 @@
+using System;
+
+namespace RaltaZa.Logging
+{
+    public interface ITeamCityProgressScope : IDisposable
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace ValraLor.Infrastructure.Common.CopyFiles
+{
+    public enum BuildFlavor
+    {
+        Debug,
+        Release
+    }
+}
