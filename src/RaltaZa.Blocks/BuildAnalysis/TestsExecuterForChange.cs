@@ -12,7 +12,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
     public class TestsExecuterForChange : ITestsExecuterForChange
     {
         private readonly ITeamFoundationGetSpecificVersion m_FoundationGetSpecificVersion;
-        private readonly IKillQualiProcessesBlock m_KillQualiProcessesBlock;
+        private readonly IKillTorlatoProcessesBlock m_KillQualiProcessesBlock;
         private readonly IAnalyzerLogger m_Logger;
         private readonly IFileSystem m_FileSystem;
         private readonly ITeamCityArtifactsDownloader m_TeamCityArtifactsDownloader;
@@ -21,7 +21,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
         public TestsExecuterForChange(ITeamCityArtifactsDownloader teamCityArtifactsDownloader,
             ITestRepeatableExecuter testRepeatableExecuter,
             ITeamFoundationGetSpecificVersion foundationGetSpecificVersion,
-            IKillQualiProcessesBlock killQualiProcessesBlock, 
+            IKillTorlatoProcessesBlock killQualiProcessesBlock, 
             IAnalyzerLogger logger, 
             IFileSystem fileSystem)
         {

@@ -29,6 +29,16 @@ namespace RaltaZa.Blocks.Setups
             m_FolderInfoHelper = folderInfoHelper;
         }
 
+        public void Create()
+        {
+            var outputFilename = Path.Combine(m_BuildInfo.MsiRoot, "ProductInfo.xml");
+            var folderInfo = m_FolderInfoHelper.GetFolderInfo(m_BuildInfo.MsiRoot);
+            var content = string.Format(InfoFileTemplate, folderInfo.Size,
+                                        StringToXml(GetRelativePathToOutputFolder(folderInfo.MaxFilename, outputFilename)),
+                                        StringToXml(GetRelativePathToOutputFolder(folderInfo.MaxDirectory, outputFilename)));
+            m_File.WriteAllText(outputFilename, content);
+            m_Logger.Info("Setup product info was written to '{0}'", outputFilename);
+        }
 
         private static string GetRelativePathToOutputFolder(string path, string outputFilename)
         {

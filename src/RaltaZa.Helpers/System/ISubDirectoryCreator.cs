@@ -1,4 +1,4 @@
-namespace RaltaZa.Helpers.System
+namespace RaltaZa.Helpers
 {
     public interface ISubDirectoryCreator
     {

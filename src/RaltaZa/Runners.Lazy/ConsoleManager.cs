@@ -12,6 +12,11 @@ namespace RaltaZa.Runners.Lazy
             }
         }
 
+        public static void WriteLine()
+        {
+            WriteLine(string.Empty);
+        }
+
         public static void WriteLine(string format, params string[] args)
         {
             lock (typeof(ConsoleManager))

@@ -43,7 +43,7 @@ namespace RaltaZa.Runners
 
         public virtual string BinariesWithoutFlavorRoot
         {
-            get { return Path.Combine(SolutionRoot, "Binaries"); }
+            get { return Path.Combine(SolutionRoot ?? string.Empty, "Binaries"); }
         }
 
         public virtual string BinariesRoot
@@ -68,7 +68,7 @@ namespace RaltaZa.Runners
 
         public virtual string BuildInfoCsPath
         {
-            get { return Path.Combine(SolutionRoot, "BuildInfo.cs"); }
+            get { return Path.Combine(SolutionRoot ?? string.Empty, "BuildInfo.cs"); }
         }
 
         public virtual string[] AllVersionFiles

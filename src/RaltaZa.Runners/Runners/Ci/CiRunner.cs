@@ -24,7 +24,7 @@ namespace RaltaZa.Runners.Ci
         private readonly ICompileBlock m_CompileBlock;
         private readonly ICompressorBlock m_CompressorBlock;
         private readonly IPrepare3RdPartyBlock m_Prepare3RdPartyBlock;
-        private readonly IKillQualiProcessesBlock m_KillQualiProcessesBlock;
+        private readonly IKillTorlatoProcessesBlock m_KillQualiProcessesBlock;
         private readonly IVerifyAllCssBlock m_VerifyAllCssBlock;
         private readonly IJsTrashBlock m_JsTrashBlock;
         private readonly ITestWithTooLongNameValidator m_TestWithTooLongNameValidator;
@@ -39,7 +39,7 @@ namespace RaltaZa.Runners.Ci
                         ICompileBlock compileBlock,
                         ICompressorBlock compressorBlock,
                         IPrepare3RdPartyBlock prepare3rdPartyBlock,
-                        IKillQualiProcessesBlock killQualiProcessesBlock,
+                        IKillTorlatoProcessesBlock killQualiProcessesBlock,
                         IVerifyAllCssBlock verifyAllCssBlock,
                         IJsTrashBlock jsTrashBlock,
                         ITestWithTooLongNameValidator testWithTooLongNameValidator,

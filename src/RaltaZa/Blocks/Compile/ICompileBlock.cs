@@ -1,6 +1,5 @@
 using Autofac;
 using Autofac.Extras.DynamicProxy2;
-using RaltaZa.Common;
 using RaltaZa.Helpers;
 
 namespace RaltaZa.Blocks.Compile

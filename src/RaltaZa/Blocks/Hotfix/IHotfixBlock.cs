@@ -1,7 +1,6 @@
 using System;
 using Autofac.Extras.DynamicProxy2;
 using ValraLor.Infrastructure.Common.ProductInformation;
-using RaltaZa.Helpers.CopyFiles;
 
 namespace RaltaZa.Blocks.Hotfix
 {

@@ -2,6 +2,7 @@ namespace RaltaZa.Runners.GetGood
 {
     public enum BuildKind
     {
-        LastPinned, LastSuccessful
+        Unstable,
+        Good
     }
 }

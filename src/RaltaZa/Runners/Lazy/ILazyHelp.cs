@@ -1,4 +1,3 @@
-using RaltaZa.Blocks.Common;
 
 namespace RaltaZa.Runners.Lazy
 {

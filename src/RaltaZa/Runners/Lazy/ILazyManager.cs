@@ -1,4 +1,3 @@
-using RaltaZa.Blocks.Common;
 using RaltaZa.Runners.Lazy.Products;
 
 namespace RaltaZa.Runners.Lazy

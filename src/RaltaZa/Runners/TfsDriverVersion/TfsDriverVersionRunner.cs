@@ -3,7 +3,6 @@ using System.Linq;
 using RaltaZa.Helpers.TeamFoundation;
 using RaltaZa.Runners.CanvasToScript;
 using RaltaZa.Runners.CanvasToScript.Domain;
-using RaltaZa.RunnersToInterface;
 using System.IO.Abstractions;
 
 namespace RaltaZa.Runners.TfsDriverVersion

@@ -2,7 +2,6 @@ using RaltaZa.Blocks.XmlToHtml;
 using RaltaZa.Helpers;
 using RaltaZa.Helpers.TeamFoundation;
 using RaltaZa.Logging;
-using RaltaZa.RunnersToInterface;
 using System;
 using System.IO;
 using Autofac.Extras.DynamicProxy2;

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using System.IO.Abstractions;
 
 namespace RaltaZa.Helpers.TeamFoundation
@@ -14,6 +16,14 @@ namespace RaltaZa.Helpers.TeamFoundation
 		public TfsLocationDetector(IFileSystem fileSystem)
 		{
 			m_FileSystem = fileSystem;
+		}
+
+		public string FindTfLocation()
+		{
+			var location = m_TfExeLocations.FirstOrDefault(m_FileSystem.File.Exists);
+			if (location == null)
+				throw new FileNotFoundException("TF.exe was not found in: " + string.Join(", ", m_TfExeLocations));
+			return location;
 		}
 	}
 }

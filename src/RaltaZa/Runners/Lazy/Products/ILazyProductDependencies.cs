@@ -1,5 +1,4 @@
 using ValraLor.Infrastructure.Common.ProductInformation.Repository;
-using RaltaZa.Blocks.Common;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Runners.Lazy.Config2;
 

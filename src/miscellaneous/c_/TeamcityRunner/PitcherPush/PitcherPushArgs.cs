@@ -1,6 +1,5 @@
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using RaltaZa.Args.RunFlavors;
 using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.PitcherPush

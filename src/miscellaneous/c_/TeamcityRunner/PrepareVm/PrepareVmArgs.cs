@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using BizArk.Core;
 using BizArk.Core.CmdLine;
-using RaltaZa.Args.RunFlavors;
 using ValraLor.Infrastructure.Common.CopyFiles;
 
 namespace RaltaZa.Runners.PrepareVm

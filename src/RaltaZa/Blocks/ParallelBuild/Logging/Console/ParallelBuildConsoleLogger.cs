@@ -1,6 +1,5 @@
 using RaltaZa.Blocks.ParallelBuild.Logging.Console.Ascii;
 using RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips;
-using RaltaZa.Common;
 
 namespace RaltaZa.Blocks.ParallelBuild.Logging.Console
 {

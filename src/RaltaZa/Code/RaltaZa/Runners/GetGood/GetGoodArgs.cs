@@ -27,10 +27,4 @@ namespace RaltaZa.Runners.GetGood
         [CmdLineArg(Required = true, ShowInUsage = DefaultBoolean.True)]
         public BuildKind BuildKind { get; set; }
     }
-
-    public enum BuildKind
-    {
-        Unstable,
-        Good
-    }
 }

@@ -4,8 +4,6 @@ using System.IO;
 using RaltaZa;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Runners.Lazy.Config2;
-using RaltaZa.SystemInterface;
-using RaltaZa.SystemInterface.RetriesWrappers;
 using ValraLor.Infrastructure.Common.ConfigWizard;
 using ValraLor.Infrastructure.Common.ProductInformation;
 

@@ -3,7 +3,7 @@ using Autofac.Extras.DynamicProxy2;
 namespace RaltaZa.Blocks.Cleanups
 {
     [Intercept("LoggingInterceptor")]
-    public interface IKillQualiProcessesBlock
+    public interface IKillTorlatoProcessesBlock
     {
         void Kill();
     }

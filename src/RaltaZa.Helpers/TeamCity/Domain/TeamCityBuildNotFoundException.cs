@@ -1,0 +1,9 @@
+namespace RaltaZa.Helpers.TeamCity.Domain
+{
+    public class TeamCityBuildNotFoundException : TeamCityException
+    {
+        public TeamCityBuildNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}

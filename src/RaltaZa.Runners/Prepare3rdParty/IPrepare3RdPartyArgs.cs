@@ -1,0 +1,6 @@
+namespace RaltaZa.Runners.Prepare3rdParty
+{
+    public interface IPrepare3RdPartyArgs : IBuildInfo
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaZa.Blocks.KnowledgeBase
+{
+    public class KnowledgeBaseOutput
+    {
+        public string NewCloudShellPath { get; set; }
+        public string NewTestShellPath { get; set; }
+    }
+}

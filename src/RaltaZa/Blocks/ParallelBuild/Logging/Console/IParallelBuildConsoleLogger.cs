@@ -1,0 +1,6 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging.Console
+{
+    public interface IParallelBuildConsoleLogger : IBuildEventsLogger
+    {
+    }
+}

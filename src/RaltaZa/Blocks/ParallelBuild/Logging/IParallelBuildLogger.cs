@@ -1,0 +1,6 @@
+namespace RaltaZa.Blocks.ParallelBuild.Logging
+{
+    public interface IParallelBuildLogger : IBuildEventsLogger
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RaltaZa.Runners
+{
+    public interface IBugOpenerArgs : IBuildInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RaltaZa.Runners.Lazy.Products
+{
+    public interface IQsSetup : ILazyProduct
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RaltaZa.Runners.UnitTests
+{
+    public interface IUnitTestsArgs : IBuildInfo
+    {
+    }
+}

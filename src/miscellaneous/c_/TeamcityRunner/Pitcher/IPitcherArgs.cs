@@ -1,0 +1,6 @@
+namespace RaltaZa.Runners.Pitcher
+{
+    public interface IPitcherArgs : IBuildInfo
+    {
+    }
+}

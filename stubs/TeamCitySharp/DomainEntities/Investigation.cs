@@ -1,0 +1,8 @@
+// Stand-in for the TeamCitySharp fork's Investigation: who investigates a problem.
+namespace TeamCitySharp.DomainEntities
+{
+    public class Investigation
+    {
+        public User Assignee { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the TeamCitySharp fork's TestOccurrence: one run of a test in a build.
+namespace TeamCitySharp.DomainEntities
+{
+    public class TestOccurrence
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Status { get; set; }
+
+        public string Details { get; set; }
+
+        public Test Test { get; set; }
+    }
+}
