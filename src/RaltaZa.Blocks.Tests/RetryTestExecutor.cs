@@ -28,9 +28,9 @@ namespace RaltaZa.Blocks.Tests
                 .SelectMany(r => m_TrxFileParser.Parse(r.ResultsFilePath))
                 .Where(t => t.IsFailed())
                 .SelectMany(s =>
-                            m_MsTestExecutor.Execute(assemblyPaths: s.AssemblyName.AsArray(), testsResultsPath: testsResultsPath, classNames: s.ClassName,
-                                                     ignoreMissingResultsFile: ignoreMissingResultsFile, category: testCategory, configurationName: testConfigurationName,
-                                                     testNames: s.TestName.AsArray(), shouldRetryTestExecution: false, environmentVariables: environmentVariables))
+                            m_MsTestExecutor.Execute(testAssemblies: s.AssemblyName.AsArray(), testsResultsPath: testsResultsPath, trxName: s.TestName,
+                                                     ignoreMissingResultsFile: ignoreMissingResultsFile, testCategory: testCategory, configurationName: testConfigurationName,
+                                                     testMethods: (s.ClassName + "." + s.TestName).AsArray(), environmentVariables: environmentVariables))
                 .ToList();
         }
     }

@@ -36,7 +36,7 @@ namespace RaltaZa.Runners.BuildPendingChanges
 
             var buildSuccess = true;
             if (projects.Length > 0)
-                buildSuccess = m_ParallelBuildBlock.Run(projects, m_Args.Catalog, m_Args.Cores, forceRestoreNuGetPackages:true);
+                buildSuccess = m_ParallelBuildBlock.Run(projects, m_Args.Catalog, m_Args.Cores, color: false);
 
             if (!buildSuccess)
             {

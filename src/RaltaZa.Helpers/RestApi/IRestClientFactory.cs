@@ -4,6 +4,6 @@ namespace RaltaZa.Helpers.RestApi
 {
     public interface IRestClientFactory
     {
-        IRestClient CreateRestClient(string url, string username, string password);
+        IRestClient CreateRestClient(string url, string username = null, string password = null);
     }
 }

@@ -57,7 +57,7 @@ namespace RaltaZa.Runners.AgentPrep
             m_TeamCitySetupBlock.Prepare();
 
             if (!m_Args.SkipScreenResolution)
-                m_DefaultScreenResolutionSetterBlock.SetDefaultResolution(installResolutionScreenScript: true);
+                m_DefaultScreenResolutionSetterBlock.SetDefaultResolution(throwsException: true);
 
             m_PitcherInitBlock.Init("dev");
 

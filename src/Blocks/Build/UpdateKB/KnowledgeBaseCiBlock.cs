@@ -47,7 +47,7 @@ namespace RaltaZa.Blocks.KnowledgeBase
             IPortalIisExpressLauncher iisExpressLauncher = m_PortalIisExpressLauncherFactory.CreateLauncher(kbSolutionPath);
             var tempKbPath = Path.GetTempPath();
 
-            iisExpressLauncher.RestartPortalIisExpress(tempKbPath: tempKbPath);
+            iisExpressLauncher.RestartPortalIisExpress(null, sysTempFolder: tempKbPath);
 
             var cloudShellPath = m_HtmlSiteCreator.CreateHtmlSite(iisExpressLauncher, solutionRoot, BrandName.CloudShell.ToString(), tempHtmlCloudShell);
 

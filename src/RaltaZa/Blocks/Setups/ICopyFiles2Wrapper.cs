@@ -5,6 +5,6 @@ namespace RaltaZa.Blocks.Setups
 {
 	public interface ICopyFiles2Wrapper
 	{
-		string[] CopyFiles(string copyFilesXmlPath, string sourcePath, string targetPath, BuildFlavor buildFlavor, string platform, BrandName brandName);
+		string[] CopyFiles(string copyFilesXmlPath, string sourcePath, string targetPath, BuildFlavor? buildFlavor = null, string platform = null, BrandName brandName = BrandName.None);
 	}
 }

@@ -72,7 +72,7 @@ namespace RaltaZa.Blocks.Agent
                         hasRestarted = true;
                         m_Logger.Warn("**** Restarting SQL Server... ****");
                         //The TCP 1433 port to connect to SqlServer is becoming availabe after a while after the restart.
-                        m_SqlDbManager.RestartSqlServer(waitForSqlStart: true);
+                        m_SqlDbManager.RestartSqlServer(allowKill: true);
                         m_Logger.Info("Retry droping '{0}' [{1}/{2}]", dbName, i, dbNames.Length);
                         try
                         {

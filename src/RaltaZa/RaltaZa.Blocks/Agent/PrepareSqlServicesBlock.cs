@@ -61,8 +61,8 @@ namespace RaltaZa.Blocks.Agent
         {
             m_WindowsServiceHelper.SetRecoveryOptions(
                 ServiceName, 
-                restartOptions: "restart/60000/restart/60000/restart/60000",
-                resetPeriod: TimeSpan.FromDays(1));
+                actions: "restart/60000/restart/60000/restart/60000",
+                resetTimeout: TimeSpan.FromDays(1));
         }
 
         private static void VerifyServiceIsRunning(StringBuilder errors)

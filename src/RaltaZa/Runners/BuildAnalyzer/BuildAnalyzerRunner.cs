@@ -25,7 +25,7 @@ namespace RaltaZa.Runners.BuildAnalyzer
 
 		public void Execute()
 		{
-			using (m_CleanTestsDbsBlock.CreateCleanupScope(cleanupOnlyOnce: true))
+			using (m_CleanTestsDbsBlock.CreateCleanupScope(true))
 			{
 				try
 				{
@@ -33,7 +33,7 @@ namespace RaltaZa.Runners.BuildAnalyzer
 				}
 				catch (TeamCityBuildArtifactsFileNotFound exception)
 				{
-					m_TeamCityInteractLogger.ChangeBuildStatus(message: exception.Message);
+					m_TeamCityInteractLogger.ChangeBuildStatus(text: exception.Message);
 				}
 				m_Logger.Info("Finished");
 			}

@@ -200,12 +200,11 @@ namespace RaltaZa.Runners.TestsPipeline
             return m_MsTestByChunkExecuter.ExecuteTestsByChunks(
                                  testAssembly: assemblyPath,
                                  testsResultsPath: testsResultsPath,
-                                 testMethodFilter: "",
+                                 testConfigurationName: null,
                                  testCategory: testCategory,
-                                 fullNames: testsToBeExecuted,
-                                 testChunkSize: 50,
+                                 testMethodNames: testsToBeExecuted,
+                                 chunkSize: 50,
                                  ignoreMissingResultsFile: m_TestsPipelineArgs.IgnoreMissingResultsFile,
-                                 throwOnCorruptedTrx: null,
                                  testSettings: testSettings);
         }
 

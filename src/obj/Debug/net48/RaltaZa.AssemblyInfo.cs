@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("RaltaZa")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+c2aae85ecd76f8164c0cc41e7d2e9e5f6bcbbf80")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+0317c0f7c97a612f69b792af15284bab8e2d8f0d")]
 [assembly: System.Reflection.AssemblyProductAttribute("RaltaZa")]
 [assembly: System.Reflection.AssemblyTitleAttribute("RaltaZa")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -57,7 +57,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
         {
             try
             {
-                using (m_CleanTestsDbsBlock.CreateCleanupScope(failOnError:true))
+                using (m_CleanTestsDbsBlock.CreateCleanupScope(true))
                 {
                     var testNames =
                         string.Join(",\r\n", failedTestResults.Select(t => t.TestName).ToArray());

@@ -44,7 +44,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
 
                 var body = FormatBody(buildAnalysisResults, failingBuild);
                 m_InfraAlertEmailSender.SendEmail("Build Analysis for " + failingBuild.BuildConfiguration.Id, body,
-                    attachmentFilePath: tempPath);
+                    attachments: tempPath);
             }
         }
 

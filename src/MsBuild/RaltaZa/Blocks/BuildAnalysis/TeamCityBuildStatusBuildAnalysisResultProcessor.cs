@@ -24,7 +24,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
             var buildStatusText = string.Join(", ",
                 buildAnalysisResults.GroupBy(r => r.Reason).Select(r => r.Key.ToString().Humanize().ToQuantity(r.Count())));
 
-            m_TeamCityInteractLogger.ChangeBuildStatus(statusText: buildStatusText);
+            m_TeamCityInteractLogger.ChangeBuildStatus(text: buildStatusText);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace RaltaZa.Runners.PvReport
             var queryDefinition = m_TfsStoredQueryRetriver.FindQueryItem("http://tfs.example:8080/tfs/Main-Collection","MainProject",queryName);
             var queryParameters = new System.Collections.Generic.Dictionary<string, string>();
             queryParameters.Add("project", "MainProject");
-            var workItems = m_QueryworkItem.QueryForWorkItems(queryDefinition.QueryText, queryParameters: queryParameters);
+            var workItems = m_QueryworkItem.QueryForWorkItems(queryDefinition.QueryText, context: queryParameters);
             foreach (var workItem in workItems)
             {
                 m_WorkItemResultDbManager.InsertData(workItem,dbTableName);

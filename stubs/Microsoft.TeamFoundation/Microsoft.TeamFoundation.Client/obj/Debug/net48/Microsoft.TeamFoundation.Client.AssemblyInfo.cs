@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Microsoft.TeamFoundation.Client")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+d9f27fd609f2c607646f3a7dbb36c31e1698fc9e")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+0317c0f7c97a612f69b792af15284bab8e2d8f0d")]
 [assembly: System.Reflection.AssemblyProductAttribute("Microsoft.TeamFoundation.Client")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Microsoft.TeamFoundation.Client")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

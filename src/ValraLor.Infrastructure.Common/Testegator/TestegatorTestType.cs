@@ -1,0 +1,10 @@
+namespace ValraLor.Infrastructure.Common.Testegator
+{
+    public enum TestegatorTestType
+    {
+        None,
+        All,
+        Integration,
+        Web
+    }
+}

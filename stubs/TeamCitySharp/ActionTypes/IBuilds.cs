@@ -1,0 +1,15 @@
+// Stand-in for TeamCitySharp's IBuilds: the build queries RaltaZa uses.
+using System.Collections.Generic;
+using TeamCitySharp.DomainEntities;
+
+namespace TeamCitySharp.ActionTypes
+{
+    public interface IBuilds
+    {
+        Build LastBuildByBuildConfigId(string buildConfigId);
+
+        List<Build> ByBuildConfigId(string buildConfigId);
+
+        Build BuildById(long buildId);
+    }
+}
