@@ -43,10 +43,10 @@ namespace BizArk.Core.CmdLine
                 if (property == null)
                     continue;
 
+                given.Add(property);
                 try
                 {
                     property.SetValue(this, ConvertValue(property.PropertyType, value), null);
-                    given.Add(property);
                 }
                 catch (Exception ex)
                 {

@@ -20,6 +20,11 @@ namespace TeamCitySharp.ActionTypes
             return ByLocator(TeamCityCaller.Dimension("buildType", "id:" + buildConfigId) + ",count:1").FirstOrDefault();
         }
 
+        public Build LastSuccessfulBuildByBuildConfigId(string buildConfigId)
+        {
+            return ByLocator(TeamCityCaller.Dimension("buildType", "id:" + buildConfigId) + ",status:SUCCESS,count:1").FirstOrDefault();
+        }
+
         public List<Build> ByBuildConfigId(string buildConfigId)
         {
             return ByLocator(TeamCityCaller.Dimension("buildType", "id:" + buildConfigId));

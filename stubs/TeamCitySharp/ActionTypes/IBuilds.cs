@@ -8,6 +8,8 @@ namespace TeamCitySharp.ActionTypes
     {
         Build LastBuildByBuildConfigId(string buildConfigId);
 
+        Build LastSuccessfulBuildByBuildConfigId(string buildConfigId);
+
         List<Build> ByBuildConfigId(string buildConfigId);
 
         Build BuildById(long buildId);

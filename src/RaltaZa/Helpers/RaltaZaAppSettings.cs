@@ -1,0 +1,34 @@
+using ValraLor.Infrastructure.Common;
+
+namespace RaltaZa.Helpers
+{
+    /// <summary>
+    /// RaltaZa's own settings, read from the appSettings of RaltaZa.exe.config.
+    /// </summary>
+    public class RaltaZaAppSettings : AppSettingsBase
+    {
+        public static readonly RaltaZaAppSettings Instance = new RaltaZaAppSettings(null);
+
+        public readonly AppSetting<string> JokeRetrieverName;
+        public readonly AppSetting<string> EmailSenderFrom;
+        public readonly AppSetting<string> EmailSenderServer;
+        public readonly AppSetting<int> EmailSenderPort;
+        public readonly AppSetting<bool> EmailSenderEnableSsl;
+        public readonly AppSetting<string> EmailSenderUser;
+        public readonly AppSetting<string> EmailSenderPassword;
+        public readonly AppSetting<int> LangGeneratorInstallVersion;
+
+        public RaltaZaAppSettings(IAppSettingReader reader)
+            : base(reader)
+        {
+            JokeRetrieverName = new AppSetting<string>(reader, "JokeRetrieverName", "NoJokes", "Name of the jokes retriever of the parallel build console");
+            EmailSenderFrom = new AppSetting<string>(reader, "EmailSenderFrom", null, "Sender address of the mails RaltaZa sends");
+            EmailSenderServer = new AppSetting<string>(reader, "EmailSenderServer", null, "SMTP server of the mails RaltaZa sends");
+            EmailSenderPort = new AppSetting<int>(reader, "EmailSenderPort", 25, "SMTP port of the mails RaltaZa sends");
+            EmailSenderEnableSsl = new AppSetting<bool>(reader, "EmailSenderEnableSsl", false, "Whether the SMTP connection uses SSL");
+            EmailSenderUser = new AppSetting<string>(reader, "EmailSenderUser", null, "SMTP user");
+            EmailSenderPassword = new AppSetting<string>(reader, "EmailSenderPassword", null, "SMTP password", AppSettingVisibility.Hidden);
+            LangGeneratorInstallVersion = new AppSetting<int>(reader, "LangGeneratorInstallVersion", 1, "Version of the language generator registration");
+        }
+    }
+}

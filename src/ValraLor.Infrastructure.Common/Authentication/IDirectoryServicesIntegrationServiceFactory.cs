@@ -1,0 +1,7 @@
+namespace ValraLor.Infrastructure.Common.Authentication
+{
+    public interface IDirectoryServicesIntegrationServiceFactory
+    {
+        IDirectoryServicesIntegrationService CreateDirectoryServicesIntegrationService(string domain);
+    }
+}

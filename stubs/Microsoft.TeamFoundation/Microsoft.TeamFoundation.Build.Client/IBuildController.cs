@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.TeamFoundation.Build.Client: IBuildController.
+
+namespace Microsoft.TeamFoundation.Build.Client
+{
+    public interface IBuildController
+    {
+        void Save();
+    }
+}

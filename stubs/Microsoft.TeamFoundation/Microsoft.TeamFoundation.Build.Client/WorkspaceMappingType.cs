@@ -1,0 +1,10 @@
+// Stand-in for Microsoft.TeamFoundation.Build.Client: WorkspaceMappingType.
+
+namespace Microsoft.TeamFoundation.Build.Client
+{
+    public enum WorkspaceMappingType
+    {
+        Map = 0,
+        Cloak = 1
+    }
+}

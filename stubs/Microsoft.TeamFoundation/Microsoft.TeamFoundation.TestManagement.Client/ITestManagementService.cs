@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.TeamFoundation.TestManagement.Client: ITestManagementService.
+
+namespace Microsoft.TeamFoundation.TestManagement.Client
+{
+    public interface ITestManagementService
+    {
+        ITestManagementTeamProject GetTeamProject(string projectName);
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for the VMware inventory: where hosts, VMs, their power state, snapshots and guest files are kept.
+//   <root>/<host>/<vm file name>/powerstate        "on" or "off" (no file: off)
+//   <root>/<host>/<vm file name>/snapshots/<name>/ the VM folder's saved state (everything but snapshots/)
+//   <root>/<host>/<vm file name>/guest/<drive>/... the guest's files (C:\keys\a.bat -> guest/C/keys/a.bat)
+//   <root>/<host>/<vm file name>/screen.png        what the VM's screen shows
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+
+namespace Vestris.VMWareLib
+{
+    internal static class StandInLayout
+    {
+        public const string RootSettingName = "VmStandInRoot";
+        public const string RootEnvironmentVariable = "VM_STANDIN_ROOT";
+        public const string PowerStateFileName = "powerstate";
+        public const string SnapshotsFolderName = "snapshots";
+        public const string GuestFolderName = "guest";
+        public const string ScreenFileName = "screen.png";
+
+        public static string GetRoot()
+        {
+            var root = ConfigurationManager.AppSettings[RootSettingName];
+            if (string.IsNullOrWhiteSpace(root))
+            {
+                root = Environment.GetEnvironmentVariable(RootEnvironmentVariable);
+            }
+
+            if (string.IsNullOrWhiteSpace(root))
+            {
+                throw new VMWareException(string.Format(
+                    "The VMware stand-in has no root folder: set the appSetting {0} or the environment variable {1}",
+                    RootSettingName, RootEnvironmentVariable));
+            }
+
+            if (!Directory.Exists(root))
+            {
+                throw new VMWareException(string.Format("The VMware stand-in root folder {0} does not exist", root));
+            }
+
+            return Path.GetFullPath(root);
+        }
+
+        // A name the caller gives (host, VM file, snapshot) as a path under parent; null when it would leave parent.
+        public static string Under(string parent, string name)
+        {
+            if (string.IsNullOrWhiteSpace(name))
+            {
+                return null;
+            }
+
+            var segments = name.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (segments.Length == 0 || segments.Any(segment => segment == "." || segment == ".." || segment.Contains(':') && Path.VolumeSeparatorChar == ':'))
+            {
+                return null;
+            }
+
+            return Path.Combine(new[] { parent }.Concat(segments).ToArray());
+        }
+
+        public static string ToGuestFilePath(string vmFolder, string guestPath)
+        {
+            var path = guestPath.Trim().Trim('"');
+            var drive = "C";
+            if (path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0]))
+            {
+                drive = char.ToUpperInvariant(path[0]).ToString();
+                path = path.Substring(2);
+            }
+
+            var segments = path.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries)
+                .Where(segment => segment != "." && segment != "..");
+            return Path.Combine(new[] { vmFolder, GuestFolderName, drive }.Concat(segments).ToArray());
+        }
+    }
+}
