@@ -4,11 +4,14 @@ using System.Linq;
 using Autofac;
 using Autofac.Extras.DynamicProxy2;
 using Castle.DynamicProxy;
+using JetBrains.TeamCity.ServiceMessages.Write.Special;
 using RaltaZa.Helpers.TeamCity;
 using RaltaZa.Helpers.TeamFoundation;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
+using SystemWrapper.IO;
 using ValraLor.Infrastructure.Common.ConfigWizard.Config;
+using Yahoo.Yui.Compressor;
 
 namespace RaltaZa.IoC
 {
@@ -28,6 +31,10 @@ namespace RaltaZa.IoC
                 .Where(t => !t.HasAttribute<DoNotRegisterInContainerAttribute>() && !typeof(IBuildInfo).IsAssignableFrom(t))
                 .AsImplementedInterfaces()
                 .EnableInterfaceInterceptors();
+
+            builder.RegisterAssemblyTypes(typeof(ValraLor.Infrastructure.Common.FileSystem.FileSystem).Assembly, typeof(FileWrap).Assembly,
+                                          typeof(JavaScriptCompressor).Assembly, typeof(TeamCityServiceMessages).Assembly)
+                .AsImplementedInterfaces();
 
             builder.RegisterModule<TeamCityModule>();
             builder.RegisterModule<TeamFoundationModule>();

@@ -1,0 +1,13 @@
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.CopyFiles;
+
+namespace RaltaZa.Blocks.Setups
+{
+    public class CopyFiles2Wrapper : ICopyFiles2Wrapper
+    {
+        public string[] CopyFiles(string copyFilesXmlPath, string sourcePath, string targetPath, BuildFlavor? buildFlavor = null, string platform = null, BrandName brandName = BrandName.None)
+        {
+            return new CopyFilesEngine().CopyFiles(copyFilesXmlPath, sourcePath, targetPath, buildFlavor, platform, brandName);
+        }
+    }
+}
