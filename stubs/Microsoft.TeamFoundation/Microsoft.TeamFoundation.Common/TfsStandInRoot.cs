@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.TeamFoundation.Common: no real counterpart; finds the folder that plays the TFS server (appSetting "TfsStandInRoot", else environment variable TFS_STANDIN_ROOT).
+// Stand-in for Microsoft.TeamFoundation.Common: no real counterpart; finds the folder that plays the TFS server (environment variable TFS_STANDIN_ROOT, else appSetting "TfsStandInRoot").
 using System;
 using System.Configuration;
 using System.IO;
@@ -14,10 +14,10 @@ namespace Microsoft.TeamFoundation.Common
         {
             get
             {
-                var root = ConfigurationManager.AppSettings[AppSettingName];
+                var root = Environment.GetEnvironmentVariable(EnvironmentVariableName);
                 if (string.IsNullOrWhiteSpace(root))
                 {
-                    root = Environment.GetEnvironmentVariable(EnvironmentVariableName);
+                    root = ConfigurationManager.AppSettings[AppSettingName];
                 }
                 if (string.IsNullOrWhiteSpace(root))
                 {
