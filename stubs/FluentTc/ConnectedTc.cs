@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FluentTc.Domain;
 using FluentTc.Locators;
-using FluentTc.Queries;
+using TeamCitySharp.Connection;
 using Newtonsoft.Json;
 
 namespace FluentTc

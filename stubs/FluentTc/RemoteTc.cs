@@ -1,6 +1,6 @@
 // Stand-in for FluentTc's RemoteTc: connects to the TeamCity server named by the caller (new RemoteTc().Connect(h => h.ToHost(..).AsUser(..))).
 using System;
-using FluentTc.Queries;
+using TeamCitySharp.Connection;
 
 namespace FluentTc
 {

@@ -1,5 +1,4 @@
 using FluentTc;
-using FluentTc.Queries;
 
 namespace RaltaZa.Helpers.TeamCity
 {

@@ -1,6 +1,6 @@
 // Stand-in for FluentTc's IAgentHavingBuilder (and its builder): selects agents, as a TeamCity agent locator.
 using System.Collections.Generic;
-using FluentTc.Queries;
+using TeamCitySharp.Connection;
 
 namespace FluentTc.Locators
 {

@@ -1,6 +1,6 @@
 // Stand-in for FluentTc's IBuildConfigurationHavingBuilder (and its builder): selects build configurations, as a TeamCity buildType locator.
 using System.Collections.Generic;
-using FluentTc.Queries;
+using TeamCitySharp.Connection;
 
 namespace FluentTc.Locators
 {

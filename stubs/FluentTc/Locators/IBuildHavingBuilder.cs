@@ -1,7 +1,7 @@
 // Stand-in for FluentTc's IBuildHavingBuilder (and its builder): selects builds, as a TeamCity build locator.
 using System;
 using System.Collections.Generic;
-using FluentTc.Queries;
+using TeamCitySharp.Connection;
 
 namespace FluentTc.Locators
 {

@@ -1,4 +1,4 @@
-// Stand-in for TeamCitySharp's TeamCityCaller: sends JSON requests with Basic authentication to a TeamCity server.
+// Stand-in for TeamCitySharp's TeamCityCaller (FluentTc's stand-in uses it too): sends JSON requests with Basic authentication to a TeamCity server.
 using System;
 using System.IO;
 using System.Net;
@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace TeamCitySharp.Connection
 {
-    internal class TeamCityCaller
+    public class TeamCityCaller
     {
         private const string JsonType = "application/json";
         private const string TextType = "text/plain";
@@ -47,6 +47,11 @@ namespace TeamCitySharp.Connection
         public T PostText<T>(string path, string text)
         {
             return Deserialize<T>(Send("POST", path, TextType, text));
+        }
+
+        public T PostJson<T>(string path, object body)
+        {
+            return Deserialize<T>(Send("POST", path, JsonType, JsonConvert.SerializeObject(body, m_JsonSettings)));
         }
 
         public void PostJson(string path, object body)
