@@ -1,6 +1,7 @@
 // Stand-in for the VMware inventory: where hosts, VMs, their power state, snapshots and guest files are kept.
 //   <root>/<host>/<vm file name>/powerstate        "on" or "off" (no file: off)
 //   <root>/<host>/<vm file name>/snapshots/<name>/ the VM folder's saved state (everything but snapshots/)
+//   <root>/<host>/<vm file name>/snapshot          the name of the snapshot last reverted to
 //   <root>/<host>/<vm file name>/guest/<drive>/... the guest's files (C:\keys\a.bat -> guest/C/keys/a.bat)
 //   <root>/<host>/<vm file name>/screen.png        what the VM's screen shows
 using System;
@@ -16,22 +17,23 @@ namespace Vestris.VMWareLib
         public const string RootEnvironmentVariable = "VM_STANDIN_ROOT";
         public const string PowerStateFileName = "powerstate";
         public const string SnapshotsFolderName = "snapshots";
+        public const string CurrentSnapshotFileName = "snapshot";
         public const string GuestFolderName = "guest";
         public const string ScreenFileName = "screen.png";
 
         public static string GetRoot()
         {
-            var root = ConfigurationManager.AppSettings[RootSettingName];
+            var root = Environment.GetEnvironmentVariable(RootEnvironmentVariable);
             if (string.IsNullOrWhiteSpace(root))
             {
-                root = Environment.GetEnvironmentVariable(RootEnvironmentVariable);
+                root = ConfigurationManager.AppSettings[RootSettingName];
             }
 
             if (string.IsNullOrWhiteSpace(root))
             {
                 throw new VMWareException(string.Format(
-                    "The VMware stand-in has no root folder: set the appSetting {0} or the environment variable {1}",
-                    RootSettingName, RootEnvironmentVariable));
+                    "The VMware stand-in has no root folder: set the environment variable {0} or the appSetting {1}",
+                    RootEnvironmentVariable, RootSettingName));
             }
 
             if (!Directory.Exists(root))

@@ -126,6 +126,7 @@ namespace Vestris.VMWareLib
             }
 
             CopyDirectory(snapshotFolder, m_VmFolder);
+            File.WriteAllText(Path.Combine(m_VmFolder, StandInLayout.CurrentSnapshotFileName), Path.GetFileName(snapshotFolder));
             m_LoggedIn = false;
         }
 

@@ -40,6 +40,7 @@ namespace RaltaZa.Runners.VmWareAutomation
         public string DeleteVm { get; set; }
 
         [CmdLineArg(Required = true, ShowInUsage = DefaultBoolean.True, Usage = "Revert|Shutdown")]
+        [Description("Revert: power off, revert to VmSnapshotName and power on; Shutdown: power off")]
         public VmRunnerMode Mode { get; set; }
     }
 }
