@@ -1,0 +1,183 @@
+// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, the build queue, action.html?add2Queue.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace TeamCityServer
+{
+    internal class RestHandler
+    {
+        private static readonly Dictionary<string, string> m_ItemNames = new Dictionary<string, string>
+        {
+            { "builds", "build" }, { "buildQueue", "build" }, { "agents", "agent" }, { "buildTypes", "buildType" },
+            { "projects", "project" }, { "users", "user" }, { "changes", "change" }, { "testOccurrences", "testOccurrence" },
+            { "investigations", "investigation" }
+        };
+
+        private readonly TeamCityState m_State;
+
+        public RestHandler(TeamCityState state)
+        {
+            m_State = state;
+        }
+
+        public Reply Handle(HttpListenerRequest request, string body)
+        {
+            var path = request.Url.AbsolutePath;
+            path = path.StartsWith("/httpAuth/") ? path.Substring(9) : path;
+            if (path == "/action.html" && request.QueryString["add2Queue"] != null)
+            {
+                return Queue(request.QueryString["add2Queue"], request.QueryString["agentId"]);
+            }
+
+            var parts = path.StartsWith("/app/rest/") ? path.Substring(10).Split('/').Select(Uri.UnescapeDataString).ToArray() : new string[0];
+            if (parts.Length == 0 || !m_ItemNames.ContainsKey(parts[0]))
+            {
+                return new Reply(404, "Unknown path " + path);
+            }
+
+            var collection = parts[0];
+            var items = m_State.Load(collection);
+            if (parts.Length == 1)
+            {
+                return List(request, collection, items, body);
+            }
+
+            var matches = TeamCityState.Select(items, parts[1]);
+            if (matches.Count == 0)
+            {
+                return new Reply(404, string.Format("No {0} found by locator '{1}'", m_ItemNames[collection], parts[1]));
+            }
+
+            if (parts.Length == 2)
+            {
+                return Item(request.HttpMethod, collection, items, matches);
+            }
+
+            var result = Sub(request, collection, matches[0], parts[2], body);
+            m_State.Save(collection, items);
+            return result;
+        }
+
+        private Reply List(HttpListenerRequest request, string collection, JArray items, string body)
+        {
+            if (request.HttpMethod == "POST" && collection == "buildQueue")
+            {
+                var posted = JObject.Parse(body);
+                return Queue((string)posted.SelectToken("buildType.id"), (string)posted.SelectToken("agent.id"));
+            }
+
+            var selected = TeamCityState.Select(items, request.QueryString["locator"]);
+            var ordered = collection == "builds" ? selected.OrderByDescending(b => (long?)b["id"] ?? 0).ToList() : selected;
+            return Json(new JObject { ["count"] = ordered.Count, [m_ItemNames[collection]] = new JArray(ordered.Select(i => Expand(collection, i))) });
+        }
+
+        private Reply Item(string method, string collection, JArray items, List<JObject> matches)
+        {
+            if (method == "DELETE")
+            {
+                matches.ForEach(m => m.Remove());
+                m_State.Save(collection, items);
+                return new Reply(204, "");
+            }
+
+            return Json(Expand(collection, matches[0]));
+        }
+
+        private Reply Sub(HttpListenerRequest request, string collection, JObject item, string name, string body)
+        {
+            if (name == "pin")
+            {
+                if (request.HttpMethod != "GET")
+                {
+                    item["pinned"] = request.HttpMethod == "PUT";
+                    return new Reply(204, "");
+                }
+
+                return new Reply(200, ((bool?)item["pinned"] ?? false) ? "true" : "false");
+            }
+
+            if (name == "tags")
+            {
+                if (request.HttpMethod == "PUT" || request.HttpMethod == "POST")
+                {
+                    var given = XDocument.Parse(body).Root.Elements("tag").Select(t => (string)t.Attribute("name") ?? t.Value);
+                    var kept = request.HttpMethod == "POST" && item["tags"] != null ? item["tags"].Values<string>() : new string[0];
+                    item["tags"] = new JArray(kept.Concat(given).Distinct());
+                }
+
+                var tags = item["tags"] == null ? new string[0] : item["tags"].Values<string>().ToArray();
+                return new Reply(200, new XElement("tags", new XAttribute("count", tags.Length),
+                    tags.Select(t => new XElement("tag", new XAttribute("name", t)))).ToString(), "application/xml");
+            }
+
+            if (collection == "projects" && name == "buildTypes")
+            {
+                return List(request, "buildTypes", new JArray(BuildTypesOf(item)), body);
+            }
+
+            return item[name] == null ? new Reply(404, "No " + name) : Json(item[name]);
+        }
+
+        private Reply Queue(string buildTypeId, string agentId)
+        {
+            if (TeamCityState.Select(m_State.Load("buildTypes"), "id:" + buildTypeId).Count == 0)
+            {
+                return new Reply(404, "No build type nor template is found by id '" + buildTypeId + "'");
+            }
+
+            var agents = agentId == null ? null : TeamCityState.Select(m_State.Load("agents"), "id:" + agentId);
+            if (agents != null && agents.Count == 0)
+            {
+                return new Reply(404, "No agent can be found by id '" + agentId + "'");
+            }
+
+            var queue = m_State.Load("buildQueue");
+            var queued = new JObject
+            {
+                ["id"] = m_State.NextId(), ["buildTypeId"] = buildTypeId, ["state"] = "queued",
+                ["queuedDate"] = DateTime.Now.ToString("yyyyMMdd'T'HHmmsszzz").Replace(":", "")
+            };
+            if (agents != null)
+            {
+                queued["agent"] = agents[0];
+            }
+
+            queue.Add(queued);
+            m_State.Save("buildQueue", queue);
+            return Json(Expand("buildQueue", queued));
+        }
+
+        private JToken Expand(string collection, JObject item)
+        {
+            var copy = (JObject)item.DeepClone();
+            copy.Remove("password");
+            if (item["buildTypeId"] != null && item["buildType"] == null)
+            {
+                copy["buildType"] = new JObject { ["id"] = item["buildTypeId"] };
+            }
+
+            if (collection == "projects" && item["buildTypes"] == null)
+            {
+                var buildTypes = BuildTypesOf(item);
+                copy["buildTypes"] = new JObject { ["count"] = buildTypes.Count, ["buildType"] = new JArray(buildTypes) };
+            }
+
+            return copy;
+        }
+
+        private List<JObject> BuildTypesOf(JObject project)
+        {
+            return TeamCityState.Select(m_State.Load("buildTypes"), "projectId:" + (string)project["id"]);
+        }
+
+        private static Reply Json(JToken token)
+        {
+            return new Reply(200, token.ToString(Formatting.None), "application/json");
+        }
+    }
+}
