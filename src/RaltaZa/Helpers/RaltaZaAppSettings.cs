@@ -17,6 +17,11 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> EmailSenderUser;
         public readonly AppSetting<string> EmailSenderPassword;
         public readonly AppSetting<int> LangGeneratorInstallVersion;
+        public readonly AppSetting<string> TeamCityServerHost;
+        public readonly AppSetting<string> TeamCityUser;
+        public readonly AppSetting<string> TeamCityPassword;
+        public readonly AppSetting<string> TeamCityPingBranch;
+        public readonly AppSetting<int> TeamCityPingRateMilliSeconds;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -29,6 +34,11 @@ namespace RaltaZa.Helpers
             EmailSenderUser = new AppSetting<string>(reader, "EmailSenderUser", null, "SMTP user");
             EmailSenderPassword = new AppSetting<string>(reader, "EmailSenderPassword", null, "SMTP password", AppSettingVisibility.Hidden);
             LangGeneratorInstallVersion = new AppSetting<int>(reader, "LangGeneratorInstallVersion", 1, "Version of the language generator registration");
+            TeamCityServerHost = new AppSetting<string>(reader, "TeamCityServerHost", null, "Base URL of the TeamCity server (http://host:port)");
+            TeamCityUser = new AppSetting<string>(reader, "TeamCityUser", null, "TeamCity user of the TeamCity REST calls");
+            TeamCityPassword = new AppSetting<string>(reader, "TeamCityPassword", null, "TeamCity password", AppSettingVisibility.Hidden);
+            TeamCityPingBranch = new AppSetting<string>(reader, "TeamCityPingBranch", null, "Branch the TeamCity ping uses");
+            TeamCityPingRateMilliSeconds = new AppSetting<int>(reader, "TeamCityPingRateMilliSeconds", 60000, "Milliseconds between TeamCity pings");
         }
     }
 }

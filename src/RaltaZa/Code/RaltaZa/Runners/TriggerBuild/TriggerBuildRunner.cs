@@ -43,7 +43,8 @@ namespace RaltaZa.Runners.TriggerBuild
             {
                 agentId =
                     m_AgentRetriever.RetrieveAgent(
-                            "ci-server.example", "build-user", "<PASSWORD>", m_Args.AgentName).Id;
+                            m_TeamCityConnectionDetails.ServerHost, m_TeamCityConnectionDetails.Username,
+                            m_TeamCityConnectionDetails.Password, m_Args.AgentName).Id;
             }
             if (!String.IsNullOrEmpty(m_Args.BuildConfigId))
             {
@@ -66,7 +67,10 @@ namespace RaltaZa.Runners.TriggerBuild
             m_Logger.Info("Triggering build configuration id {0} on agent id {1}", buildConfigId, agentId ?? "ANY");
             try
             {
-                teamCityClient.BuildConfigs.TriggerBuildConfiguration(buildConfigId, int.Parse(agentId));
+                if (agentId == null)
+                    teamCityClient.BuildConfigs.TriggerBuildConfiguration(buildConfigId);
+                else
+                    teamCityClient.BuildConfigs.TriggerBuildConfiguration(buildConfigId, int.Parse(agentId));
             }
             catch (Exception ex)
             {

@@ -1,0 +1,19 @@
+using RaltaZa.Helpers.TeamCity.Domain;
+
+namespace RaltaZa.Helpers.TeamCity
+{
+    public class TagBuildUrlFormatter : ITagBuildUrlFormatter
+    {
+        private readonly ITeamCityConnectionDetails m_ConnectionDetails;
+
+        public TagBuildUrlFormatter(ITeamCityConnectionDetails connectionDetails)
+        {
+            m_ConnectionDetails = connectionDetails;
+        }
+
+        public string CreateUrl(long buildId)
+        {
+            return string.Format("{0}/httpAuth/app/rest/builds/id:{1}/tags", m_ConnectionDetails.ServerHost.TrimEnd('/'), buildId);
+        }
+    }
+}
