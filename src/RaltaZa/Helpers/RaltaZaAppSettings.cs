@@ -22,6 +22,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> TeamCityPassword;
         public readonly AppSetting<string> TeamCityPingBranch;
         public readonly AppSetting<int> TeamCityPingRateMilliSeconds;
+        public readonly AppSetting<string> MsBuildPath;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -39,6 +40,7 @@ namespace RaltaZa.Helpers
             TeamCityPassword = new AppSetting<string>(reader, "TeamCityPassword", null, "TeamCity password", AppSettingVisibility.Hidden);
             TeamCityPingBranch = new AppSetting<string>(reader, "TeamCityPingBranch", null, "Branch the TeamCity ping uses");
             TeamCityPingRateMilliSeconds = new AppSetting<int>(reader, "TeamCityPingRateMilliSeconds", 60000, "Milliseconds between TeamCity pings");
+            MsBuildPath = new AppSetting<string>(reader, "MsBuildPath", "MSBuild.exe", "The MSBuild program that compiles solutions");
         }
     }
 }
