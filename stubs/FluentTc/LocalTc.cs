@@ -1,4 +1,4 @@
-// Stand-in for FluentTc's LocalTc: reads the build properties file that TEAMCITY_BUILD_PROPERTIES_FILE names (read on first use).
+// Stand-in for FluentTc's LocalTc: reads the build properties file that TEAMCITY_BUILD_PROPERTIES_FILE names (read on first use; none when it is not set).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,12 +45,8 @@ namespace FluentTc
         private static IDictionary<string, string> ReadBuildProperties()
         {
             var path = Environment.GetEnvironmentVariable(BuildPropertiesFileVariable);
-            if (string.IsNullOrEmpty(path))
-            {
-                throw new InvalidOperationException(BuildPropertiesFileVariable + " is not set: not running inside a TeamCity build");
-            }
-
-            return PropertiesFileParser.Parse(path);
+            // Outside a TeamCity build there are no build properties (TeamcityBuildTypeId is then null).
+            return string.IsNullOrEmpty(path) ? new Dictionary<string, string>() : PropertiesFileParser.Parse(path);
         }
     }
 }

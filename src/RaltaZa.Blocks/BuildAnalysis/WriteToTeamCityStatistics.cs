@@ -22,7 +22,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
         public void ProcessBuildAnalysisResult(IList<IBuildAnalysisResult> buildAnalysisResults, IBuild failingBuild, bool isStable, string binariesRoot,
             System.Version version, string branchVersion)
         {
-            var connectionString = "Data Source=statistics-db.example;Initial Catalog=TeamCityStatistics;Integrated Security=True";
+            var connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"].ConnectionString;
             var providerName = "System.Data.SqlClient";
             var database = new Database(connectionString, providerName);
 

@@ -13,7 +13,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
     {
         private static SqlConnection OpenConnection()
         {
-            const string regressionAutomationReportDbConnString = @"Data Source=192.168.42.30;Initial Catalog=RegressionAutomationReport;User ID=<db-user>;Password=<db-password>;MultipleActiveResultSets=true";
+            string regressionAutomationReportDbConnString = System.Configuration.ConfigurationManager.ConnectionStrings["RegressionAutomationReport"].ConnectionString;
             var conn = new SqlConnection(regressionAutomationReportDbConnString);
             try
             {

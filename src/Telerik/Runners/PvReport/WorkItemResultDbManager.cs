@@ -9,7 +9,7 @@ namespace RaltaZa.Runners.PvReport
     {
         private static SqlConnection OpenConnection()
         {
-            var cs = "Data Source=192.168.42.30;Initial Catalog=PvReportingDB;User ID=MTM;Password=PASSWORD_PLACEHOLDER;MultipleActiveResultSets=true";
+            var cs = System.Configuration.ConfigurationManager.ConnectionStrings["PvReportingDB"].ConnectionString;
             var connection = new SqlConnection(cs);
             try
             {

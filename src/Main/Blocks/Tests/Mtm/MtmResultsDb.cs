@@ -12,7 +12,7 @@ namespace RaltaZa.Blocks.Tests.Mtm
 {
     public class MtmResultsDb : IMtmResultsStorage
     {
-        private const string ConnectionString = "Data Source=192.168.42.30;Initial Catalog=MTM;User ID=MTM;Password=<password>;MultipleActiveResultSets=true";
+        private static readonly string ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["MTM"].ConnectionString;
 
         private readonly IRaltaZaLogger m_Logger;
 

@@ -33,8 +33,8 @@ namespace RaltaZa.Blocks.TestStatistics
             m_version = version;
         }
 
-        private const string ConnectionString =
-@"Data Source=stats.example;Initial Catalog=TeamCityStatistics;Integrated Security=True";
+        private static readonly string ConnectionString =
+System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"].ConnectionString;
 
         public string GenerateMailReport()
         {

@@ -9,7 +9,7 @@ namespace RaltaZa.Blocks.TestStatistics
 {
     internal class InsertTestResultsToStatsDbBlock : IInsertTestResultsToStatsDbBlock
     {
-        private const string ConnectionString = "Data Source=tc.example;Initial Catalog=TeamCityStatistics;Integrated Security=True";
+        private static readonly string ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"].ConnectionString;
         private readonly IRaltaZaLogger m_Logger;
 
         public InsertTestResultsToStatsDbBlock(IRaltaZaLogger logger)

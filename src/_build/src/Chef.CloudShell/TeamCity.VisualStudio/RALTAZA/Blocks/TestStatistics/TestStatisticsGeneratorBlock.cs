@@ -169,7 +169,7 @@ namespace RaltaZa.Blocks.TestStatistics
         public void GenerateMtmStatisticsMail(string subject, string sendTo,string version)
         {
             var connectionString =
-               "Data Source=tc.example;Initial Catalog=TeamCityStatistics;Integrated Security=True";
+               System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"].ConnectionString;
 
             var testInformations = m_DatabasePocoHelper.Query<TestInformation>(connectionString, "SELECT * FROM TestInformation", null, 1800).ToList();
             var testInformationsWithUsefulInfo = testInformations.Where(x => x.Branch == version).ToList();

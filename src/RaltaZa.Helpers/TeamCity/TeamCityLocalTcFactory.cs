@@ -1,0 +1,12 @@
+using FluentTc;
+
+namespace RaltaZa.Helpers.TeamCity
+{
+    public class TeamCityLocalTcFactory : ITeamCityLocalTcFactory
+    {
+        public ILocalTc CreateLocalTc()
+        {
+            return new LocalTc();
+        }
+    }
+}
