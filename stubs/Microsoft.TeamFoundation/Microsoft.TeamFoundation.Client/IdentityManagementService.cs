@@ -35,7 +35,7 @@ namespace Microsoft.TeamFoundation.Framework.Client
                         && string.Equals((string)p.Attribute("value"), factorValue, StringComparison.OrdinalIgnoreCase));
                     break;
                 default:
-                    throw new NotSupportedException("TFS stand-in: ReadIdentity by " + factor + " is not implemented yet");
+                    throw new NotSupportedException("TFS stand-in: ReadIdentity by " + factor + " is not supported by the stand-in");
             }
             var element = LoadIdentities().FirstOrDefault(match);
             return element == null ? null : ToIdentity(element);

@@ -89,6 +89,18 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             }
         }
 
+        // The stand-in's workspaces all belong to this computer.
+        public Workspace[] QueryWorkspaces(string workspaceName, string workspaceOwner, string computer)
+        {
+            lock (VersionControlStore.Lock)
+            {
+                return VersionControlStore.LoadWorkspaces().Root.Elements("Workspace")
+                    .Where(w => workspaceName == null || (string)w.Attribute("name") == workspaceName)
+                    .Where(w => workspaceOwner == null || string.Equals(VersionControlStore.OwnerOf(w), workspaceOwner, System.StringComparison.OrdinalIgnoreCase))
+                    .Select(w => new Workspace(this, (string)w.Attribute("name"), VersionControlStore.OwnerOf(w))).ToArray();
+            }
+        }
+
         public Workspace GetWorkspace(string localPath)
         {
             lock (VersionControlStore.Lock)

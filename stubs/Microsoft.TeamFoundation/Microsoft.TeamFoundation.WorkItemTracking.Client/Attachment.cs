@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: Attachment (a local file to attach to a work item).
+// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: Attachment (a file attached to a work item; copied into the state folder on save).
 namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 {
     public sealed class Attachment
@@ -13,6 +13,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         public string Name
         {
             get { return System.IO.Path.GetFileName(m_Path); }
+        }
+
+        internal string Path
+        {
+            get { return m_Path; }
         }
     }
 }

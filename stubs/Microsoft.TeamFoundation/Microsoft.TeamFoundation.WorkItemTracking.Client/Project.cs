@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: Project (a folder wit/<name> of the state folder; stored queries under its Queries folder as .wiq files).
+// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: Project (a folder wit/<name> of the state folder; stored queries under its Queries folder as .wiq files, work item types under WorkItemTypes as <name>.xml).
 using System.IO;
 
 namespace Microsoft.TeamFoundation.WorkItemTracking.Client
@@ -31,7 +31,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public WorkItemTypeCollection WorkItemTypes
         {
-            get { return new WorkItemTypeCollection(); }
+            get { return new WorkItemTypeCollection(this, Path.Combine(m_Folder, "WorkItemTypes")); }
         }
     }
 }

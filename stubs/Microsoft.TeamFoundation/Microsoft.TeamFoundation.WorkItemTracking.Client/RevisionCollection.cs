@@ -17,6 +17,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             get { return m_Revisions.Count; }
         }
 
+        internal void Add(Revision revision)
+        {
+            m_Revisions.Add(revision);
+        }
+
         public IEnumerator<Revision> GetEnumerator()
         {
             return m_Revisions.GetEnumerator();

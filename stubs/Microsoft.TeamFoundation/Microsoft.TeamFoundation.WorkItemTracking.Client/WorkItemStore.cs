@@ -1,9 +1,12 @@
-// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: WorkItemStore. Projects are the folders under wit/ of the state folder, global lists the file globallists.xml; work item queries are not implemented yet.
+// Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: WorkItemStore. Projects are the folders under wit/ of the state folder, work items the files workitems/<id>.xml, global lists the file globallists.xml.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.Common;
 using Microsoft.TeamFoundation.WorkItemTracking.Client.Provision;
@@ -40,19 +43,80 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             }
         }
 
+        // Reference names the queries may use for the system fields.
+        private static readonly Dictionary<string, string> m_ReferenceNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "System.Id", "ID" }, { "System.Title", "Title" }, { "System.State", "State" }, { "System.WorkItemType", "Work Item Type" },
+            { "System.TeamProject", "Team Project" }, { "System.AreaPath", "Area Path" }, { "System.IterationPath", "Iteration Path" },
+            { "System.AssignedTo", "Assigned To" }, { "System.CreatedBy", "Created By" }, { "System.CreatedDate", "Created Date" },
+            { "System.ChangedBy", "Changed By" }, { "System.ChangedDate", "Changed Date" }
+        };
+
+        internal static readonly object Lock = new object();
+
+        internal string WorkItemsFolder
+        {
+            get { return TfsStandInRoot.Combine("workitems"); }
+        }
+
         public WorkItemCollection Query(string wiql)
         {
-            throw new NotSupportedException("TFS stand-in: WorkItemStore.Query is not implemented yet");
+            return Query(wiql, null);
         }
 
         public WorkItemCollection Query(string wiql, IDictionary context)
         {
-            throw new NotSupportedException("TFS stand-in: WorkItemStore.Query is not implemented yet");
+            lock (Lock)
+            {
+                var workItems = Directory.Exists(WorkItemsFolder)
+                    ? Directory.GetFiles(WorkItemsFolder, "*.xml").Select(Load).OrderBy(w => w.Id).ToList()
+                    : new List<WorkItem>();
+                return new WorkItemCollection(WiqlQuery.Run(wiql, context, "WorkItems", workItems, (workItem, name) =>
+                {
+                    string systemName;
+                    name = m_ReferenceNames.TryGetValue(name, out systemName) ? systemName : name;
+                    return workItem.Fields.Contains(name) ? workItem.Fields[name].Value : null;
+                }));
+            }
         }
 
         public WorkItem GetWorkItem(int id)
         {
-            throw new NotSupportedException("TFS stand-in: WorkItemStore.GetWorkItem is not implemented yet");
+            lock (Lock)
+            {
+                var file = Path.Combine(WorkItemsFolder, id.ToString(CultureInfo.InvariantCulture) + ".xml");
+                if (!File.Exists(file))
+                {
+                    throw new ArgumentException("TF26198: The work item " + id + " does not exist, or you do not have permission to access it.", "id");
+                }
+                return Load(file);
+            }
+        }
+
+        internal int NextWorkItemId()
+        {
+            return Directory.Exists(WorkItemsFolder)
+                ? Directory.GetFiles(WorkItemsFolder, "*.xml").Select(f => int.Parse(Path.GetFileNameWithoutExtension(f), CultureInfo.InvariantCulture)).DefaultIfEmpty(0).Max() + 1
+                : 1;
+        }
+
+        internal IEnumerable<string> GlobalListItems(string listName)
+        {
+            return ExportGlobalLists().GetElementsByTagName("GLOBALLIST").OfType<XmlElement>()
+                .Where(l => l.GetAttribute("name") == listName)
+                .SelectMany(l => l.GetElementsByTagName("LISTITEM").OfType<XmlElement>().Select(i => i.GetAttribute("value")));
+        }
+
+        // A work item file; its type is read from its project's type definitions when they hold it.
+        private WorkItem Load(string file)
+        {
+            var element = XDocument.Load(file).Root;
+            var project = new Project(this, TfsStandInRoot.Combine("wit", (string)element.Attribute("project") ?? string.Empty));
+            var typeName = (string)element.Attribute("type") ?? string.Empty;
+            var type = File.Exists(Path.Combine(TfsStandInRoot.Combine("wit", project.Name, "WorkItemTypes"), typeName + ".xml"))
+                ? project.WorkItemTypes[typeName]
+                : new WorkItemType(project, typeName, new XElement("WORKITEMTYPE"));
+            return new WorkItem(type, int.Parse(Path.GetFileNameWithoutExtension(file), CultureInfo.InvariantCulture), element);
         }
 
         public XmlDocument ExportGlobalLists()
