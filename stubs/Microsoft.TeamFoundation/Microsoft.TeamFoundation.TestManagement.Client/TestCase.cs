@@ -7,6 +7,7 @@ namespace Microsoft.TeamFoundation.TestManagement.Client
     internal sealed class TestCase : ITestCase
     {
         private readonly WorkItem m_WorkItem;
+        private TeamFoundationIdentity m_Owner;
 
         internal TestCase(WorkItem workItem)
         {
@@ -26,8 +27,12 @@ namespace Microsoft.TeamFoundation.TestManagement.Client
 
         public TeamFoundationIdentity Owner
         {
-            get { return null; }
-            set { m_WorkItem.Fields["Assigned To"].Value = value == null ? null : value.DisplayName; }
+            get { return m_Owner; }
+            set
+            {
+                m_Owner = value;
+                m_WorkItem.Fields["Assigned To"].Value = value == null ? null : value.DisplayName;
+            }
         }
 
         public FieldCollection CustomFields
