@@ -68,10 +68,13 @@ namespace FluentTc
             return m_Caller.Get<BuildConfiguration>("/app/rest/buildTypes/" + PathLocator(havingBuilder.GetLocator()));
         }
 
-        public IBuild RunBuildConfiguration(Action<IBuildConfigurationHavingBuilder> having)
+        public IBuild RunBuildConfiguration(Action<IBuildConfigurationHavingBuilder> having, Action<IMoreOptionsHavingBuilder> moreOptions = null)
         {
             var buildConfiguration = GetBuildConfiguration(having);
-            return ToBuild(m_Caller.PostJson<BuildData>("/app/rest/buildQueue", new { buildType = new { id = buildConfiguration.Id } }));
+            var options = new MoreOptionsHavingBuilder();
+            moreOptions?.Invoke(options);
+            var queued = new { buildType = new { id = buildConfiguration.Id }, lastChanges = options.GetLastChanges() };
+            return ToBuild(m_Caller.PostJson<BuildData>("/app/rest/buildQueue", queued));
         }
 
         public IList<Agent> GetAgents(Action<IAgentHavingBuilder> having)

@@ -21,7 +21,7 @@ namespace FluentTc
 
         BuildConfiguration GetBuildConfiguration(Action<IBuildConfigurationHavingBuilder> having);
 
-        IBuild RunBuildConfiguration(Action<IBuildConfigurationHavingBuilder> having);
+        IBuild RunBuildConfiguration(Action<IBuildConfigurationHavingBuilder> having, Action<IMoreOptionsHavingBuilder> moreOptions = null);
 
         IList<Agent> GetAgents(Action<IAgentHavingBuilder> having);
 

@@ -59,7 +59,7 @@ namespace TeamCityServer
                 response.AddHeader("WWW-Authenticate", "Basic realm=\"TeamCity\"");
             }
 
-            var bytes = Encoding.UTF8.GetBytes(reply.Body ?? "");
+            var bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Body ?? "");
             response.ContentType = reply.ContentType + "; charset=utf-8";
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -1,4 +1,4 @@
-// Stand-in for a TeamCity server: one HTTP answer (status, body, content type).
+// Stand-in for a TeamCity server: one HTTP answer (status, text or file body, content type).
 namespace TeamCityServer
 {
     internal class Reply
@@ -10,10 +10,17 @@ namespace TeamCityServer
             ContentType = contentType;
         }
 
+        public Reply(int status, byte[] bytes) : this(status, "", "application/octet-stream")
+        {
+            Bytes = bytes;
+        }
+
         public int Status { get; private set; }
 
         public string Body { get; private set; }
 
         public string ContentType { get; private set; }
+
+        public byte[] Bytes { get; private set; }
     }
 }

@@ -1,6 +1,8 @@
-// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, the build queue, action.html?add2Queue.
+// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, build artifacts, the build queue (on given changes), action.html?add2Queue,
+// build configurations created in a project, attached to a template and given parameters.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
@@ -58,7 +60,7 @@ namespace TeamCityServer
                 return Item(request.HttpMethod, collection, items, matches);
             }
 
-            var result = Sub(request, collection, matches[0], parts[2], body);
+            var result = Sub(request, collection, matches[0], parts.Skip(2).ToArray(), body);
             m_State.Save(collection, items);
             return result;
         }
@@ -68,11 +70,11 @@ namespace TeamCityServer
             if (request.HttpMethod == "POST" && collection == "buildQueue")
             {
                 var posted = JObject.Parse(body);
-                return Queue((string)posted.SelectToken("buildType.id"), (string)posted.SelectToken("agent.id"));
+                return Queue((string)posted.SelectToken("buildType.id"), (string)posted.SelectToken("agent.id"), posted.SelectToken("lastChanges.change"));
             }
 
-            var selected = TeamCityState.Select(items, request.QueryString["locator"]);
-            var ordered = collection == "builds" ? selected.OrderByDescending(b => (long?)b["id"] ?? 0).ToList() : selected;
+            var newestFirst = collection == "builds" ? new JArray(items.OrderByDescending(b => (long?)b["id"] ?? 0)) : items;
+            var ordered = TeamCityState.Select(newestFirst, request.QueryString["locator"]);
             return Json(new JObject { ["count"] = ordered.Count, [m_ItemNames[collection]] = new JArray(ordered.Select(i => Expand(collection, i))) });
         }
 
@@ -88,8 +90,9 @@ namespace TeamCityServer
             return Json(Expand(collection, matches[0]));
         }
 
-        private Reply Sub(HttpListenerRequest request, string collection, JObject item, string name, string body)
+        private Reply Sub(HttpListenerRequest request, string collection, JObject item, string[] path, string body)
         {
+            var name = path[0];
             if (name == "pin")
             {
                 if (request.HttpMethod != "GET")
@@ -117,13 +120,70 @@ namespace TeamCityServer
 
             if (collection == "projects" && name == "buildTypes")
             {
-                return List(request, "buildTypes", new JArray(BuildTypesOf(item)), body);
+                return request.HttpMethod == "POST" ? CreateBuildType(request, item, body)
+                    : path.Length == 1 ? List(request, "buildTypes", new JArray(BuildTypesOf(item)), body)
+                    : Found("buildType", path[1], TeamCityState.Select(new JArray(BuildTypesOf(item)), path[1]));
+            }
+
+            if (collection == "buildTypes" && request.HttpMethod == "PUT" && (name == "template" || (name == "parameters" && path.Length == 2)))
+            {
+                return name == "template" ? AttachTemplate(item, body) : SetParameter(item, path[1], body);
+            }
+
+            if (collection == "builds" && name == "artifacts" && path.Length == 3 && path[1] == "files")
+            {
+                var file = Path.Combine(m_State.Folder, "artifacts", (string)item["id"], path[2]);
+                return File.Exists(file) ? new Reply(200, File.ReadAllBytes(file)) : new Reply(404, "No artifact '" + path[2] + "' in build " + item["id"]);
             }
 
             return item[name] == null ? new Reply(404, "No " + name) : Json(item[name]);
         }
 
-        private Reply Queue(string buildTypeId, string agentId)
+        private Reply CreateBuildType(HttpListenerRequest request, JObject project, string name)
+        {
+            var id = (string)project["id"] + "_" + new string(name.Where(char.IsLetterOrDigit).ToArray());
+            var buildTypes = m_State.Load("buildTypes");
+            if (TeamCityState.Select(buildTypes, "id:" + id).Count > 0)
+            {
+                return new Reply(400, "Build configuration with id '" + id + "' already exists");
+            }
+
+            var created = new JObject
+            {
+                ["id"] = id, ["name"] = name, ["projectId"] = project["id"],
+                ["webUrl"] = request.Url.GetLeftPart(UriPartial.Authority) + "/viewType.html?buildTypeId=" + id
+            };
+            buildTypes.Add(created);
+            m_State.Save("buildTypes", buildTypes);
+            return Json(created);
+        }
+
+        private Reply AttachTemplate(JObject buildType, string templateId)
+        {
+            var templates = TeamCityState.Select(m_State.Load("buildTypes"), "id:" + templateId);
+            if (templates.Count == 0)
+            {
+                return new Reply(404, "No build type nor template is found by id '" + templateId + "'");
+            }
+
+            buildType["template"] = new JObject { ["id"] = templateId };
+            return Json(buildType["template"]);
+        }
+
+        private static Reply SetParameter(JObject buildType, string name, string value)
+        {
+            var properties = (JArray)(buildType.SelectToken("parameters.property") ?? (buildType["parameters"] = new JObject { ["property"] = new JArray() })["property"]);
+            properties.OfType<JObject>().Where(p => (string)p["name"] == name).ToList().ForEach(p => p.Remove());
+            properties.Add(new JObject { ["name"] = name, ["value"] = value });
+            return new Reply(200, value);
+        }
+
+        private static Reply Found(string itemName, string locator, List<JObject> matches)
+        {
+            return matches.Count == 0 ? new Reply(404, string.Format("No {0} found by locator '{1}'", itemName, locator)) : Json(matches[0]);
+        }
+
+        private Reply Queue(string buildTypeId, string agentId, JToken changes = null)
         {
             if (TeamCityState.Select(m_State.Load("buildTypes"), "id:" + buildTypeId).Count == 0)
             {
@@ -136,6 +196,18 @@ namespace TeamCityServer
                 return new Reply(404, "No agent can be found by id '" + agentId + "'");
             }
 
+            var lastChanges = new JArray();
+            foreach (var locator in changes == null ? new string[0] : changes.Select(c => (string)c["locator"] ?? "id:" + c["id"]))
+            {
+                var known = TeamCityState.Select(m_State.Load("changes"), locator);
+                if (known.Count == 0)
+                {
+                    return new Reply(404, "No change found by locator '" + locator + "'");
+                }
+
+                lastChanges.Add(known[0]);
+            }
+
             var queue = m_State.Load("buildQueue");
             var queued = new JObject
             {
@@ -145,6 +217,11 @@ namespace TeamCityServer
             if (agents != null)
             {
                 queued["agent"] = agents[0];
+            }
+
+            if (lastChanges.Count > 0)
+            {
+                queued["lastChanges"] = new JObject { ["count"] = lastChanges.Count, ["change"] = lastChanges };
             }
 
             queue.Add(queued);

@@ -13,6 +13,8 @@ namespace TeamCitySharp
 
         IProjects Projects { get; }
 
+        IChanges Changes { get; }
+
         IAgents Agents { get; }
 
         IUsers Users { get; }

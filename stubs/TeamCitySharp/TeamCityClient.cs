@@ -14,6 +14,7 @@ namespace TeamCitySharp
             Builds = new Builds(m_Caller);
             BuildConfigs = new BuildConfigs(m_Caller);
             Projects = new Projects(m_Caller);
+            Changes = new Changes(m_Caller);
             Agents = new Agents(m_Caller);
             Users = new Users(m_Caller);
             TestOccurrences = new TestOccurrences(m_Caller);
@@ -30,6 +31,8 @@ namespace TeamCitySharp
         public IBuildConfigs BuildConfigs { get; }
 
         public IProjects Projects { get; }
+
+        public IChanges Changes { get; }
 
         public IAgents Agents { get; }
 

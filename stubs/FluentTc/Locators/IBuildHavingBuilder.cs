@@ -9,6 +9,8 @@ namespace FluentTc.Locators
     {
         IBuildHavingBuilder Id(long buildId);
 
+        IBuildHavingBuilder Number(string buildNumber);
+
         IBuildHavingBuilder SinceDate(DateTime date);
 
         IBuildHavingBuilder NotPersonal();
@@ -23,6 +25,12 @@ namespace FluentTc.Locators
         public IBuildHavingBuilder Id(long buildId)
         {
             m_Dimensions.Add("id:" + buildId);
+            return this;
+        }
+
+        public IBuildHavingBuilder Number(string buildNumber)
+        {
+            m_Dimensions.Add(TeamCityCaller.Dimension("number", buildNumber));
             return this;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TeamCitySharp.Connection;
 using TeamCitySharp.DomainEntities;
+using TeamCitySharp.Locators;
 
 namespace TeamCitySharp.ActionTypes
 {
@@ -33,6 +34,11 @@ namespace TeamCitySharp.ActionTypes
         public Build BuildById(long buildId)
         {
             return m_Caller.Get<Build>("/app/rest/builds/id:" + buildId);
+        }
+
+        public List<Build> ByBuildLocator(BuildLocator locator)
+        {
+            return ByLocator(locator.ToString());
         }
 
         private List<Build> ByLocator(string locator)

@@ -1,6 +1,7 @@
 // Stand-in for TeamCitySharp's IBuilds: the build queries RaltaZa uses.
 using System.Collections.Generic;
 using TeamCitySharp.DomainEntities;
+using TeamCitySharp.Locators;
 
 namespace TeamCitySharp.ActionTypes
 {
@@ -13,5 +14,7 @@ namespace TeamCitySharp.ActionTypes
         List<Build> ByBuildConfigId(string buildConfigId);
 
         Build BuildById(long buildId);
+
+        List<Build> ByBuildLocator(BuildLocator locator);
     }
 }

@@ -1,8 +1,9 @@
-// Stand-in for TeamCitySharp's TeamCityCaller (FluentTc's stand-in uses it too): sends JSON requests with Basic authentication to a TeamCity server.
+// Stand-in for TeamCitySharp's TeamCityCaller (FluentTc's stand-in uses it too): sends JSON requests with Basic authentication to a TeamCity server; an error answer is an EasyHttp HttpException, as with the EasyHttp-based originals.
 using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using EasyHttp.Infrastructure;
 using Newtonsoft.Json;
 
 namespace TeamCitySharp.Connection
@@ -135,9 +136,8 @@ namespace TeamCitySharp.Connection
             catch (WebException ex) when (ex.Response is HttpWebResponse)
             {
                 var response = (HttpWebResponse)ex.Response;
-                var message = string.Format("TeamCity {0} {1} answered {2} {3}: {4}", method, url,
-                    (int)response.StatusCode, response.StatusDescription, ReadBody(response));
-                throw new WebException(message, ex, ex.Status, ex.Response);
+                var message = string.Format("{0} (TeamCity {1} {2}): {3}", response.StatusDescription, method, url, ReadBody(response));
+                throw new HttpException(response.StatusCode, message);
             }
         }
 

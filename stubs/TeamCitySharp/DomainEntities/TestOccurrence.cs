@@ -11,6 +11,8 @@ namespace TeamCitySharp.DomainEntities
 
         public string Details { get; set; }
 
+        public bool NewFailure { get; set; }
+
         public Test Test { get; set; }
     }
 }
