@@ -1,5 +1,5 @@
 using Autofac.Extras.DynamicProxy2;
-using RaltaZa.Helpers.TeamCity;
+using FluentTc;
 using RaltaZa.Helpers.TeamCity.Domain;
 using RaltaZa.Logging;
 
@@ -9,20 +9,12 @@ namespace RaltaZa.Runners.BuildRetry
     public class BuildRetryRunner : IRunner
     {
         private readonly IBuildRetryArgs m_Args;
-        private readonly ITeamCityBuildRetriever m_TeamCityBuildRetriever;
-        private readonly ITeamCityBuildTriggerExecutor m_TeamCityBuildTriggerExecutor;
         private readonly ITeamCityConnectionDetails m_TeamCityConnectionDetails;
         private readonly IRaltaZaLogger m_Logger;
 
-        public BuildRetryRunner(IBuildRetryArgs args,
-            ITeamCityBuildRetriever teamCityBuildRetriever,
-            ITeamCityBuildTriggerExecutor teamCityBuildTriggerExecutor,
-            ITeamCityConnectionDetails teamCityConnectionDetails,
-            IRaltaZaLogger logger)
+        public BuildRetryRunner(IBuildRetryArgs args, ITeamCityConnectionDetails teamCityConnectionDetails, IRaltaZaLogger logger)
         {
             m_Args = args;
-            m_TeamCityBuildRetriever = teamCityBuildRetriever;
-            m_TeamCityBuildTriggerExecutor = teamCityBuildTriggerExecutor;
             m_TeamCityConnectionDetails = teamCityConnectionDetails;
             m_Logger = logger;
         }
@@ -31,14 +23,14 @@ namespace RaltaZa.Runners.BuildRetry
 
         public void Execute()
         {
-            var failingBuild = m_TeamCityBuildRetriever.GetBuildDetails(m_Args.FailingBuildId);
-            var buildConfigId = failingBuild.BuildConfiguration.Id;
+            var remoteTc = new RemoteTc().Connect(connect => connect
+                .ToHost(m_TeamCityConnectionDetails.ServerHost)
+                .AsUser(m_Args.User, m_Args.Password));
+            var buildConfigId = remoteTc.GetBuild(m_Args.FailingBuildId).BuildConfiguration.Id;
 
-            m_Logger.Info("Queueing {0} again for failing build {1}", buildConfigId, m_Args.FailingBuildId);
-            m_Logger.Warn("Change {0} is not passed on: ITeamCityBuildTriggerExecutor.TriggerBuild takes no change", m_Args.ChangeNumber);
-
-            if (!m_TeamCityBuildTriggerExecutor.TriggerBuild(m_TeamCityConnectionDetails.ServerHost, m_Args.User, m_Args.Password, buildConfigId, null))
-                throw new RaltaZaFailedException(string.Format("Could not queue {0} again for failing build {1}", buildConfigId, m_Args.FailingBuildId));
+            m_Logger.Info("Queueing {0} again on change {1} for failing build {2}", buildConfigId, m_Args.ChangeNumber, m_Args.FailingBuildId);
+            var queued = remoteTc.RunBuildConfiguration(having => having.Id(buildConfigId), options => options.OnChange(m_Args.ChangeNumber));
+            m_Logger.Info("Queued build {0}", queued.Id);
         }
 
         #endregion

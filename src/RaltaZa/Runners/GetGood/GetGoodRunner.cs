@@ -4,6 +4,7 @@ using RaltaZa.Helpers.TeamCity;
 using RaltaZa.Helpers.TeamCity.Domain;
 using RaltaZa.Helpers.TeamFoundation;
 using RaltaZa.Logging;
+using TeamCitySharp.Locators;
 
 namespace RaltaZa.Runners.GetGood
 {
@@ -39,9 +40,10 @@ namespace RaltaZa.Runners.GetGood
             var teamCityClient = m_TeamCityClientFactory.CreateTeamCityClient(m_TeamCityConnectionDetails);
             teamCityClient.Connect(m_Args.User, m_Args.Password);
 
+            // Good: the last pinned build; Unstable: the last successful build, pinned or not
             var build = m_Args.BuildKind == BuildKind.Good
-                ? teamCityClient.Builds.LastSuccessfulBuildByBuildConfigId(m_Args.BuildConfigId)
-                : teamCityClient.Builds.LastBuildByBuildConfigId(m_Args.BuildConfigId);
+                ? teamCityClient.Builds.ByBuildLocator(BuildLocator.WithDimensions(BuildTypeLocator.WithId(m_Args.BuildConfigId), pinned: true, maxResults: 1)).FirstOrDefault()
+                : teamCityClient.Builds.LastSuccessfulBuildByBuildConfigId(m_Args.BuildConfigId);
             if (build == null)
                 throw new RaltaZaFailedException(string.Format("No {0} build of {1} was found", m_Args.BuildKind, m_Args.BuildConfigId));
 
