@@ -2,15 +2,21 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Abstractions;
 using System.Linq;
 using System.Runtime.InteropServices;
+using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.CSharp;
 using Newtonsoft.Json.Linq;
 using RaltaZa.Helpers;
+using RaltaZa.Helpers.RestApi;
+using RaltaZa.Helpers.TeamCity;
+using RaltaZa.Helpers.TeamCity.Domain;
 using RaltaZa.Runners;
 using RaltaZa.Runners.BuildPerClassCopier;
 using RaltaZa.Runners.BuildRetry;
 using RaltaZa.Runners.GetGood;
+using RaltaZa.Runners.PermissionTestParser;
 using ValraLor.Infrastructure.Common.Testegator;
 using Xunit;
 
@@ -118,6 +124,20 @@ namespace RaltaZa.Tests.Runners
             var created = Read("buildTypes").Skip(2).Single(b => (string)b["id"] == "Trunk_Green_NoneTestsTemplateA");
             Assert.Equal("Trunk_Tpl", (string)created.SelectToken("template.id"));
             Assert.Equal("!Stabilization&!Reservoir", (string)created.SelectToken("parameters.property[?(@.name=='raltaza.TestCategories')].value"));
+        }
+
+        [Fact]
+        public void TeamCityArtifactsDownloader_ExtractsTheZipOfTheBuildNumber_OrTellsWhatIsMissing()
+        {
+            m_State.Write("artifacts/2/in/x.dll", "x");
+            new FastZip().CreateZip(Path.Combine(m_State.Path, "artifacts", "2", "Binaries.zip"), Path.Combine(m_State.Path, "artifacts", "2", "in"), false, null);
+            m_State.Write("builds.json", "[{id:2,buildTypeId:'bt1',number:'11'},{id:3,buildTypeId:'bt1',number:'12'}]");
+            var details = new TeamCityConnectionDetails();
+            var downloader = new TeamCityArtifactsDownloader(new RemoteTcFactory(details), new RestClientFactory(), details, new ZipExtractor(new FileSystem()));
+
+            Assert.Equal(new[] { Path.Combine(m_Work.Path, "x.dll") }, downloader.DownloadBuildArtifacts("bt1", "11", m_Work.Path, "Binaries.zip"));
+            Assert.Throws<TeamCityBuildArtifactsFileNotFound>(() => downloader.DownloadBuildArtifacts("bt1", "12", m_Work.Path, "Binaries.zip"));
+            Assert.Throws<TeamCityBuildNotFoundException>(() => downloader.DownloadBuildArtifacts("bt1", "13", m_Work.Path, "Binaries.zip"));
         }
 
         private JArray Read(string collection)
