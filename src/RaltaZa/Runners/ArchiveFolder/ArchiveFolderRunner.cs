@@ -46,7 +46,7 @@ namespace RaltaZa.Runners.ArchiveFolder
 
         private void Archive(string folder)
         {
-            string target = Path.Combine(m_Args.TargetRootFolder, Path.GetFileName(folder));
+            string target = m_Args.TargetRootFolder;
             m_ArchiveFolderBlock.Archive(folder, target);
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
 
@@ -34,17 +35,17 @@ namespace RaltaZa.Blocks.Pitcher
             var folder = m_PitcherInitBlock.Init(repo);
             RunGit("pull origin master", folder);
             RunGit(string.Format(@"add ""{0}""", filePath), folder);
-            RunGit(@"commit -m ""Updating " + filePath + @" to pitcher""", folder, "nothing to commit, working directory clean");
+            RunGit(@"commit -m ""Updating " + filePath + @" to pitcher""", folder, "nothing to commit, working directory clean", "nothing to commit, working tree clean");
             RunGit(@"config --global push.default matching", folder);
             RunGit(@"push", folder);
         }
 
 
-        private void RunGit(string arguments, string pitcherFolder, string ignoreOutput = null)
+        private void RunGit(string arguments, string pitcherFolder, params string[] ignoreOutputs)
         {
             string exitString;
             var exit = m_PitcherGitBlock.RunGit(arguments, pitcherFolder, out exitString);
-            var ignore = !string.IsNullOrEmpty(exitString) && !string.IsNullOrEmpty(ignoreOutput) && exitString.Contains(ignoreOutput);
+            var ignore = !string.IsNullOrEmpty(exitString) && ignoreOutputs.Any(exitString.Contains);
             if (exit != 0 && !string.IsNullOrEmpty(exitString) && !ignore)
             {
                 m_Logger.Error(exitString);

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using RaltaZa.Blocks.Setups;
+using RaltaZa.Runners.CopyEverything;
+using RaltaZa.Runners.CopyToDrop;
+using RaltaZa.Runners.Prepare3rdParty;
+using ValraLor.Infrastructure.Common.ConfigWizard;
+using ValraLor.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
+using Xunit;
+
+namespace RaltaZa.Tests.Runners
+{
+    public class CopyToDropRunnerTests
+    {
+        private const string ServerXml = @"<CopyFiles><Copy Source=""{Flavor}\Server.dll"" Target=""bin"" /></CopyFiles>";
+
+        [Fact]
+        public void CopyToDrop_PullsThePitcherAndCopiesTheProductUnderItsBrand()
+        {
+            using (var remote = new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                folder.Write(@"Setup/Input/TorlatoServer/CloudShell.xml", ServerXml);
+                folder.Write(@"Binaries/Debug/Debug/Server.dll", "server");
+                var args = new CopyToDropArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Debug, BrandName = BrandName.CloudShell,
+                                                ProductIds = new[] { ProductId.TorlatoServer }, AlternateDropRoot = Path.Combine(folder.Path, "drop") };
+
+                RunManager.GetRunner(args, typeof(CopyToDropRunner)).Execute();
+
+                Assert.Equal("server", File.ReadAllText(Path.Combine(folder.Path, "drop", "CloudShell", "Server", "bin", "Server.dll")));
+                Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
+            }
+        }
+
+        [Fact]
+        public void CopyEverything_CleansTheDropAndCopiesEveryProduct()
+        {
+            using (var folder = new TempFolder())
+            {
+                var args = new CopyEverythingArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Debug, CleanDropBeforeCopy = true };
+                var repository = new BrandedProductRepository();
+                foreach (var productId in new CloudShellBrandInformation().Products)
+                {
+                    var info = new SetupProductInfo(repository.GetBrandedProduct(productId, BrandName.ValraLor), args);
+                    folder.Write(info.CopyFilesXmlPath, @"<CopyFiles><Copy Source=""" + productId + @".dll"" Target=""."" /></CopyFiles>");
+                    folder.Write(Path.Combine(args.BinariesRoot, productId + ".dll"), productId.ToString());
+                }
+                folder.Write(Path.Combine(args.DropRoot, "stale.txt"), "old");
+                var path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", StandIns.Folder("TaskKill") + Path.PathSeparator + path);
+                Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", Path.Combine(folder.Path, "taskkill.log"));
+                try
+                {
+                    RunManager.GetRunner(args, typeof(CopyEverythingRunner)).Execute();
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", null);
+                }
+
+                Assert.False(File.Exists(Path.Combine(args.DropRoot, "stale.txt")));
+                Assert.Equal("TorlatoServer", File.ReadAllText(Path.Combine(args.DropRoot, "ValraLor", "Server", "TorlatoServer.dll")));
+                Assert.Equal("QsConfig", File.ReadAllText(Path.Combine(args.DropRoot, "QsConfig", "QsConfig.dll")));
+                Assert.Contains("taskkill /f /t /im httpd.exe", File.ReadAllText(Path.Combine(folder.Path, "taskkill.log")));
+            }
+        }
+
+        [Fact]
+        public void Prepare3rdParty_CopiesTheListedFilesNextToTheListIntoTheBinaries()
+        {
+            using (var folder = new TempFolder())
+            {
+                folder.Write(@"Build/Scripts/Copy/3rdParty.xml", @"<CopyFiles><Copy Source=""lib\Third.dll"" Target=""."" /></CopyFiles>");
+                folder.Write(@"Build/Scripts/Copy/lib/Third.dll", "third");
+                var args = new Prepare3RdPartyArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release };
+
+                RunManager.GetRunner(args, typeof(Prepare3rdPartyRunner)).Execute();
+
+                Assert.Equal("third", File.ReadAllText(Path.Combine(args.BinariesRoot, "Third.dll")));
+            }
+        }
+    }
+}
