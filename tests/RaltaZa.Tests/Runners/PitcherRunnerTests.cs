@@ -1,5 +1,7 @@
+using System.Diagnostics;
 using System.IO;
 using RaltaZa.Runners;
+using RaltaZa.Runners.AlveZo;
 using RaltaZa.Runners.Pitcher;
 using RaltaZa.Runners.PitcherPush;
 using Xunit;
@@ -33,6 +35,30 @@ namespace RaltaZa.Tests.Runners
                 RunManager.GetRunner(args, typeof(PitcherPushRunner)).Execute();
 
                 Assert.Equal("Updating " + file + " to pitcher\n\na.cfg\n", remote.LastCommit());
+            }
+        }
+
+        [Fact]
+        public void Qpm_PacksThePackageAndPushesItsZipToThePitcher()
+        {
+            using (var remote = new PitcherRemote())
+            using (var package = new TempFolder())
+            {
+                Process.Start("chmod", "+x " + package.Write("pack.bat", "#!/bin/sh\necho packed > MyPkg.zip\n")).WaitForExit();
+                var zip = Path.Combine(remote.PitcherFolder, "dev", "packages", "MyPkg.zip");
+                Directory.CreateDirectory(Path.GetDirectoryName(zip));
+                var currentDirectory = Directory.GetCurrentDirectory();
+                var args = new AlveZoArgs { PackagePath = package.Path, PitcherRelativePath = "packages", PackageName = "MyPkg", IgnoreCheckout = true };
+                try
+                {
+                    RunManager.GetRunner(args, typeof(AlveZoRunner)).Execute();
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(currentDirectory);
+                }
+
+                Assert.Equal("Updating " + zip + " to pitcher\n\npackages/MyPkg.zip\n", remote.LastCommit());
             }
         }
 

@@ -51,17 +51,17 @@ namespace RaltaZa.Runners.Ding
             const string envDingVariableKey = "QsDing";
             if (this.m_Args.On)
             {
-                Environment.SetEnvironmentVariable(envDingVariableKey, true.ToString(), EnvironmentVariableTarget.User);
+                UserEnvironment.Set(envDingVariableKey, true.ToString());
                 return;
             }
             if (this.m_Args.Off)
             {
-                Environment.SetEnvironmentVariable(envDingVariableKey, false.ToString(), EnvironmentVariableTarget.User);
+                UserEnvironment.Set(envDingVariableKey, false.ToString());
                 return;
             }
 
             bool shouldDing = bool.TryParse(
-                Environment.GetEnvironmentVariable(envDingVariableKey, EnvironmentVariableTarget.User), out shouldDing)
+                UserEnvironment.Get(envDingVariableKey), out shouldDing)
                                  ? shouldDing
                                  : false;
 
@@ -72,7 +72,7 @@ namespace RaltaZa.Runners.Ding
 
             try
             {
-                var player = new SoundPlayer(Path.Combine(PathHelper.GetApplicationDirectory(), @"Runners\Ding\Ding.wav"));
+                var player = new SoundPlayer(Path.Combine(PathHelper.GetApplicationDirectory(), "Runners", "Ding", "Ding.wav"));
 
                 player.PlaySync();
             }
