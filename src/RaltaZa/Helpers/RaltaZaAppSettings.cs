@@ -17,6 +17,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> EmailSenderUser;
         public readonly AppSetting<string> EmailSenderPassword;
         public readonly AppSetting<int> LangGeneratorInstallVersion;
+        public readonly AppSetting<string> NetUseStandInRoot;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -29,6 +30,7 @@ namespace RaltaZa.Helpers
             EmailSenderUser = new AppSetting<string>(reader, "EmailSenderUser", null, "SMTP user");
             EmailSenderPassword = new AppSetting<string>(reader, "EmailSenderPassword", null, "SMTP password", AppSettingVisibility.Hidden);
             LangGeneratorInstallVersion = new AppSetting<int>(reader, "LangGeneratorInstallVersion", 1, "Version of the language generator registration");
+            NetUseStandInRoot = new AppSetting<string>(reader, "NetUseStandInRoot", "/tmp/raltaza/shares", "Folder holding the shares of the net use stand-in (\\\\host\\share = <folder>/host/share)");
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using RaltaZa.Blocks.Setups;
+using RaltaZa.Helpers;
 using RaltaZa.Runners.CopyEverything;
+using RaltaZa.Runners.CopyServerToDrop;
 using RaltaZa.Runners.CopyToDrop;
 using RaltaZa.Runners.Prepare3rdParty;
 using ValraLor.Infrastructure.Common.ConfigWizard;
@@ -31,6 +33,30 @@ namespace RaltaZa.Tests.Runners
 
                 Assert.Equal("server", File.ReadAllText(Path.Combine(folder.Path, "drop", "CloudShell", "Server", "bin", "Server.dll")));
                 Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
+            }
+        }
+
+        [Fact]
+        public void CopyServerToDrop_CopiesTheServerIntoTheTempFolderOfTheVmShare()
+        {
+            var vmShares = Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "127.0.0.1");
+            using (new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                folder.Write(@"Setup/Input/Server/Server.xml", ServerXml);
+                folder.Write(@"Binaries/Release/Release/Server.dll", "server");
+                var args = new CopyServerToDropArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, Ip_Vm = "127.0.0.1", VmUser = "u", VmPassword = "p" };
+                try
+                {
+                    RunManager.GetRunner(args, typeof(CopyServerToDropRunner)).Execute();
+
+                    Assert.Equal("server", File.ReadAllText(Path.Combine(vmShares, "c$", "temp", "bin", "Server.dll")));
+                    Assert.Equal(new[] { @"use \\127.0.0.1\c$ /user:u", @"delete \\127.0.0.1" }, File.ReadAllLines(Path.Combine(vmShares, "net-use.log")));
+                }
+                finally
+                {
+                    Directory.Delete(vmShares, true);
+                }
             }
         }
 

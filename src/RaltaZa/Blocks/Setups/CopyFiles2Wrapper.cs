@@ -1,3 +1,4 @@
+using RaltaZa.Blocks.Remote;
 using ValraLor.Infrastructure.Common.ConfigWizard;
 using ValraLor.Infrastructure.Common.CopyFiles;
 
@@ -7,7 +8,7 @@ namespace RaltaZa.Blocks.Setups
     {
         public string[] CopyFiles(string copyFilesXmlPath, string sourcePath, string targetPath, BuildFlavor? buildFlavor = null, string platform = null, BrandName brandName = BrandName.None)
         {
-            return new CopyFilesEngine().CopyFiles(copyFilesXmlPath, sourcePath, targetPath, buildFlavor, platform, brandName);
+            return new CopyFilesEngine().CopyFiles(copyFilesXmlPath, NetUseBlock.ToLocalPath(sourcePath), NetUseBlock.ToLocalPath(targetPath), buildFlavor, platform, brandName);
         }
     }
 }
