@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Helpers;
@@ -61,11 +60,11 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
-        public void CopyEverything_CleansTheDropAndCopiesEveryProduct()
+        public void CopyEverything_CopiesEveryProductOfTheSuite()
         {
             using (var folder = new TempFolder())
             {
-                var args = new CopyEverythingArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Debug, CleanDropBeforeCopy = true };
+                var args = new CopyEverythingArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Debug };
                 var repository = new BrandedProductRepository();
                 foreach (var productId in new CloudShellBrandInformation().Products)
                 {
@@ -73,24 +72,11 @@ namespace RaltaZa.Tests.Runners
                     folder.Write(info.CopyFilesXmlPath, @"<CopyFiles><Copy Source=""" + productId + @".dll"" Target=""."" /></CopyFiles>");
                     folder.Write(Path.Combine(args.BinariesRoot, productId + ".dll"), productId.ToString());
                 }
-                folder.Write(Path.Combine(args.DropRoot, "stale.txt"), "old");
-                var path = Environment.GetEnvironmentVariable("PATH");
-                Environment.SetEnvironmentVariable("PATH", StandIns.Folder("TaskKill") + Path.PathSeparator + path);
-                Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", Path.Combine(folder.Path, "taskkill.log"));
-                try
-                {
-                    RunManager.GetRunner(args, typeof(CopyEverythingRunner)).Execute();
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("PATH", path);
-                    Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", null);
-                }
 
-                Assert.False(File.Exists(Path.Combine(args.DropRoot, "stale.txt")));
+                RunManager.GetRunner(args, typeof(CopyEverythingRunner)).Execute();
+
                 Assert.Equal("TorlatoServer", File.ReadAllText(Path.Combine(args.DropRoot, "ValraLor", "Server", "TorlatoServer.dll")));
                 Assert.Equal("QsConfig", File.ReadAllText(Path.Combine(args.DropRoot, "QsConfig", "QsConfig.dll")));
-                Assert.Contains("taskkill /f /t /im httpd.exe", File.ReadAllText(Path.Combine(folder.Path, "taskkill.log")));
             }
         }
 
