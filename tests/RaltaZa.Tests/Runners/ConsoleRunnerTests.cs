@@ -39,10 +39,12 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void AsciiPreview_DrawsTheNamedAnimationUntilALineIsEntered()
         {
+            // a console of fewer than 80 buffer rows (or none, when redirected) gets the drawer's notice instead of the frames
+            var expected = Console.BufferHeight >= 80 ? "|  /  |" : "Screen Buffer Size";
             var output = new StringWriter();
             var input = Console.In;
             var console = Console.Out;
-            Console.SetIn(new DelayedLineReader());
+            Console.SetIn(new LineOnceWrittenReader(output, expected));
             Console.SetOut(output);
             try
             {
@@ -54,8 +56,7 @@ namespace RaltaZa.Tests.Runners
                 Console.SetOut(console);
             }
 
-            // a console of fewer than 80 buffer rows (or none, when redirected) gets the drawer's notice instead of the frames
-            Assert.Contains(Console.BufferHeight >= 80 ? "|  /  |" : "Screen Buffer Size", output.ToString());
+            Assert.Contains(expected, output.ToString());
         }
 
         [Fact]
@@ -77,11 +78,22 @@ namespace RaltaZa.Tests.Runners
             }
         }
 
-        private sealed class DelayedLineReader : TextReader
+        /// <summary>Enters a line once the text is written (or after 10 s).</summary>
+        private sealed class LineOnceWrittenReader : TextReader
         {
+            private readonly StringWriter m_Output;
+            private readonly string m_Text;
+
+            public LineOnceWrittenReader(StringWriter output, string text)
+            {
+                m_Output = output;
+                m_Text = text;
+            }
+
             public override string ReadLine()
             {
-                Thread.Sleep(500);
+                for (var i = 0; i < 100 && !m_Output.ToString().Contains(m_Text); i++)
+                    Thread.Sleep(100);
                 return string.Empty;
             }
         }
