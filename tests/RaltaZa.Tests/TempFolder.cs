@@ -24,6 +24,14 @@ namespace RaltaZa.Tests
             return path;
         }
 
+        /// <summary>A symbolic link at linkPath to target (both relative to the folder unless rooted).</summary>
+        public void Link(string linkPath, string target)
+        {
+            var link = System.IO.Path.Combine(Path, linkPath);
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(link));
+            System.Diagnostics.Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", target, link)).WaitForExit();
+        }
+
         public void Dispose()
         {
             Directory.Delete(Path, true);
