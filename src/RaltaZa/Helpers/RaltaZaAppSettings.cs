@@ -23,6 +23,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> TeamCityPingBranch;
         public readonly AppSetting<int> TeamCityPingRateMilliSeconds;
         public readonly AppSetting<string> MsBuildPath;
+        public readonly AppSetting<string> HttrackPath;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -41,6 +42,7 @@ namespace RaltaZa.Helpers
             TeamCityPingBranch = new AppSetting<string>(reader, "TeamCityPingBranch", null, "Branch the TeamCity ping uses");
             TeamCityPingRateMilliSeconds = new AppSetting<int>(reader, "TeamCityPingRateMilliSeconds", 60000, "Milliseconds between TeamCity pings");
             MsBuildPath = new AppSetting<string>(reader, "MsBuildPath", "MSBuild.exe", "The MSBuild program that compiles solutions");
+            HttrackPath = new AppSetting<string>(reader, "HttrackPath", @"Tools\DevEnv\WinHTTrack\httrack.exe", "The httrack program that mirrors the knowledge base site (relative to the solution root unless rooted)");
         }
     }
 }

@@ -19,8 +19,8 @@ namespace RaltaZa.Blocks.KnowledgeBase
 
         public string CreateHtmlSite(IPortalIisExpressLauncher launcher, string solutionRoot, string brandName, string tempFolder)
         {
-            var toolsPath = Path.Combine(solutionRoot, "Tools\\DevEnv\\WinHTTrack");
-            var exePath = Path.Combine(toolsPath, "httrack.exe");
+            var exePath = Path.Combine(solutionRoot, RaltaZaAppSettings.Instance.HttrackPath.Value);
+            var toolsPath = Path.GetDirectoryName(exePath);
             var siteToDownload = string.Format("http://localhost:{0}/?brandName={1}", launcher.IisExpressPort, Uri.EscapeDataString(brandName ?? string.Empty));
             var folderToPlaceDownloadedSite = Path.Combine(tempFolder, "localhost_" + launcher.IisExpressPort);
             if (Directory.Exists(folderToPlaceDownloadedSite))

@@ -3,6 +3,5 @@ namespace RaltaZa.Blocks.KnowledgeBase
     public class KnowledgeBaseOutput
     {
         public string NewCloudShellPath { get; set; }
-        public string NewTestShellPath { get; set; }
     }
 }

@@ -34,25 +34,18 @@ namespace RaltaZa.Runners.KnowledgeBase
         public void Execute()
         {
             var kbLocation = m_KnowledgeBaseCiBlock.Build(m_Args.SolutionRoot, m_Args.BinariesRoot);
-            m_FolderInfoHelper.VerifyPathLength(kbLocation.NewTestShellPath, 100);
             m_FolderInfoHelper.VerifyPathLength(kbLocation.NewCloudShellPath, 100);
 
-            m_HtmlIndexingBlock.IndexDirectory(Path.Combine(kbLocation.NewTestShellPath, "Scripts", "tipuesearch_content-testshell.js"), kbLocation.NewTestShellPath);
             m_HtmlIndexingBlock.IndexDirectory(Path.Combine(kbLocation.NewCloudShellPath, "Scripts", "tipuesearch_content-cloudshell.js"), kbLocation.NewCloudShellPath);
 
-            var testShellHelpZipPath = Path.Combine(m_Args.HtmlSiteRoot, "TestShell", "help.zip");
             var cloudShellHelpzipPath = Path.Combine(m_Args.HtmlSiteRoot, "CloudShell", "help.zip");
-            m_TeamFoundationWrapper.Checkout(new [] { testShellHelpZipPath, cloudShellHelpzipPath });
+            m_TeamFoundationWrapper.Checkout(new [] { cloudShellHelpzipPath });
 
             var zipManager = new ZipManager();
-            zipManager.AddDirectory(kbLocation.NewTestShellPath);
-            zipManager.SaveZipFile(testShellHelpZipPath);
-
-            zipManager = new ZipManager();
             zipManager.AddDirectory(kbLocation.NewCloudShellPath);
             zipManager.SaveZipFile(cloudShellHelpzipPath);
 
-            m_TeamFoundationWrapper.Checkin(new [] { testShellHelpZipPath, cloudShellHelpzipPath }, "Help updated");
+            m_TeamFoundationWrapper.Checkin(new [] { cloudShellHelpzipPath }, "Help updated");
         }
 
         public string Name
