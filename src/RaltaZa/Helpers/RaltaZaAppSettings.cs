@@ -24,6 +24,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<int> TeamCityPingRateMilliSeconds;
         public readonly AppSetting<string> MsBuildPath;
         public readonly AppSetting<string> NetUseStandInRoot;
+        public readonly AppSetting<string> HttrackPath;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -43,6 +44,7 @@ namespace RaltaZa.Helpers
             TeamCityPingRateMilliSeconds = new AppSetting<int>(reader, "TeamCityPingRateMilliSeconds", 60000, "Milliseconds between TeamCity pings");
             MsBuildPath = new AppSetting<string>(reader, "MsBuildPath", "MSBuild.exe", "The MSBuild program that compiles solutions");
             NetUseStandInRoot = new AppSetting<string>(reader, "NetUseStandInRoot", "/tmp/raltaza/shares", "Folder holding the shares of the net use stand-in (\\\\host\\share = <folder>/host/share)");
+            HttrackPath = new AppSetting<string>(reader, "HttrackPath", @"Tools\DevEnv\WinHTTrack\httrack.exe", "The httrack program that mirrors the knowledge base site (relative to the solution root unless rooted)");
         }
     }
 }
