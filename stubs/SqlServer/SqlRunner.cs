@@ -19,6 +19,7 @@ namespace SqlServer
             Database = database;
             m_Connection = new SqliteConnection("Data Source=" + databases.PathOf(database));
             m_Connection.Open();
+            Catalog.AddFunctions(m_Connection);
         }
 
         public string Database { get; private set; }
@@ -29,6 +30,7 @@ namespace SqlServer
             int status = 0;
             try
             {
+                tsql = Catalog.Rewrite(tsql, Database, m_Databases, Attach);
                 var command = m_Connection.CreateCommand();
                 command.CommandText = TSql.Rewrite(tsql, Database, Attach);
                 foreach (var parameter in parameters)

@@ -44,6 +44,11 @@ namespace RaltaZa.Tests
             }
         }
 
+        public string DataFolder
+        {
+            get { return m_Data.Path; }
+        }
+
         public SqlConnection Open(string database)
         {
             var connection = new SqlConnection("Data Source=" + Server + ";Initial Catalog=" + database + ";User ID=test;Password=test");

@@ -31,7 +31,7 @@ namespace RaltaZa.Blocks.DatabaseCompare
             string args = "-sourceserver " + Quote(sqlServer) + " -sourcedatabase " + Quote(newDatabase) + " -sourcetable " + Quote(tableName) +
                             " -destinationserver " + Quote(sqlServer) + " -destinationdatabase " + Quote(oldDatabase) + " -destinationtable " + Quote(tableName) + string.Format(" -f \"{0}\"", changesFile);
 
-            RunResult runResult = m_RunProcessHelper.Run(executable, args, null, 0, throwIfFailed: true);
+            RunResult runResult = m_RunProcessHelper.Run(executable, args, null, 0, throwIfFailed: false);
 
             if (runResult.ExitCode == 0)
             {
