@@ -53,10 +53,11 @@ namespace SqlServer
             return Regex.Replace(sql, @"(?<![\w.\]""])(?:(" + Name + @")\.)?\[?(sys|INFORMATION_SCHEMA)\]?\.\[?(\w+)\]?", m =>
             {
                 var db = m.Groups[1].Success ? m.Groups[1].Value.Trim('[', ']') : database;
-                if (!db.Equals(database, StringComparison.OrdinalIgnoreCase)) attach(db);
                 var schema = db.Equals(database, StringComparison.OrdinalIgnoreCase) ? "main" : db;
                 var view = View(m.Groups[2].Value + "." + m.Groups[3].Value, schema, databases);
-                return view == null ? m.Value : "(" + view + ")";
+                if (view == null) return m.Value;
+                if (schema != "main") attach(db);
+                return "(" + view + ")";
             }, RegexOptions.IgnoreCase);
         }
 
