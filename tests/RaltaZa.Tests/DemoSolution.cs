@@ -3,26 +3,26 @@ using System.IO;
 namespace RaltaZa.Tests
 {
     /// <summary>
-    /// Writes a solution of two classic C# projects (App references Lib) that xbuild builds.
+    /// Writes a solution of two classic C# projects (App references Lib) that xbuild builds; Lib's assembly name and extra targets can be given.
     /// </summary>
     public static class DemoSolution
     {
         private const string Project = @"<Project ToolsVersion=""4.0"" DefaultTargets=""Build"" xmlns=""http://schemas.microsoft.com/developer/msbuild/2003"">
   <PropertyGroup><ProjectGuid>{{{0}}}</ProjectGuid><OutputType>{1}</OutputType><AssemblyName>{2}</AssemblyName><TargetFrameworkVersion>v4.5</TargetFrameworkVersion><OutputPath>bin</OutputPath></PropertyGroup>
-  <ItemGroup><Reference Include=""System"" /><Compile Include=""{2}.cs"" />{3}</ItemGroup>
-  <Import Project=""$(MSBuildToolsPath)\Microsoft.CSharp.targets"" />
+  <ItemGroup><Reference Include=""System"" /><Compile Include=""{5}.cs"" />{3}</ItemGroup>
+  <Import Project=""$(MSBuildToolsPath)\Microsoft.CSharp.targets"" />{4}
 </Project>";
         private const string LibGuid = "11111111-1111-1111-1111-111111111111";
         private const string AppGuid = "22222222-2222-2222-2222-222222222222";
 
         /// <summary>Writes the solution at <paramref name="solutionPath"/> (relative to the folder) and returns its full path.</summary>
-        public static string Write(TempFolder folder, string solutionPath, string libCode = "namespace Lib { public static class Greeter { public static string Hello() { return \"hello\"; } } }")
+        public static string Write(TempFolder folder, string solutionPath, string libCode = null, string libName = "Lib", string libTargets = "")
         {
             var solutionFolder = Path.GetDirectoryName(solutionPath);
-            folder.Write(Path.Combine(solutionFolder, "Lib", "Lib.csproj"), string.Format(Project, LibGuid, "Library", "Lib", ""));
-            folder.Write(Path.Combine(solutionFolder, "Lib", "Lib.cs"), libCode);
+            folder.Write(Path.Combine(solutionFolder, "Lib", "Lib.csproj"), string.Format(Project, LibGuid, "Library", libName, "", libTargets, "Lib"));
+            folder.Write(Path.Combine(solutionFolder, "Lib", "Lib.cs"), libCode ?? "namespace Lib { public static class Greeter { public static string Hello() { return \"hello\"; } } }");
             folder.Write(Path.Combine(solutionFolder, "App", "App.csproj"), string.Format(Project, AppGuid, "Exe", "App",
-                @"<ProjectReference Include=""..\Lib\Lib.csproj""><Project>{" + LibGuid + "}</Project><Name>Lib</Name></ProjectReference>"));
+                @"<ProjectReference Include=""..\Lib\Lib.csproj""><Project>{" + LibGuid + "}</Project><Name>Lib</Name></ProjectReference>", "", "App"));
             folder.Write(Path.Combine(solutionFolder, "App", "App.cs"), "static class Program { static void Main() { System.Console.WriteLine(Lib.Greeter.Hello()); } }");
             var solution = "Microsoft Visual Studio Solution File, Format Version 12.00\n";
             var configurations = "";

@@ -24,6 +24,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<int> TeamCityPingRateMilliSeconds;
         public readonly AppSetting<string> MsBuildPath;
         public readonly AppSetting<string> NetUseStandInRoot;
+        public readonly AppSetting<string> FailureEmailRecipients;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -35,6 +36,7 @@ namespace RaltaZa.Helpers
             EmailSenderEnableSsl = new AppSetting<bool>(reader, "EmailSenderEnableSsl", false, "Whether the SMTP connection uses SSL");
             EmailSenderUser = new AppSetting<string>(reader, "EmailSenderUser", null, "SMTP user");
             EmailSenderPassword = new AppSetting<string>(reader, "EmailSenderPassword", null, "SMTP password", AppSettingVisibility.Hidden);
+            FailureEmailRecipients = new AppSetting<string>(reader, "FailureEmailRecipients", null, "Recipients (;-separated) of the mail sent when a job fails");
             LangGeneratorInstallVersion = new AppSetting<int>(reader, "LangGeneratorInstallVersion", 1, "Version of the language generator registration");
             TeamCityServerHost = new AppSetting<string>(reader, "TeamCityServerHost", null, "Base URL of the TeamCity server (http://host:port)");
             TeamCityUser = new AppSetting<string>(reader, "TeamCityUser", null, "TeamCity user of the TeamCity REST calls");
