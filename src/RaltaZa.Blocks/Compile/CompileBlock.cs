@@ -22,8 +22,10 @@ namespace RaltaZa.Blocks.Compile
 
         public void Compile(params string[] solutionsToBuild)
         {
-            foreach (var solution in solutionsToBuild)
+            foreach (var solutionPath in solutionsToBuild)
             {
+                // the callers name their solutions Windows-style (Build\Build.sln); the MSBuild program gets this system's separators
+                var solution = solutionPath.Replace('\\', Path.DirectorySeparatorChar);
                 var arguments = string.Format("\"{0}\" /p:Configuration={1} \"/p:OutputPath={2}{3}\" /v:{4}",
                                               solution, m_BuildInfo.BuildFlavor, m_BuildInfo.BinariesRoot, Path.DirectorySeparatorChar,
                                               m_MsBuildVerbosityConverter.GetMsBuildVerbosity(m_BuildInfo.Verbosity));

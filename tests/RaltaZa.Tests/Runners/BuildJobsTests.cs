@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.Ci;
 using RaltaZa.Runners.Compile;
+using RaltaZa.Runners.LicenseGenerator;
 using ValraLor.Infrastructure.Common.CopyFiles;
 using Xunit;
 
@@ -88,6 +94,42 @@ namespace RaltaZa.Tests.Runners
                 Assert.Equal(new[] { "a.js", "a.ts" }, Directory.GetFiles(Path.Combine(folder.Path, @"Portal\WebSite\Scripts\ng", "app")).Select(Path.GetFileName).OrderBy(f => f));
                 Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
                 Assert.Equal(BuildInfo, File.ReadAllText(Path.Combine(folder.Path, "BuildInfo.cs")));
+            }
+        }
+
+        [Fact]
+        public void LicenseGenerator_BuildsStampsLaysOutTheDiskMailsAndAddsTheNextVersion()
+        {
+            var disk = Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example", "Builds", "LicenseGenerator", "1.2.3.0 [Main 42]");
+            using (var folder = new TempFolder())
+            {
+                MapWorkspace(folder, "$/Tools/Main", "BuildInfo.cs", BuildInfo);
+                m_TfsState.Write("globallists.xml", "<gl:GLOBALLISTS xmlns:gl=\"http://schemas.microsoft.com/VisualStudio/2005/workitemtracking/globallists\"><GLOBALLIST name=\"ValralorVersions\" /></gl:GLOBALLISTS>");
+                DemoSolution.Write(folder, "Tools/Licensing/License Generator/License Generator.sln", libName: "LicenseGenerator");
+                folder.Write("Setup/Output/License Generator/Suite.xml", @"<CopyFiles><Copy Source=""LicenseGenerator.dll"" Target=""Tool"" /><Copy Source=""Setup\Msi\*.msi"" Target=""Setup"" /></CopyFiles>");
+                var args = new LicenseGeneratorArgs { SolutionRoot = folder.Path, Version = "1.2.3.0", SourceControlRoot = "$/Tools/Main", BuildFlavor = BuildFlavor.Release, Changeset = 42 };
+                folder.Write(Path.Combine(args.MsiRoot, "LicenseGenerator.msi"), "msi from an earlier setup build");
+                var sink = new TcpListener(IPAddress.Loopback, 2525);
+                sink.Start();
+                var mail = new List<string>();
+                var session = new Thread(() => SendEmailRunnerTests.Receive(sink, mail));
+                session.Start();
+                try
+                {
+                    RunManager.GetRunner(args, typeof(LicenseGeneratorRunner)).Execute();
+                    session.Join(5000);
+
+                    Assert.Contains("<Changeset>42</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                    Assert.True(File.Exists(Path.Combine(disk, "Tool", "LicenseGenerator.dll")));
+                    Assert.True(File.Exists(Path.Combine(disk, "Setup", "LicenseGenerator.msi")));
+                    Assert.Contains("Subject: License Generator 1.2.3.0 build succeeded. (Main 42)", mail);
+                    Assert.Contains("LicenseGenerator 1.2.3.0002", File.ReadAllText(Path.Combine(m_TfsState.Path, "globallists.xml")));
+                }
+                finally
+                {
+                    sink.Stop();
+                    Directory.Delete(Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example"), true);
+                }
             }
         }
 

@@ -51,7 +51,7 @@ namespace RaltaZa.Tests.Runners
             Assert.Equal("Attachment file not found", exception.FailureReason);
         }
 
-        private static void Receive(TcpListener sink, List<string> lines)
+        internal static void Receive(TcpListener sink, List<string> lines)
         {
             using (var client = sink.AcceptTcpClient())
             using (var reader = new StreamReader(client.GetStream()))
