@@ -25,6 +25,9 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> MsBuildPath;
         public readonly AppSetting<string> NetUseStandInRoot;
         public readonly AppSetting<string> FailureEmailRecipients;
+        public readonly AppSetting<string> SignToolPath;
+        public readonly AppSetting<string> CodeSigningCertificate;
+        public readonly AppSetting<string> DotfuscatorPath;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -37,6 +40,9 @@ namespace RaltaZa.Helpers
             EmailSenderUser = new AppSetting<string>(reader, "EmailSenderUser", null, "SMTP user");
             EmailSenderPassword = new AppSetting<string>(reader, "EmailSenderPassword", null, "SMTP password", AppSettingVisibility.Hidden);
             FailureEmailRecipients = new AppSetting<string>(reader, "FailureEmailRecipients", null, "Recipients (;-separated) of the mail sent when a job fails");
+            SignToolPath = new AppSetting<string>(reader, "SignToolPath", "signtool.exe", "The signtool program that signs binaries and setups");
+            CodeSigningCertificate = new AppSetting<string>(reader, "CodeSigningCertificate", null, "The code signing certificate file (.pfx)");
+            DotfuscatorPath = new AppSetting<string>(reader, "DotfuscatorPath", "dotfuscator.exe", "The Dotfuscator command line program that obfuscates the binaries");
             LangGeneratorInstallVersion = new AppSetting<int>(reader, "LangGeneratorInstallVersion", 1, "Version of the language generator registration");
             TeamCityServerHost = new AppSetting<string>(reader, "TeamCityServerHost", null, "Base URL of the TeamCity server (http://host:port)");
             TeamCityUser = new AppSetting<string>(reader, "TeamCityUser", null, "TeamCity user of the TeamCity REST calls");

@@ -10,6 +10,7 @@ using RaltaZa.Runners;
 using RaltaZa.Runners.Ci;
 using RaltaZa.Runners.Compile;
 using RaltaZa.Runners.LicenseGenerator;
+using RaltaZa.Runners.Suite;
 using ValraLor.Infrastructure.Common.CopyFiles;
 using Xunit;
 
@@ -29,13 +30,15 @@ namespace RaltaZa.Tests.Runners
             var stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
             Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", m_TfsState.Path);
             Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", Path.Combine(m_TfsState.Path, "taskkill.log"));
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "TaskKill") + Path.PathSeparator + m_Path);
+            Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", Path.Combine(m_TfsState.Path, "dotfuscator.log"));
+            Environment.SetEnvironmentVariable("PATH", string.Join(Path.PathSeparator.ToString(), new[] { "TaskKill", "Dotfuscator" }.Select(s => Path.Combine(stubs, s))) + Path.PathSeparator + m_Path);
         }
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", null);
             Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", null);
+            Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", null);
             Environment.SetEnvironmentVariable("PATH", m_Path);
             m_TfsState.Dispose();
         }
@@ -130,6 +133,33 @@ namespace RaltaZa.Tests.Runners
                     sink.Stop();
                     Directory.Delete(Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example"), true);
                 }
+            }
+        }
+
+        [Fact]
+        public void Suite_ObfuscationThatRenamesOtherwiseThanTheVerifiedMap_Fails()
+        {
+            using (var remote = new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                remote.Git(Environment.GetEnvironmentVariable("PitcherRemote"), "clone -q --bare dev.git setup.git");
+                var args = new SuiteArgs { SolutionRoot = folder.Path, SourceControlRoot = "$/Suite/Main", BuildFlavor = BuildFlavor.Release, Changeset = 100, IsEscrow = true };
+                Directory.CreateDirectory(args.BinariesRoot);
+                File.Copy(typeof(TempFolder).Assembly.Location, args.PathToVersionAssembly);
+                folder.Write("Build/Obfuscation/Dotfuscator.xml", @"<dotfuscator><input><asmlist><inputassembly>
+  <file dir=""${BinariesRoot}"" name=""QualiSystems.Infrastructure.Common.dll"" />
+</inputassembly></asmlist></input><output>
+  <file dir=""${BinariesRoot}\Obfuscated"" />
+</output><renaming><mapping><mapoutput overwrite=""true"">
+  <file dir=""${BinariesRoot}\Obfuscated"" name=""Map.xml"" />
+</mapoutput></mapping></renaming></dotfuscator>");
+                folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""RaltaZa.Tests.TempFolder"" newname=""zz"" /></module></dotfuscatorMap>");
+
+                var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(SuiteRunner)).Execute());
+
+                Assert.Equal("Obfuscation map differs from the verified map", exception.Message);
+                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                Assert.Contains(@"<type name=""RaltaZa.Tests.TempFolder"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
             }
         }
 
