@@ -24,7 +24,7 @@ namespace RaltaZa.Blocks.Cleanups
             var toKill = new List<string>();
             m_ProcessRunnerHelper.Run("tasklist.exe", "/fi \"imagename eq qs*\"");
 
-            var allProcesses = Process.GetProcesses().Select(x => x.ProcessName);
+            var allProcesses = Process.GetProcesses().Select(x => { try { return x.ProcessName; } catch (System.InvalidOperationException) { return ""; } }); // Mono reads the name when asked: a process may have exited by then
             toKill.AddRange(allProcesses.Where(x => x.ToLower().StartsWith("qs")));
             toKill.RemoveAll(x => x.ToLower().StartsWith("raltaza"));
             toKill.Add("iisexpress");

@@ -18,7 +18,7 @@ namespace RaltaZa.Blocks.Tests
     /// </summary>
     public class MsTestExecutor : IMsTestExecutor
     {
-        private const string MsTestPath = @"C:\Program Files (x86)\Microsoft Visual Studio 12.0\Common7\IDE\MSTest.exe";
+        private static readonly string MsTestPath = Path.Combine(PathHelper.GetApplicationDirectory(), RaltaZaAppSettings.Instance.MsTestPath.Value);
         private const string NetMemoryProfilerPath = @"C:\Program Files\SciTech\NetMemProfiler3\NetMemProfilerConsole.exe";
         private readonly IBuildInfo m_BuildInfo;
         private readonly IMsTestArgumentsBuilder m_MsTestArgumentsBuilder;

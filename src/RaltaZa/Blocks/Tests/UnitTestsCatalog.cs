@@ -10,8 +10,8 @@ namespace RaltaZa.Blocks.Tests
     [SerializableAttribute()]
     [DebuggerStepThroughAttribute()]
     [DesignerCategoryAttribute("code")]
-    [XmlTypeAttribute(AnonymousType = true, Namespace = "http://schemas.buildtools.example/UnitTestsCatalog.xsd")]
-    [XmlRootAttribute(Namespace="http://schemas.buildtools.example/UnitTestsCatalog.xsd", IsNullable=false)]
+    [XmlTypeAttribute(AnonymousType = true, Namespace = "http://schemas.valralor.com/UnitTestsCatalog.xsd")]
+    [XmlRootAttribute(Namespace="http://schemas.valralor.com/UnitTestsCatalog.xsd", IsNullable=false)]
     public class UnitTestsCatalog 
     {
         private UnitTestsCatalogUnitTest[] unitTestsField;
@@ -34,7 +34,7 @@ namespace RaltaZa.Blocks.Tests
     [SerializableAttribute()]
     [DebuggerStepThroughAttribute()]
     [DesignerCategoryAttribute("code")]
-    [XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.buildtools.example/UnitTestsCatalog.xsd")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.valralor.com/UnitTestsCatalog.xsd")]
     public class UnitTestsCatalogUnitTest 
     {
         private string assemblyField;

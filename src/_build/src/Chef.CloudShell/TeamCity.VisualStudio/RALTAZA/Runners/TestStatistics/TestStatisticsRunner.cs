@@ -25,7 +25,7 @@ namespace RaltaZa.Runners.TestStatistics
             if (m_TestStatisticsArgs.SendEmail)
             {
                 var subject = string.Format("Tests Statistics Daily Report For Version: {0}", m_TestStatisticsArgs.Version);
-                var sendTo = m_TestStatisticsArgs.Recipients.Length < 1 ? "statistics@reports.example" : string.Join(",", m_TestStatisticsArgs.Recipients);
+                var sendTo = m_TestStatisticsArgs.Recipients.Length < 1 ? "statistics@reports.example" : string.Join(";", m_TestStatisticsArgs.Recipients);
                 m_TestStatisticsGeneratorBlock.GenerateMtmStatisticsMail(subject, sendTo, m_TestStatisticsArgs.Version);
             }
         }

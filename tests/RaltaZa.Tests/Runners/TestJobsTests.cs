@@ -1,0 +1,213 @@
+using System.IO;
+using System.Linq;
+using System.Data.SqlClient;
+using RaltaZa.Runners;
+using RaltaZa.Runners.CustomTests;
+using RaltaZa.Runners.InsertToMtm;
+using RaltaZa.Runners.RunTests;
+using RaltaZa.Runners.TestsPipeline;
+using RaltaZa.Runners.TestStatistics;
+using RaltaZa.Runners.UnitTests;
+using RaltaZa.Runners.WebTests;
+using ValraLor.Infrastructure.Common.Testegator;
+using ValraLor.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.Serialization;
+using Xunit;
+
+namespace RaltaZa.Tests.Runners
+{
+    public class TestJobsTests
+    {
+        [Fact]
+        public void RunTests_RunsTheAssemblyThroughMsTestAndRetriesTheFailedTest()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                var args = new RunTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TestAssemblies = new[] { "Calc.Tests.dll" }, EnvironmentVariables = "A=1;B=2" };
+
+                RunManager.GetRunner(args, typeof(RunTestsRunner)).Execute();
+
+                Assert.Equal(new[] { "Adds:Passed", "Fails:Failed", "Opens:Passed" }, solution.Outcomes("TestResults", "Calc.Tests_42_"));
+                Assert.Equal(new[] { "Fails:Failed" }, solution.Outcomes("TestResults", "Fails_42_"));
+                Assert.Contains("A=1", File.ReadAllText(Directory.GetFiles(Path.Combine(solution.Path, "TestResults"), "Calc.Tests_*.trx")[0]));
+            }
+        }
+
+        [Fact]
+        public void RunTests_RefusesClassNamesNamespacesAndCategoryTogether()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                var args = new RunTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TestClassNames = new[] { "CalcTests" }, TestNamespaces = new[] { "Calc.Tests" }, TestCategory = "smoke" };
+
+                var error = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(RunTestsRunner)).Execute());
+
+                Assert.Equal("One cannot run tests by all the filters: ClassNames, namespaces and categories", error.FailureReason);
+            }
+        }
+
+        [Fact]
+        public void UnitTests_RunsTheAssembliesOfTheUnitTestsCatalog()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                solution.WriteCatalog("Testing/UnitTests/BuildTestsCatalog.xml");
+
+                RunManager.GetRunner(new UnitTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug }, typeof(UnitTestsRunner)).Execute();
+
+                Assert.Equal(new[] { "Adds:Passed", "Fails:Failed", "Opens:Passed" }, solution.Outcomes("UnitTestResults", "Calc.Tests_42_"));
+            }
+        }
+
+        [Fact]
+        public void CustomTests_RunsTheCatalogProjectByCategory_AndStoresTheTrxInTheMtmDatabase()
+        {
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                solution.WriteCatalog("Testing/IntegrationTests/BuildTestsCatalog.xml");
+                var args = new CustomTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TfsRoot = "$/P/Main", TestProjects = new[] { "Calc.Tests" }, TestCategory = "smoke" };
+
+                RunManager.GetRunner(args, typeof(CustomTestsRunner)).Execute();
+
+                Assert.Equal(new[] { "Adds:Passed" }, solution.Outcomes("UnitTestResults", "Calc.Tests_42_"));
+                using (var connection = sql.Open("MTM"))
+                using (var reader = new SqlCommand("SELECT Version, TfsRoot, BuildConfigurationId FROM TrxData", connection).ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal("1.0.0.0 $/P/Main Calc.Tests_42_", reader.GetString(0) + " " + reader.GetString(1) + " " + reader.GetString(2).Substring(0, 14));
+                    Assert.False(reader.Read());
+                }
+            }
+        }
+
+        [Fact]
+        public void TestegatorTests_RunsTheTestsOfTheTestegatorTypeByChunks_AndStoresTheTrxInTheMtmDatabase()
+        {
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                var args = new TestegatorTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TfsRoot = "$/P/Main", TestAssemblies = new[] { "Calc.Tests.dll" },
+                                                     TestegatorTestType = TestegatorTestType.Web };
+
+                RunManager.GetRunner(args, typeof(TestegatorTestsRunner)).Execute();
+
+                Assert.Equal(new[] { "Opens:Passed" }, solution.Outcomes("TestResults", "_Page_1_42_"));
+                using (var connection = sql.Open("MTM"))
+                    Assert.Equal(1, System.Convert.ToInt32(new SqlCommand("SELECT COUNT(*) FROM TrxData WHERE BuildConfigurationId LIKE '_Page_1_42_%'", connection).ExecuteScalar()));
+            }
+        }
+
+        [Fact]
+        public void TestsPipeline_PullsThePitcherAndRunsTheTestsOfTheClassInChunks_AndStoresTheTrxInTheMtmDatabase()
+        {
+            var previousDirectory = System.Environment.CurrentDirectory;
+            using (new PitcherRemote())
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                var args = new TestsPipelineArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, BuildId = 1, TestAssemblies = new[] { "Calc.Tests.dll" },
+                                                   ExtractorType = ExtractorType.Gate, TestClassNames = new[] { "CalcTests" }, TfsRoot = "$/P/Main" };
+                System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the test names are read in an AppDomain based there
+                try
+                {
+                    RunManager.GetRunner(args, typeof(TestsPipelineRunner)).Execute();
+                }
+                finally
+                {
+                    System.Environment.CurrentDirectory = previousDirectory;
+                }
+
+                Assert.Equal(new[] { "Adds:Passed", "Fails:Failed" }, solution.Outcomes("TestResults", "_Page_1_42_"));
+                using (var connection = sql.Open("MTM"))
+                    Assert.Equal(1, System.Convert.ToInt32(new SqlCommand("SELECT COUNT(*) FROM TrxData WHERE BuildConfigurationId LIKE '_Page_1_42_%'", connection).ExecuteScalar()));
+            }
+        }
+
+        [Fact]
+        public void TestStatistics_WritesTheTestsOfTheAssemblyAndTheAutomatedTestCasesOfThePlan()
+        {
+            var previousDirectory = System.Environment.CurrentDirectory;
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                WriteMainTestPlan(solution);
+                var args = new TestStatisticsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, Assemblies = new[] { "Calc.Tests.dll" }, Version = "10.1", TfsRoot = "$/P/Main" };
+                System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the tests are read in an AppDomain based there
+                try
+                {
+                    RunManager.GetRunner(args, typeof(TestStatisticsRunner)).Execute();
+                }
+                finally
+                {
+                    System.Environment.CurrentDirectory = previousDirectory;
+                }
+
+                using (var connection = sql.Open("TeamCityStatistics"))
+                {
+                    Assert.Equal("Adds:1:0:10.1 Fails:0:0:10.1 Opens:0:1:10.1 Skipped:0:0:10.1",
+                                 Read(connection, "SELECT TestName, IsSmoke, IsWeb, Branch FROM TestInfo ORDER BY TestName"));
+                    Assert.Equal("1:CalcTests.Adds:Passed:10.1", Read(connection, "SELECT WorkItemId, TestLocation, LastTestOutcome, Branch FROM MtmTestCaseInfo"));
+                }
+            }
+        }
+
+        [Fact]
+        public void InsertToMtm_RecordsTheStoredResultsInTheTestPlanOfTheirBranch()
+        {
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                WriteMainTestPlan(solution);
+                var trx = "<TestRun xmlns='http://microsoft.com/schemas/VisualStudio/TeamTest/2010'><TestDefinitions><UnitTest id='t1'><TestMethod className='Calc.Tests.CalcTests, Calc.Tests, Version=0.0.0.0' name='Adds' /></UnitTest></TestDefinitions>" +
+                          "<Results><UnitTestResult testId='t1' testName='Adds' outcome='Failed' /></Results></TestRun>";
+                using (var connection = sql.Open("MTM"))
+                using (var compressed = new CompressionService().CompressReadStream(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(trx))))
+                {
+                    var insert = new SqlCommand("INSERT INTO TrxData(BuildConfigurationId, Version, TfsRoot, Data, UpdateDate) VALUES('Calc_1', '1.0.0.0', '$/P/Main', @Data, 1)", connection);
+                    insert.Parameters.Add("Data", System.Data.SqlDbType.Image).Value = CompressionService.ReadFully(compressed);
+                    insert.ExecuteNonQuery();
+                }
+
+                RunManager.GetRunner(new InsertToMtmArgs { MtmResultsFolder = Path.Combine(solution.Path, "mtm") }, typeof(InsertToMtmRunner)).Execute();
+
+                Assert.Contains("TestCaseId=\"1\" State=\"Completed\" Outcome=\"Failed\"", File.ReadAllText(Path.Combine(solution.Path, "tfs", "tcm", "ValraLor.xml")));
+                using (var connection = sql.Open("MTM"))
+                    Assert.Equal(0, System.Convert.ToInt32(new SqlCommand("SELECT DATALENGTH(Data) FROM TrxData", connection).ExecuteScalar()));
+            }
+        }
+
+        private static void WriteMainTestPlan(MsTestSolution solution)
+        {
+            solution.WriteTfs("wit/ValraLor/WorkItemTypes/Test Case.xml", "<WORKITEMTYPE name='Test Case'><FIELDS><FIELD name='Test Location' /><FIELD name='QS.TestLocation' /><FIELD name='LastTestDate' /><FIELD name='LastTestOutcome' /></FIELDS></WORKITEMTYPE>");
+            solution.WriteTfs("workitems/1.xml", "<WorkItem project='ValraLor' type='Test Case'><Revision><Field name='Title'>Adds</Field><Field name='Test Location'>CalcTests.Adds</Field>" +
+                                                 "<Field name='QS.TestLocation'>CalcTests.Adds</Field><Field name='LastTestDate'>2026-12-01</Field><Field name='LastTestOutcome'>Passed</Field></Revision></WorkItem>");
+            solution.WriteTfs("tcm/ValraLor.xml", "<TestManagement><TestPlan PlanId='1' PlanName='Main' RootSuiteId='1' /><TestSuite SuiteId='1' PlanId='1' ParentId='0' Title='Main'><Entry TestCaseId='1' /></TestSuite>" +
+                                                  "<TestPlan PlanId='2' PlanName='Trunk' RootSuiteId='2' /><TestSuite SuiteId='2' PlanId='2' ParentId='0' Title='Trunk' />" +
+                                                  "<TestPoint PointId='1' PlanId='1' SuiteId='1' TestCaseId='1' ConfigurationId='0' /></TestManagement>");
+        }
+
+        private static string Read(SqlConnection connection, string query)
+        {
+            var rows = new System.Collections.Generic.List<string>();
+            using (var reader = new SqlCommand(query, connection).ExecuteReader())
+                while (reader.Read())
+                    rows.Add(string.Join(":", System.Linq.Enumerable.Range(0, reader.FieldCount).Select(i => System.Convert.ToString(reader[i] is bool ? (object)System.Convert.ToInt32(reader[i]) : reader[i]))));
+            return string.Join(" ", rows);
+        }
+
+        [Fact]
+        public void CustomTests_FailsOnAProjectThatIsNotInTheCatalog()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                solution.WriteCatalog("Testing/IntegrationTests/BuildTestsCatalog.xml");
+                var args = new CustomTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TfsRoot = "$/P/Main", TestProjects = new[] { "Other.Tests" } };
+
+                var error = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(CustomTestsRunner)).Execute());
+
+                Assert.Contains("Test project Other.Tests is not in the tests catalog", error.FailureReason);
+            }
+        }
+    }
+}
