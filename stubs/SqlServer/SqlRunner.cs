@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace SqlServer
@@ -30,7 +31,7 @@ namespace SqlServer
             try
             {
                 var command = m_Connection.CreateCommand();
-                command.CommandText = TSql.Rewrite(tsql, Database, Attach);
+                command.CommandText = TSql.Rewrite(ServerStatements(tsql), Database, Attach);
                 foreach (var parameter in parameters)
                 {
                     command.Parameters.AddWithValue(parameter.Key, ToSqlite(parameter.Value));
@@ -117,6 +118,20 @@ namespace SqlServer
             if (value is decimal) return (double)(decimal)value;
             if (value is Guid) return value.ToString();
             return value;
+        }
+
+        /// <summary>Server-level statements: the databases are the data folder's files; logins are not checked, so each is a sysadmin.</summary>
+        private string ServerStatements(string tsql)
+        {
+            var names = m_Databases.Names().Select(n => "SELECT '" + n + "' AS name");
+            tsql = Regex.Replace(tsql, @"\bsys\.databases\b", "(" + (names.Any() ? string.Join(" UNION ALL ", names) : "SELECT NULL AS name WHERE 0") + ")", RegexOptions.IgnoreCase);
+            tsql = Regex.Replace(tsql, @"\bIS_SRVROLEMEMBER\s*\([^)]*\)", "1", RegexOptions.IgnoreCase);
+            tsql = Regex.Replace(tsql, @"^\s*ALTER\s+DATABASE\s+[^;]*;?", "SELECT 1 WHERE 0;", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            return Regex.Replace(tsql, @"^\s*DROP\s+DATABASE\s+\[?([^\];\s]+)\]?\s*;?", m =>
+            {
+                m_Databases.Drop(m.Groups[1].Value);
+                return "SELECT 1 WHERE 0;";
+            }, RegexOptions.IgnoreCase | RegexOptions.Multiline);
         }
 
         private void Attach(string database)

@@ -1,6 +1,7 @@
 // Stand-in for SQL Server: one SQLite file per database name under the data folder, created from <schemaFolder>/<name>.sql.
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Data.Sqlite;
 
 namespace SqlServer
@@ -35,6 +36,20 @@ namespace SqlServer
                 }
             }
             return path;
+        }
+
+        /// <summary>The databases: the files of the data folder.</summary>
+        public string[] Names()
+        {
+            return Directory.GetFiles(m_DataFolder, "*.sqlite").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToArray();
+        }
+
+        public void Drop(string database)
+        {
+            var path = Path.Combine(m_DataFolder, database + ".sqlite");
+            if (!File.Exists(path)) throw new InvalidOperationException(string.Format("Cannot drop the database '{0}', because it does not exist or you do not have permission.", database));
+            SqliteConnection.ClearAllPools();
+            File.Delete(path);
         }
     }
 }

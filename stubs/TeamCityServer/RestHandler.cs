@@ -1,4 +1,4 @@
-// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, the build queue, action.html?add2Queue.
+// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, the build queue, action.html?add2Queue, ajax.html?changeAgentStatus.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +32,11 @@ namespace TeamCityServer
             if (path == "/action.html" && request.QueryString["add2Queue"] != null)
             {
                 return Queue(request.QueryString["add2Queue"], request.QueryString["agentId"]);
+            }
+
+            if (path == "/ajax.html" && request.QueryString["changeAgentStatus"] != null)
+            {
+                return ChangeAgentStatus(request.QueryString);
             }
 
             var parts = path.StartsWith("/app/rest/") ? path.Substring(10).Split('/').Select(Uri.UnescapeDataString).ToArray() : new string[0];
@@ -121,6 +126,21 @@ namespace TeamCityServer
             }
 
             return item[name] == null ? new Reply(404, "No " + name) : Json(item[name]);
+        }
+
+        private Reply ChangeAgentStatus(System.Collections.Specialized.NameValueCollection query)
+        {
+            var agents = m_State.Load("agents");
+            var matches = TeamCityState.Select(agents, "id:" + query["agentId"]);
+            if (matches.Count == 0)
+            {
+                return new Reply(404, "No agent can be found by id '" + query["agentId"] + "'");
+            }
+
+            matches[0]["enabled"] = query["status"] == "true";
+            matches[0]["enabledInfo"] = new JObject { ["comment"] = query["comment"], ["restoreStatusAfterMinutes"] = query["restoreStatusAfterMinutes"] };
+            m_State.Save("agents", agents);
+            return new Reply(200, "OK");
         }
 
         private Reply Queue(string buildTypeId, string agentId)

@@ -33,6 +33,11 @@ namespace ValraLor.Infrastructure.Common.Threading
             }
 
             m_FileName = fileName.Trim().Trim('"');
+            // a Windows program named by its full path (C:\...\x.exe) is, away from Windows, the program x.exe found through PATH
+            if (Path.DirectorySeparatorChar == '/' && m_FileName.Length > 2 && m_FileName[1] == ':' && m_FileName[2] == '\\')
+            {
+                m_FileName = m_FileName.Substring(m_FileName.LastIndexOf('\\') + 1);
+            }
             m_CaptureOutput = captureOutput;
             StartInfo = new RunProcessStartInfo();
             ThrowExceptions = true;

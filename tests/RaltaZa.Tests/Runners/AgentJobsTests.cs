@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.Win32;
+using RaltaZa.Runners.AgentPrep;
+using Xunit;
+
+namespace RaltaZa.Tests.Runners
+{
+    /// <summary>
+    /// AgentPrep and AgentMaintenance with the Windows tools' stand-ins (stubs/WindowsTools, stubs/powershell) first on PATH,
+    /// their state in a temp folder, Mono's registry in another and the current folder holding the Windows paths the jobs check.
+    /// </summary>
+    public class AgentJobsTests : IDisposable
+    {
+        private static readonly string m_Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
+        private static readonly string m_Registry = Path.Combine(Path.GetTempPath(), "raltaza-registry-" + Process.GetCurrentProcess().Id);
+        private readonly TempFolder m_Folder = new TempFolder();
+        private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
+        private readonly string m_PreviousDirectory = Environment.CurrentDirectory;
+
+        public AgentJobsTests()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", m_Registry);
+            Environment.SetEnvironmentVariable("WINDOWS_STANDIN_ROOT", Path.Combine(m_Folder.Path, "windows"));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(m_Stubs, "WindowsTools") + Path.PathSeparator + Path.Combine(m_Stubs, "powershell") + Path.PathSeparator + m_Path);
+            Environment.CurrentDirectory = m_Folder.Path;
+            m_Folder.Write(@"C:\Program Files\nodejs\node.exe", "");
+            m_Folder.Write(@"C:\Program Files (x86)\Microsoft SDKs\TypeScript\1.4\tsc.exe", "");
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = m_PreviousDirectory;
+            Environment.SetEnvironmentVariable("PATH", m_Path);
+            Environment.SetEnvironmentVariable("WINDOWS_STANDIN_ROOT", null);
+            m_Folder.Dispose();
+        }
+
+        [Fact]
+        public void AgentPrep_RegistersAspNetAndSetsSqlServerToDelayedStart_ThenStopsAtServiceControllerUnderMono()
+        {
+            Run("sc.exe", "create MSSQLSERVER start= demand binPath= sqlservr.exe");
+            var runner = RunManager.GetRunner(new AgentPrepArgs { SolutionRoot = m_Folder.Path, SkipScreenResolution = true }, typeof(AgentPrepRunner));
+
+            Assert.Throws<NotImplementedException>(() => runner.Execute());
+
+            Assert.Equal(new[] { "sc.exe create MSSQLSERVER start= demand binPath= sqlservr.exe", "aspnet_regiis.exe -i",
+                "sc.exe config MSSQLSERVER start= delayed-auto", "sc.exe failure MSSQLSERVER actions= restart/60000/restart/60000/restart/60000 reset= 86400" },
+                File.ReadAllLines(Path.Combine(m_Folder.Path, "windows/requests.log")));
+            using (var service = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SYSTEM\CurrentControlSet\Services\MSSQLSERVER"))
+            {
+                Assert.Equal(2, service.GetValue("Start"));
+                Assert.Equal(1, service.GetValue("DelayedAutostart"));
+            }
+        }
+
+        private static void Run(string program, string arguments)
+        {
+            using (var process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+    }
+}
