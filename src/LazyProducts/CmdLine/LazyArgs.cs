@@ -6,7 +6,7 @@ using System.IO;
 namespace RaltaZa.Runners.Lazy
 {
     [CmdLineOptions(AssignmentDelimiter = '=')]
-    public class LazyArgs : BuildArgsAndInfo, ILazyArgs
+    public class LazyArgs : BuildArgsAndInfo, ILazyArgs, IServerOptions, ISetupOptions, IRootFolderOption
     {
         [CmdLineArg(Required = true, ShowInUsage = DefaultBoolean.True)]
         public override string SolutionRoot { get; set; }
