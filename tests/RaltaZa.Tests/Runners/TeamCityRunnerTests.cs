@@ -89,6 +89,17 @@ namespace RaltaZa.Tests.Runners
             Assert.Equal(new[] { 12L }, Read("buildQueue").Select(b => (long)b["id"]));
         }
 
+        [Fact]
+        public void TeamCityAjaxRequest_DisablesTheAgentUntilItsRestoreTime()
+        {
+            new TeamCityAjaxRequest(new TeamCityConnectionDetails()).DisableAgent(7, 1, "Agent restarting after maintenance");
+
+            var agent = Read("agents")[0];
+            Assert.False((bool)agent["enabled"]);
+            Assert.Equal("Agent restarting after maintenance", (string)agent["enabledInfo"]["comment"]);
+            Assert.Equal("1", (string)agent["enabledInfo"]["restoreStatusAfterMinutes"]);
+        }
+
         private JArray Read(string collection)
         {
             var path = Path.Combine(m_State.Path, collection + ".json");
