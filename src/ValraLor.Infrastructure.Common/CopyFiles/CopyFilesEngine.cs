@@ -30,8 +30,7 @@ namespace ValraLor.Infrastructure.Common.CopyFiles
     /// gives that value and the list does not hold it (case-insensitive; platforms compare without spaces, so "Any CPU" = "AnyCPU").
     /// BrandName.None and an empty platform mean "no filter".</item>
     /// <item>{Flavor}, {Platform} and {Brand} in Source and Target are replaced by the caller's values.</item>
-    /// <item>Windows backslashes in every path (the XML path, the roots, Source and Target) are turned into the local separator
-    /// (a share \\host\share\... becomes host/share/... under the appSetting UncRoot away from Windows);
+    /// <item>Windows backslashes in every path (the XML path, the roots, Source and Target) are turned into the local separator;
     /// when a path does not exist exactly, a case-insensitive match is looked for (Windows-authored lists on Unix).</item>
     /// <item>A missing source throws <see cref="FileNotFoundException"/> naming it, unless the entry says Optional="true".
     /// Existing target files are overwritten (read-only ones too).</item>
@@ -247,10 +246,6 @@ namespace ValraLor.Infrastructure.Common.CopyFiles
 
         private static string Normalize(string path)
         {
-            // away from Windows a share (\\host\share\...) is the folder host/share/... under the appSetting UncRoot
-            var uncRoot = System.Configuration.ConfigurationManager.AppSettings["UncRoot"];
-            if (Path.DirectorySeparatorChar == '/' && path.StartsWith(@"\\") && !string.IsNullOrEmpty(uncRoot))
-                path = Path.Combine(uncRoot, path.Substring(2));
             return Path.DirectorySeparatorChar == '\\' ? path.Replace('/', '\\') : path.Replace('\\', Path.DirectorySeparatorChar);
         }
 
