@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
+using RaltaZa.Runners.AgentMaintenance;
 using RaltaZa.Runners.AgentPrep;
 using Xunit;
 
@@ -52,6 +53,33 @@ namespace RaltaZa.Tests.Runners
             {
                 Assert.Equal(2, service.GetValue("Start"));
                 Assert.Equal(1, service.GetValue("DelayedAutostart"));
+            }
+        }
+
+        [Fact]
+        public void AgentMaintenance_DropsTheTestsDatabases_ThenStopsAtServiceControllerUnderMonoAndMailsTheInfraAlert()
+        {
+            using (var sql = new SqlServerStandIn())
+            using (var smtp = new SmtpSink())
+            {
+                Directory.CreateDirectory(Path.Combine(m_Folder.Path, @"C:\Users\Public\Desktop"));
+                foreach (var database in new[] { "Tests_A", "Tests_B_Snapshot", "Keep_C" })
+                    sql.Open(database).Dispose();
+                var runner = RunManager.GetRunner(new AgentMaintenanceArgs { SolutionRoot = m_Folder.Path, BuildId = 4711, SkipScreenResolution = true }, typeof(AgentMaintenanceRunner));
+
+                Assert.Throws<NotImplementedException>(() => runner.Execute());
+
+                using (var master = sql.Open("master"))
+                using (var reader = new System.Data.SqlClient.SqlCommand("SELECT name FROM sys.databases", master).ExecuteReader())
+                {
+                    var names = new System.Collections.Generic.List<string>();
+                    while (reader.Read()) names.Add(reader.GetString(0));
+                    Assert.Contains("Keep_C", names);
+                    Assert.DoesNotContain(names, name => name.StartsWith("Tests_"));
+                }
+                var mail = smtp.Mail();
+                Assert.Contains("Maintenance Failed", mail);
+                Assert.Contains("viewLog.html?buildId=4711", mail);
             }
         }
 

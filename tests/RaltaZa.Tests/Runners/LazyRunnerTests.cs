@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using RaltaZa.Runners;
+using RaltaZa.Runners.Lazy;
+using Xunit;
+
+namespace RaltaZa.Tests.Runners
+{
+    /// <summary>
+    /// Lazy with the product programs' stand-ins (stubs/Products) first on PATH: they record each start in the drop folder they run in.
+    /// </summary>
+    public class LazyRunnerTests : IDisposable
+    {
+        private readonly TempFolder m_Solution = new TempFolder();
+        private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
+
+        public LazyRunnerTests()
+        {
+            var products = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Products"));
+            Environment.SetEnvironmentVariable("PATH", products + Path.PathSeparator + m_Path);
+            foreach (var product in new[] { "ResourceManager", "TorlatoServer" })
+                m_Solution.Write("Setup/Input/" + product + "/CloudShell.xml", "<CopyFiles><Copy Source=\"" + product + "\" Target=\".\" /></CopyFiles>");
+            m_Solution.Write("Binaries/Debug/ResourceManager/QsResourceManager.dll", "rm");
+            m_Solution.Write("Binaries/Debug/TorlatoServer/QsServer.dll", "qs");
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", m_Path);
+            m_Solution.Dispose();
+        }
+
+        [Fact]
+        public void Lazy_CopiesAndRunsAProduct_AndCopiesAndSilentlyConfiguresAnotherWithItsDatabase()
+        {
+            Run("rm/");
+            Run("qs/=@@", "dev1");
+
+            Assert.Equal("rm", Read("ResourceManager/QsResourceManager.dll"));
+            Assert.Equal("QsResourceManager.exe", Read("ResourceManager/started.log"));
+            Assert.Equal("QsConfig.exe /silent /Db:dev1", Read("Server/started.log"));
+        }
+
+        [Fact]
+        public void Lazy_UnknownShortcut_Fails()
+        {
+            var exception = Assert.Throws<RaltaZaFailedException>(() => Run("zz"));
+
+            Assert.Equal("Unknown shortcut: zz", exception.Message);
+        }
+
+        private void Run(string lazyArgs, string db = null)
+        {
+            RunManager.GetRunner(new LazyArgs { SolutionRoot = m_Solution.Path, Args = lazyArgs, Db = db, Verbose = true }, typeof(LazyRunner)).Execute();
+        }
+
+        private string Read(string dropPath)
+        {
+            return File.ReadAllText(Path.Combine(m_Solution.Path, "Binaries/Debug/Drop/CloudShell", dropPath)).Trim();
+        }
+    }
+}
