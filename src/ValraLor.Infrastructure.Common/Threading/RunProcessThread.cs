@@ -33,8 +33,8 @@ namespace ValraLor.Infrastructure.Common.Threading
             }
 
             m_FileName = fileName.Trim().Trim('"');
-            // a Windows program named by its full path (C:\...\x.exe) is, away from Windows, the program x.exe found through PATH
-            if (Path.DirectorySeparatorChar == '/' && m_FileName.Length > 2 && m_FileName[1] == ':' && m_FileName[2] == '\\')
+            // a Windows program named by its full path (C:\...\x.exe) that is not there is, away from Windows, the program x.exe found through PATH
+            if (Path.DirectorySeparatorChar == '/' && m_FileName.Length > 2 && m_FileName[1] == ':' && m_FileName[2] == '\\' && !File.Exists(m_FileName))
             {
                 m_FileName = m_FileName.Substring(m_FileName.LastIndexOf('\\') + 1);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Microsoft.Win32;
 using RaltaZa.Runners.AgentMaintenance;
 using RaltaZa.Runners.AgentPrep;
@@ -15,18 +16,22 @@ namespace RaltaZa.Tests.Runners
     public class AgentJobsTests : IDisposable
     {
         private static readonly string m_Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
-        private static readonly string m_Registry = Path.Combine(Path.GetTempPath(), "raltaza-registry-" + Process.GetCurrentProcess().Id);
         private readonly TempFolder m_Folder = new TempFolder();
         private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
         private readonly string m_PreviousDirectory = Environment.CurrentDirectory;
 
         public AgentJobsTests()
         {
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", m_Registry);
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry"));
+            // Mono fixes its LocalMachine folder on first use: the sc.exe stand-in is pointed at the same one
+            var keyHandler = typeof(RegistryKey).Assembly.GetType("Microsoft.Win32.KeyHandler");
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", (string)keyHandler.GetProperty("MachineStore", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             Environment.SetEnvironmentVariable("WINDOWS_STANDIN_ROOT", Path.Combine(m_Folder.Path, "windows"));
             Environment.SetEnvironmentVariable("PATH", Path.Combine(m_Stubs, "WindowsTools") + Path.PathSeparator + Path.Combine(m_Stubs, "powershell") + Path.PathSeparator + m_Path);
             Environment.CurrentDirectory = m_Folder.Path;
-            m_Folder.Write(@"C:\Program Files\nodejs\node.exe", "");
+            m_Folder.Link(@"C:\Program Files\nodejs\node.exe", Path.Combine(m_Stubs, "WindowsTools/node.exe"));
+            m_Folder.Link("C:/Program Files/nodejs/node.exe", Path.Combine(m_Stubs, "WindowsTools/node.exe"));
             m_Folder.Write(@"C:\Program Files (x86)\Microsoft SDKs\TypeScript\1.4\tsc.exe", "");
         }
 
@@ -41,6 +46,7 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void AgentPrep_RegistersAspNetAndSetsSqlServerToDelayedStart_ThenStopsAtServiceControllerUnderMono()
         {
+            RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\MSSQLSERVER", false);
             Run("sc.exe", "create MSSQLSERVER start= demand binPath= sqlservr.exe");
             var runner = RunManager.GetRunner(new AgentPrepArgs { SolutionRoot = m_Folder.Path, SkipScreenResolution = true }, typeof(AgentPrepRunner));
 
