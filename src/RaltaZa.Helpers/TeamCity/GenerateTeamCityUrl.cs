@@ -1,5 +1,4 @@
 using System;
-using RaltaZa.Helpers.TeamCity.Domain;
 
 namespace RaltaZa.Helpers.TeamCity
 {
@@ -8,13 +7,6 @@ namespace RaltaZa.Helpers.TeamCity
     /// </summary>
     public class GenerateTeamCityUrl : IGenerateTeamCityUrl
     {
-        private readonly ITeamCityConnectionDetails m_ConnectionDetails;
-
-        public GenerateTeamCityUrl(ITeamCityConnectionDetails connectionDetails)
-        {
-            m_ConnectionDetails = connectionDetails;
-        }
-
         public string ToBuild(long buildId)
         {
             return string.Format("{0}/viewLog.html?buildId={1}", GetTeamCityUrl(), buildId);
@@ -27,7 +19,7 @@ namespace RaltaZa.Helpers.TeamCity
 
         public string GetTeamCityUrl()
         {
-            return m_ConnectionDetails.ServerHost.TrimEnd('/');
+            return RaltaZaAppSettings.Instance.TeamCityServerHost.Value.TrimEnd('/');
         }
     }
 }

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using RaltaZa.Helpers;
+using RaltaZa.Runners;
+using RaltaZa.Runners.Ci;
+using RaltaZa.Runners.Compile;
+using RaltaZa.Runners.LicenseGenerator;
+using RaltaZa.Runners.Suite;
+using ValraLor.Infrastructure.Common.CopyFiles;
+using Xunit;
+
+namespace RaltaZa.Tests.Runners
+{
+    public class BuildJobsTests : IDisposable
+    {
+        private const string BuildInfo = "[assembly: System.Reflection.AssemblyFileVersion(\"1.0.0.0\")]";
+        private const string PublishScripts = @"<Target Name=""AfterBuild""><MakeDir Directories=""$(OutputPath)_PublishedWebsites%5CQS.Portal%5CScripts%5Clib"" />
+  <WriteLinesToFile File=""$(OutputPath)_PublishedWebsites%5CQS.Portal%5CScripts%5Clib/site.js"" Lines=""function add(first, second) { return first + second%3B }"" Overwrite=""true"" /></Target>";
+
+        private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
+        private readonly TempFolder m_TfsState = new TempFolder();
+
+        public BuildJobsTests()
+        {
+            var stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
+            Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", m_TfsState.Path);
+            Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", Path.Combine(m_TfsState.Path, "taskkill.log"));
+            Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", Path.Combine(m_TfsState.Path, "dotfuscator.log"));
+            Environment.SetEnvironmentVariable("PATH", string.Join(Path.PathSeparator.ToString(), new[] { "TaskKill", "Dotfuscator" }.Select(s => Path.Combine(stubs, s))) + Path.PathSeparator + m_Path);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", null);
+            Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", null);
+            Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", null);
+            Environment.SetEnvironmentVariable("PATH", m_Path);
+            m_TfsState.Dispose();
+        }
+
+        [Fact]
+        public void Compile_RemovesStaleBinariesAndBuildsBothProjectsIntoTheBinaries()
+        {
+            using (var folder = new TempFolder())
+            {
+                var args = new CompileArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, SolutionToBuild = DemoSolution.Write(folder, "Demo.sln"), ShouldCleanupBinaries = true };
+                folder.Write(Path.Combine(args.BinariesRoot, "Stale.dll"), "stale");
+
+                RunManager.GetRunner(args, typeof(CompileRunner)).Execute();
+
+                Assert.Equal(new[] { "App.exe", "Lib.dll" }, Directory.GetFiles(args.BinariesRoot).Select(Path.GetFileName).OrderBy(f => f));
+            }
+        }
+
+        [Fact]
+        public void Compile_WithASyntaxError_Fails()
+        {
+            using (var folder = new TempFolder())
+            {
+                var args = new CompileArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Debug, SolutionToBuild = DemoSolution.Write(folder, "Demo.sln", "namespace Lib { class Broken { int x = } }") };
+
+                var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(CompileRunner)).Execute());
+
+                Assert.Equal("Compilation of Demo.sln failed", exception.Message);
+            }
+        }
+    
+        [Fact]
+        public void Ci_PullsVersionsCleansBuildsTheFiveSolutionsAndMinifiesThePortalScripts()
+        {
+            using (var remote = new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                MapWorkspace(folder, "$/Suite/Main", "BuildInfo.cs", BuildInfo);
+                DemoSolution.Write(folder, "Build/BuildElementals.sln");
+                DemoSolution.Write(folder, "Build/BuildMinions.sln");
+                DemoSolution.Write(folder, "Build/Build.sln", libTargets: PublishScripts);
+                DemoSolution.Write(folder, "Testing/Testing.sln", libName: "QS.Testing.Scenarios");
+                DemoSolution.Write(folder, "Testing/Shells/ShellsTesting.sln", libName: "Shells");
+                folder.Write("Build/Scripts/Copy/3rdParty.xml", @"<CopyFiles><Copy Source=""Third.dll"" Target=""."" /></CopyFiles>");
+                folder.Write("Build/Scripts/Copy/Third.dll", "third");
+                folder.Write(@"Portal\WebSite\QS.Portal.csproj", @"<Content Include=""Content\all.css"" />");
+                foreach (var script in new[] { "a.ts", "a.js", "b.js" })
+                    folder.Write(@"Portal\WebSite\Scripts\ng/app/" + script, "");
+                var args = new CiArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, Version = "1.2.3.0", Changeset = 100 };
+                folder.Write(Path.Combine(args.BinariesRoot, "Stale.dll"), "stale");
+
+                RunManager.GetRunner(args, typeof(CiRunner)).Execute();
+
+                Assert.Equal(new[] { "App.exe", "Lib.dll", "QS.Testing.Scenarios.dll", "Shells.dll", "Third.dll" }, Directory.GetFiles(args.BinariesRoot).Select(Path.GetFileName).OrderBy(f => f));
+                Assert.Equal("function add(n,t){return n+t}", File.ReadAllText(Path.Combine(args.BinariesRoot, @"_PublishedWebsites\QS.Portal\Scripts\lib", "site.js")));
+                Assert.Equal(new[] { "a.js", "a.ts" }, Directory.GetFiles(Path.Combine(folder.Path, @"Portal\WebSite\Scripts\ng", "app")).Select(Path.GetFileName).OrderBy(f => f));
+                Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
+                Assert.Equal(BuildInfo, File.ReadAllText(Path.Combine(folder.Path, "BuildInfo.cs")));
+            }
+        }
+
+        [Fact]
+        public void LicenseGenerator_BuildsStampsLaysOutTheDiskMailsAndAddsTheNextVersion()
+        {
+            var disk = Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example", "Builds", "LicenseGenerator", "1.2.3.0 [Main 42]");
+            using (var folder = new TempFolder())
+            {
+                MapWorkspace(folder, "$/Tools/Main", "BuildInfo.cs", BuildInfo);
+                m_TfsState.Write("globallists.xml", "<gl:GLOBALLISTS xmlns:gl=\"http://schemas.microsoft.com/VisualStudio/2005/workitemtracking/globallists\"><GLOBALLIST name=\"ValralorVersions\" /></gl:GLOBALLISTS>");
+                DemoSolution.Write(folder, "Tools/Licensing/License Generator/License Generator.sln", libName: "LicenseGenerator");
+                folder.Write("Setup/Output/License Generator/Suite.xml", @"<CopyFiles><Copy Source=""LicenseGenerator.dll"" Target=""Tool"" /><Copy Source=""Setup\Msi\*.msi"" Target=""Setup"" /></CopyFiles>");
+                var args = new LicenseGeneratorArgs { SolutionRoot = folder.Path, Version = "1.2.3.0", SourceControlRoot = "$/Tools/Main", BuildFlavor = BuildFlavor.Release, Changeset = 42 };
+                folder.Write(Path.Combine(args.MsiRoot, "LicenseGenerator.msi"), "msi from an earlier setup build");
+                var sink = new TcpListener(IPAddress.Loopback, 2525);
+                sink.Start();
+                var mail = new List<string>();
+                var session = new Thread(() => SendEmailRunnerTests.Receive(sink, mail));
+                session.Start();
+                try
+                {
+                    RunManager.GetRunner(args, typeof(LicenseGeneratorRunner)).Execute();
+                    session.Join(5000);
+
+                    Assert.Contains("<Changeset>42</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                    Assert.True(File.Exists(Path.Combine(disk, "Tool", "LicenseGenerator.dll")));
+                    Assert.True(File.Exists(Path.Combine(disk, "Setup", "LicenseGenerator.msi")));
+                    Assert.Contains("Subject: License Generator 1.2.3.0 build succeeded. (Main 42)", mail);
+                    Assert.Contains("LicenseGenerator 1.2.3.0002", File.ReadAllText(Path.Combine(m_TfsState.Path, "globallists.xml")));
+                }
+                finally
+                {
+                    sink.Stop();
+                    Directory.Delete(Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example"), true);
+                }
+            }
+        }
+
+        [Fact]
+        public void Suite_ObfuscationThatRenamesOtherwiseThanTheVerifiedMap_Fails()
+        {
+            using (var remote = new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                remote.Git(Environment.GetEnvironmentVariable("PitcherRemote"), "clone -q --bare dev.git setup.git");
+                var args = new SuiteArgs { SolutionRoot = folder.Path, SourceControlRoot = "$/Suite/Main", BuildFlavor = BuildFlavor.Release, Changeset = 100, IsEscrow = true };
+                Directory.CreateDirectory(args.BinariesRoot);
+                File.Copy(typeof(TempFolder).Assembly.Location, args.PathToVersionAssembly);
+                folder.Write("Build/Obfuscation/Dotfuscator.xml", @"<dotfuscator><input><asmlist><inputassembly>
+  <file dir=""${BinariesRoot}"" name=""QualiSystems.Infrastructure.Common.dll"" />
+</inputassembly></asmlist></input><output>
+  <file dir=""${BinariesRoot}\Obfuscated"" />
+</output><renaming><mapping><mapoutput overwrite=""true"">
+  <file dir=""${BinariesRoot}\Obfuscated"" name=""Map.xml"" />
+</mapoutput></mapping></renaming></dotfuscator>");
+                folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""RaltaZa.Tests.TempFolder"" newname=""zz"" /></module></dotfuscatorMap>");
+
+                var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(SuiteRunner)).Execute());
+
+                Assert.Equal("Obfuscation map differs from the verified map", exception.Message);
+                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                Assert.Contains(@"<type name=""RaltaZa.Tests.TempFolder"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
+            }
+        }
+
+        private void MapWorkspace(TempFolder folder, string serverPath, string file, string text)
+        {
+            m_TfsState.Write("workspaces.xml", "<Workspaces><Workspace name=\"ws\"><Mapping serverItem=\"" + serverPath + "\" localItem=\"" + folder.Path + "\" /></Workspace></Workspaces>");
+            m_TfsState.Write("vc" + serverPath.Substring(1) + "/" + file, text);
+            folder.Write(file, text);
+        }
+    }
+}
