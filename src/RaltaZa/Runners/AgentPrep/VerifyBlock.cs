@@ -5,6 +5,7 @@ namespace RaltaZa.Runners.AgentPrep
 {
     /// <summary>
     /// Checks the tools an agent needs: PowerShell, NodeJs and TypeScript (see the Verify* classes).
+    /// IVerifyAntiVirusBlock has no implementation, so skipAntiVirus has nothing to skip.
     /// </summary>
     public class VerifyBlock : IVerifyBlock
     {
@@ -23,7 +24,7 @@ namespace RaltaZa.Runners.AgentPrep
 
         public void Verify(bool skipAntiVirus)
         {
-            m_Logger.Info("Verifying the agent's tools (anti-virus check skipped: {0})", skipAntiVirus);
+            m_Logger.Info("Verifying the agent's tools");
             m_VerifyPowerShell.Verify();
             m_VerifyNodeJs.Verify();
             m_VerifyTypeScript.Verify();
