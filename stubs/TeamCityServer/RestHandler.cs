@@ -1,5 +1,5 @@
-// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, build artifacts, the build queue (on given changes), action.html?add2Queue,
-// ajax.html?changeAgentStatus, build configurations created in a project, attached to a template and given parameters.
+// Stand-in for a TeamCity server's REST API (/app/rest/..., also under /httpAuth): lists and items by locator, build pin and tags, build artifacts, the build queue (on given changes), action.html?add2Queue, ajax.html?changeAgentStatus,
+// build configurations created in a project, attached to a template and given parameters.
 using System;
 using System.Collections.Generic;
 using System.IO;
