@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using Microsoft.Win32;
 using RaltaZa.Runners.AgentMaintenance;
 using RaltaZa.Runners.AgentPrep;
@@ -22,11 +21,7 @@ namespace RaltaZa.Tests.Runners
 
         public AgentJobsTests()
         {
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry"));
-            // Mono fixes its LocalMachine folder on first use: the sc.exe stand-in is pointed at the same one
-            var keyHandler = typeof(RegistryKey).Assembly.GetType("Microsoft.Win32.KeyHandler");
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", (string)keyHandler.GetProperty("MachineStore", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            StandIns.MonoRegistry();
             Environment.SetEnvironmentVariable("WINDOWS_STANDIN_ROOT", Path.Combine(m_Folder.Path, "windows"));
             Environment.SetEnvironmentVariable("PATH", Path.Combine(m_Stubs, "WindowsTools") + Path.PathSeparator + Path.Combine(m_Stubs, "powershell") + Path.PathSeparator + m_Path);
             Environment.CurrentDirectory = m_Folder.Path;

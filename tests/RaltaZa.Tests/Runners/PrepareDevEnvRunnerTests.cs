@@ -19,10 +19,10 @@ namespace RaltaZa.Tests.Runners
         public PrepareDevEnvRunnerTests()
         {
             // Mono's registry (HKLM, HKCR) lives in this folder; its API lower-cases the keys it creates, Visual Studio's keep their case
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(ExeFolder, "registry"));
-            Directory.CreateDirectory(Path.Combine(ExeFolder, "registry/ClassesRoot/VisualStudio.DTE.14.0"));
-            if (Directory.Exists(Path.Combine(ExeFolder, "registry/LocalMachine/software/microsoft/visualstudio/14.0/generators")))
-                Directory.Delete(Path.Combine(ExeFolder, "registry/LocalMachine/software/microsoft/visualstudio/14.0/generators"), true);
+            var registry = StandIns.MonoRegistry();
+            Directory.CreateDirectory(Path.Combine(registry, "ClassesRoot/VisualStudio.DTE.14.0"));
+            if (Directory.Exists(Path.Combine(registry, "LocalMachine/software/microsoft/visualstudio/14.0/generators")))
+                Directory.Delete(Path.Combine(registry, "LocalMachine/software/microsoft/visualstudio/14.0/generators"), true);
             new RegistrySystem().WriteValue(@"SOFTWARE\Microsoft\VisualStudio\14.0", "InstallDir", Path.Combine(m_Folder.Path, "vs14"), RegistryHive.LocalMachine, RegistryView.Registry32);
             m_Folder.Link("vs14/devenv.exe", Path.Combine(Stubs, "devenv/devenv.exe"));
             // the block starts regasm by its Windows path: Mono checks that name, then runs it with '/' for '\'
