@@ -31,7 +31,7 @@ namespace SqlServer
             int status = 0;
             try
             {
-                tsql = Catalog.Rewrite(tsql, Database, m_Databases, Attach);
+                tsql = Branch(Catalog.Rewrite(tsql, Database, m_Databases, Attach), parameters);
                 var command = m_Connection.CreateCommand();
                 command.CommandText = TSql.Rewrite(ServerStatements(tsql), Database, Attach);
                 foreach (var parameter in parameters)
@@ -67,6 +67,21 @@ namespace SqlServer
             {
                 reply.Done(status, 0, 0, false);
             }
+        }
+
+        /// <summary>IF [NOT] EXISTS (query) BEGIN a END [ELSE BEGIN b END]: the query is asked first and the batch is the branch it picks.</summary>
+        private string Branch(string tsql, IDictionary<string, object> parameters)
+        {
+            var statement = Regex.Match(tsql, @"^\s*IF\s+(NOT\s+)?EXISTS\s*(\(.*?\))\s*BEGIN\b(.*?)\bEND\s*(?:ELSE\s+BEGIN\b(.*)\bEND)?\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (!statement.Success) return tsql;
+            var command = m_Connection.CreateCommand();
+            command.CommandText = "SELECT EXISTS " + TSql.Rewrite(statement.Groups[2].Value, Database, Attach);
+            foreach (var parameter in parameters)
+            {
+                command.Parameters.AddWithValue(parameter.Key, ToSqlite(parameter.Value));
+            }
+            var branch = (Convert.ToInt64(command.ExecuteScalar()) == 1) != statement.Groups[1].Success ? statement.Groups[3] : statement.Groups[4];
+            return branch.Success ? branch.Value : "SELECT 1 WHERE 0";
         }
 
         private void WriteResultSet(SqliteDataReader reader, bool inProcedure, TdsWriter reply)

@@ -21,6 +21,7 @@ namespace SqlServer
             sql = Regex.Replace(sql, @"(?<![\w.\]])\[?dbo\]?\.", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\[([^\]]+)\]", "\"$1\"");
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
+            sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)\s*-\s*(\d+)", "datetime('now','localtime','-$1 days')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\b(DATALENGTH|LEN)\s*\(", "length(", RegexOptions.IgnoreCase);
