@@ -110,16 +110,17 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
 			foreach (var testCaseResult in oldTestcasesResults)
 			{
 				var workItem = GetWorkItemDetails(testCaseResult.SystemId);
-				foreach (Revision revision in workItem.Revisions)
+				Revision updater = null;
+				foreach (Revision revision in workItem.Revisions.Cast<Revision>().Reverse())
 				{
-					if (revision.Fields["Automation State"].Value.ToString() == "UnitTest")
-					{
-						result.Add(new TestCaseResult(testCaseResult.SystemId, revision.Fields["Changed by"].Value.ToString(),
-							testCaseResult.AutomationState, testCaseResult.ImplementationMethond, testCaseResult.TestLocation,
-							testCaseResult.LastOutcome, testCaseResult.LastTestDate, testCaseResult.StabilizationTags));
+					if (revision.Fields["Automation State"].Value.ToString() != "UnitTest")
 						break;
-					}
+					updater = revision;
 				}
+				if (updater != null)
+					result.Add(new TestCaseResult(testCaseResult.SystemId, updater.Fields["Changed by"].Value.ToString(),
+						testCaseResult.AutomationState, testCaseResult.ImplementationMethond, testCaseResult.TestLocation,
+						testCaseResult.LastOutcome, testCaseResult.LastTestDate, testCaseResult.StabilizationTags));
 			}
 			return result;
 		}
