@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace RaltaZa.Tests
 {
     /// <summary>
-    /// Takes one mail on 127.0.0.1 at the port of the EmailSenderPort setting (2525) and keeps its DATA.
+    /// Takes one mail on 127.0.0.1 at the port of the EmailSenderPort setting (2525) and keeps the session's lines (commands and DATA).
     /// </summary>
     public sealed class SmtpSink : IDisposable
     {
@@ -37,6 +37,7 @@ namespace RaltaZa.Tests
                 writer.WriteLine("220 sink");
                 for (string line; (line = reader.ReadLine()) != null;)
                 {
+                    data.AppendLine(line);
                     if (line.StartsWith("DATA"))
                     {
                         writer.WriteLine("354 go on");

@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.Ci;
@@ -112,15 +108,11 @@ namespace RaltaZa.Tests.Runners
                 folder.Write("Setup/Output/License Generator/Suite.xml", @"<CopyFiles><Copy Source=""LicenseGenerator.dll"" Target=""Tool"" /><Copy Source=""Setup\Msi\*.msi"" Target=""Setup"" /></CopyFiles>");
                 var args = new LicenseGeneratorArgs { SolutionRoot = folder.Path, Version = "1.2.3.0", SourceControlRoot = "$/Tools/Main", BuildFlavor = BuildFlavor.Release, Changeset = 42 };
                 folder.Write(Path.Combine(args.MsiRoot, "LicenseGenerator.msi"), "msi from an earlier setup build");
-                var sink = new TcpListener(IPAddress.Loopback, 2525);
-                sink.Start();
-                var mail = new List<string>();
-                var session = new Thread(() => SendEmailRunnerTests.Receive(sink, mail));
-                session.Start();
+                var sink = new SmtpSink();
                 try
                 {
                     RunManager.GetRunner(args, typeof(LicenseGeneratorRunner)).Execute();
-                    session.Join(5000);
+                    var mail = sink.Mail();
 
                     Assert.Contains("<Changeset>42</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
                     Assert.True(File.Exists(Path.Combine(disk, "Tool", "LicenseGenerator.dll")));
@@ -130,7 +122,7 @@ namespace RaltaZa.Tests.Runners
                 }
                 finally
                 {
-                    sink.Stop();
+                    sink.Dispose();
                     Directory.Delete(Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "artifacts.example"), true);
                 }
             }

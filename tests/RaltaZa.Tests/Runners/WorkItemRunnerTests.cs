@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using System.Xml.Linq;
 using RaltaZa.Runners;
 using RaltaZa.Runners.AllBugs;
@@ -35,19 +32,11 @@ namespace RaltaZa.Tests.Runners
             WriteBug(2, @"ValraLor\Web Portal", "John Roe");
             m_TfsState.Write("identities.xml", "<Identities><Identity displayName=\"Jane Doe\"><Property name=\"Mail\" value=\"jdoe@localhost\" /></Identity></Identities>");
             var args = new AllBugsArgs { SolutionRoot = m_TfsState.Path, BuildFlavor = BuildFlavor.Debug, SendMail = true };
-            var sink = new TcpListener(IPAddress.Loopback, 2525);
-            sink.Start();
-            var lines = new List<string>();
-            var session = new Thread(() => Receive(sink, lines));
-            session.Start();
-            try
+            string lines;
+            using (var sink = new SmtpSink())
             {
                 RunManager.GetRunner(args, typeof(AllBugsRunner)).Execute();
-                session.Join(5000);
-            }
-            finally
-            {
-                sink.Stop();
+                lines = sink.Mail();
             }
 
             Assert.Equal(new[] { "WorkItemId,CreatedBy,ErrorCount", "1,Jane Doe,1" }, File.ReadAllLines(Path.Combine(m_TfsState.Path, "AllBugsResults.csv")));
@@ -80,24 +69,6 @@ namespace RaltaZa.Tests.Runners
                     { "Created By", createdBy }, { "Created Date", DateTime.Now.ToString("s") }, { "Assigned To", "Ann" }, { "Priority", "2" }, { "Team", "Red" }
                 }.Select(f => string.Format("<Field name=\"{0}\">{1}</Field>", f.Key, f.Value))) +
                 "</Revision><Link relatedId=\"" + (3 - id) + "\" /></WorkItem>");
-        }
-
-        private static void Receive(TcpListener sink, List<string> lines)
-        {
-            using (var client = sink.AcceptTcpClient())
-            using (var reader = new StreamReader(client.GetStream()))
-            using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
-            {
-                writer.WriteLine("220 sink");
-                var inData = false;
-                for (var line = reader.ReadLine(); line != null; line = reader.ReadLine())
-                {
-                    lines.Add(line);
-                    if (inData && line != ".") continue;
-                    inData = line.StartsWith("DATA");
-                    writer.WriteLine(inData ? "354 go" : line.StartsWith("QUIT") ? "221 bye" : "250 ok");
-                }
-            }
         }
     }
 }
