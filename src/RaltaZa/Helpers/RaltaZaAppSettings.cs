@@ -30,6 +30,7 @@ namespace RaltaZa.Helpers
         public readonly AppSetting<string> CodeSigningCertificate;
         public readonly AppSetting<string> DotfuscatorPath;
         public readonly AppSetting<string> MsTestPath;
+        public readonly AppSetting<string> TfptPath;
 
         public RaltaZaAppSettings(IAppSettingReader reader)
             : base(reader)
@@ -55,6 +56,7 @@ namespace RaltaZa.Helpers
             NetUseStandInRoot = new AppSetting<string>(reader, "NetUseStandInRoot", "/tmp/raltaza/shares", "Folder holding the shares of the net use stand-in (\\\\host\\share = <folder>/host/share)");
             HttrackPath = new AppSetting<string>(reader, "HttrackPath", @"Tools\DevEnv\WinHTTrack\httrack.exe", "The httrack program that mirrors the knowledge base site (relative to the solution root unless rooted)");
             MsTestPath = new AppSetting<string>(reader, "MsTestPath", @"C:\Program Files (x86)\Microsoft Visual Studio 12.0\Common7\IDE\MSTest.exe", "The MSTest program that runs test assemblies (relative to RaltaZa's folder)");
+            TfptPath = new AppSetting<string>(reader, "TfptPath", @"C:\Program Files (x86)\Microsoft Team Foundation Server 2012 Power Tools\TFPT.EXE", "The Team Foundation Power Tools program that annotates files (relative to RaltaZa's folder)");
         }
     }
 }

@@ -1,11 +1,13 @@
+using System.IO;
 using System.IO.Abstractions;
 using RaltaZa.Runners;
+using ValraLor.Infrastructure.Common.Helpers;
 
 namespace RaltaZa.Helpers.TeamFoundation
 {
     public class TeamFoundationPowerToolsVerifier : ITeamFoundationPowerToolsVerifier
     {
-        internal const string TfptLocation = @"C:\Program Files (x86)\Microsoft Team Foundation Server 2012 Power Tools\TFPT.EXE";
+        internal static readonly string TfptLocation = Path.Combine(PathHelper.GetApplicationDirectory(), RaltaZaAppSettings.Instance.TfptPath.Value);
         internal const string TfptLocation2013 = @"C:\Program Files (x86)\Microsoft Team Foundation Server 2013 Power Tools\TFPT.EXE";
 
         private readonly IFileSystem m_FileSystem;
