@@ -15,7 +15,7 @@ namespace RaltaZa.Runners.Lazy
 
         public string CatalogPath
         {
-            get { return Path.Combine(SolutionRoot, @"Build\Build.sln"); }
+            get { return Path.Combine(SolutionRoot, "Build", "Build.sln"); }
         }
 
         [CmdLineArg(ShowInUsage = DefaultBoolean.True)]

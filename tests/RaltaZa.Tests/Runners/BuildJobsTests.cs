@@ -150,7 +150,7 @@ namespace RaltaZa.Tests.Runners
                 var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(SuiteRunner)).Execute());
 
                 Assert.Equal("Obfuscation map differs from the verified map", exception.Message);
-                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(folder.Path, "Setup/Output/Suite/Shared/Data/TimeStamp.txt")));
                 Assert.Contains(@"<type name=""RaltaZa.Tests.TempFolder"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
             }
         }

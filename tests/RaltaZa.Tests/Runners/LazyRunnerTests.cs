@@ -18,10 +18,11 @@ namespace RaltaZa.Tests.Runners
         {
             var products = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Products"));
             Environment.SetEnvironmentVariable("PATH", products + Path.PathSeparator + m_Path);
-            foreach (var product in new[] { "ResourceManager", "TorlatoServer" })
+            foreach (var product in new[] { "ResourceManager", "TorlatoServer", "Portal" })
                 m_Solution.Write("Setup/Input/" + product + "/CloudShell.xml", "<CopyFiles><Copy Source=\"" + product + "\" Target=\".\" /></CopyFiles>");
             m_Solution.Write("Binaries/Debug/ResourceManager/QsResourceManager.dll", "rm");
             m_Solution.Write("Binaries/Debug/TorlatoServer/QsServer.dll", "qs");
+            m_Solution.Write("Binaries/Debug/Portal/Config/Web.config", "po");
         }
 
         public void Dispose()
@@ -31,13 +32,14 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
-        public void Lazy_CopiesAndRunsAProduct_AndCopiesAndSilentlyConfiguresAnotherWithItsDatabase()
+        public void Lazy_CopiesAndRunsTwoProducts_AndCopiesAndSilentlyConfiguresAnotherWithItsDatabase()
         {
-            Run("rm/");
+            Run("rmpo/");
             Run("qs/=@@", "dev1");
 
             Assert.Equal("rm", Read("ResourceManager/QsResourceManager.dll"));
             Assert.Equal("QsResourceManager.exe", Read("ResourceManager/started.log"));
+            Assert.Equal("QsPortalIisExpressWatchDog.exe console", Read("Portal/Config/started.log"));
             Assert.Equal("QsConfig.exe /silent /Db:dev1", Read("Server/started.log"));
         }
 

@@ -12,7 +12,7 @@ namespace RaltaZa.Runners.Suite
     {
         public const string OfficialVersionFolder = @"\\nas1.example\Versions\Suite";
         public const string BuildsRoot = @"\\builds.example";
-        public const string WixProjectRelativePath = @"Setup\Common\Wix\Base\BaseSetup.wixproj";
+        public static readonly string WixProjectRelativePath = Path.Combine("Setup", "Common", "Wix", "Base", "BaseSetup.wixproj");
 
         public static readonly BrandName[] SuiteBrandNames = { BrandName.CloudShell };
 
@@ -70,7 +70,7 @@ namespace RaltaZa.Runners.Suite
 
         public string AddRemoveIconPath
         {
-            get { return Path.Combine(SolutionRoot, @"Setup\Input\Shared\App.ico"); }
+            get { return Path.Combine(SolutionRoot, "Setup", "Input", "Shared", "App.ico"); }
         }
 
         public string WixBaseProjectPath
@@ -90,7 +90,7 @@ namespace RaltaZa.Runners.Suite
 
         public string TimeStampFolder
         {
-            get { return Path.Combine(SolutionRoot, @"Setup\Output\Suite\Shared\Data"); }
+            get { return Path.Combine(SolutionRoot, "Setup", "Output", "Suite", "Shared", "Data"); }
         }
 
         public BrandName[] Brands

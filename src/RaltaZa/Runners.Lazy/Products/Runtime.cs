@@ -38,7 +38,7 @@ namespace RaltaZa.Runners.Lazy.Products
         protected override ProductId ProductId { get { return ProductId.Portal; } }
         public override string RunArguments { get { return "console"; } }
         public override string Shortcut { get { return "po"; } }
-        protected override string ApplicationExeName { get { return @"Config\QsPortalIisExpressWatchDog.exe"; } }
+        protected override string ApplicationExeName { get { return System.IO.Path.Combine("Config", "QsPortalIisExpressWatchDog.exe"); } }
     }
 
     public class Runner : LazyProductBase, IRunner

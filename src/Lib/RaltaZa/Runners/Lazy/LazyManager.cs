@@ -150,7 +150,7 @@ namespace RaltaZa.Runners.Lazy
         {
             var args = new ParallelBuildArgs
                        {
-                           Solution = System.IO.Path.Combine(m_BuildInfo.SolutionRoot, @"Testing\Testing.sln"),
+                           Solution = System.IO.Path.Combine(m_BuildInfo.SolutionRoot, "Testing", "Testing.sln"),
                            SolutionRoot = m_BuildInfo.SolutionRoot,
                            Catalog = catalogPath,
                            BuildFlavor = BuildFlavor.Debug,
@@ -163,7 +163,7 @@ namespace RaltaZa.Runners.Lazy
         {
             var args = new ParallelBuildArgs
                        {
-                           Solution = System.IO.Path.Combine(m_BuildInfo.SolutionRoot, @"Build\TSAPI.sln"),
+                           Solution = System.IO.Path.Combine(m_BuildInfo.SolutionRoot, "Build", "TSAPI.sln"),
                            SolutionRoot = m_BuildInfo.SolutionRoot,
                            Catalog = catalogPath,
                            BuildFlavor = BuildFlavor.Release,

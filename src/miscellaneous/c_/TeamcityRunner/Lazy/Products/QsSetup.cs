@@ -79,7 +79,7 @@ namespace RaltaZa.Runners.Lazy.Products
             if (!string.IsNullOrEmpty(m_SetupOptions.Data))
                 args += string.Format(" /data:\"{0}\"", m_SetupOptions.Data);
 
-            var filePath = Path.Combine(DropFolder, @"CloudShell\Data", RunFilename); 
+            var filePath = Path.Combine(DropFolder, "CloudShell", "Data", RunFilename); 
             Process.Start(filePath, args);
         }
     }
