@@ -20,8 +20,8 @@ namespace RaltaZa.Blocks.Tests
 
         public void Deploy()
         {
-            var sourcePath = Path.Combine(m_BuildInfo.SolutionRoot, @"Testing\Scenarios\DataDriven");
-            var targetPath = Path.Combine(m_BuildInfo.SolutionRoot, @"TestResults\DataDriven");
+            var sourcePath = Path.Combine(m_BuildInfo.SolutionRoot, "Testing", "Scenarios", "DataDriven");
+            var targetPath = Path.Combine(m_BuildInfo.SolutionRoot, "TestResults", "DataDriven");
             m_Logger.Info("Source: {0}\nTarget {1}", sourcePath, targetPath);
             var folder = new DirectoryInfo(Path.Combine(m_BuildInfo.SolutionRoot, "TestResults"));
             folder.Attributes &= ~FileAttributes.ReadOnly;

@@ -34,6 +34,22 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void RunTests_ByClass_DeploysTheDataDrivenDatabasesAndRunsTheClass()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                Directory.CreateDirectory(Path.Combine(solution.Path, "Testing/Scenarios/DataDriven"));
+                File.WriteAllText(Path.Combine(solution.Path, "Testing/Scenarios/DataDriven/Users.mdf"), "users");
+                var args = new RunTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TestAssemblies = new[] { "Calc.Tests.dll" }, TestClassNames = new[] { "WebTests" } };
+
+                RunManager.GetRunner(args, typeof(RunTestsRunner)).Execute();
+
+                Assert.Equal("users", File.ReadAllText(Path.Combine(solution.Path, "TestResults/DataDriven/Users.mdf")));
+                Assert.Equal(new[] { "Opens:Passed" }, solution.Outcomes("TestResults", "WebTests_42_"));
+            }
+        }
+
+        [Fact]
         public void RunTests_RefusesClassNamesNamespacesAndCategoryTogether()
         {
             using (var solution = new MsTestSolution())
@@ -125,14 +141,15 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
-        public void TestStatistics_WritesTheTestsOfTheAssemblyAndTheAutomatedTestCasesOfThePlan()
+        public void TestStatistics_WritesTheTestsOfTheAssemblyAndTheAutomatedTestCasesOfThePlan_AndMailsTheReport()
         {
             var previousDirectory = System.Environment.CurrentDirectory;
+            using (var sink = new SmtpSink())
             using (var sql = new SqlServerStandIn())
             using (var solution = new MsTestSolution())
             {
                 WriteMainTestPlan(solution);
-                var args = new TestStatisticsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, Assemblies = new[] { "Calc.Tests.dll" }, Version = "10.1", TfsRoot = "$/P/Main" };
+                var args = new TestStatisticsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, Assemblies = new[] { "Calc.Tests.dll" }, Version = "10.1", TfsRoot = "$/P/Main", SendEmail = true, Recipients = new[] { "qa@example.com" } };
                 System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the tests are read in an AppDomain based there
                 try
                 {
@@ -149,6 +166,9 @@ namespace RaltaZa.Tests.Runners
                                  Read(connection, "SELECT TestName, IsSmoke, IsWeb, Branch FROM TestInfo ORDER BY TestName"));
                     Assert.Equal("1:CalcTests.Adds:Passed:10.1", Read(connection, "SELECT WorkItemId, TestLocation, LastTestOutcome, Branch FROM MtmTestCaseInfo"));
                 }
+                var mail = sink.Mail();
+                Assert.Contains("Subject: Tests Statistics Daily Report For Version: 10.1", mail);
+                Assert.Contains("<tr><td>All Test Cases</td><td>4</td><td>4</td></tr><tr><td>All MTM Test Cases</td><td>1</td><td>1</td></tr>", mail);
             }
         }
 

@@ -90,7 +90,7 @@ System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"
 
         private string GenerateHtmlEmailBody(List<SummaryStatisticsItem> items)
         {
-            var html = m_FileSystem.ReadAllText(@"Blocks\TestStatistics\EmailTemplate.html");
+            var html = m_FileSystem.ReadAllText(System.IO.Path.Combine("Blocks", "TestStatistics", "EmailTemplate.html"));
 
             var emailTable = "";
             var props = items.First().GetType().GetProperties().OrderBy(x => x.Name);
