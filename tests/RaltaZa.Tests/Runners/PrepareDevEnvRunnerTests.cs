@@ -9,7 +9,6 @@ namespace RaltaZa.Tests.Runners
 {
     public class PrepareDevEnvRunnerTests : IDisposable
     {
-        private const string Regasm = @"C:\Windows\Microsoft.NET\Framework\v4.0.30319\regasm.exe";
         private static readonly string ExeFolder = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly string Stubs = Path.GetFullPath(Path.Combine(ExeFolder, "../../../../../stubs"));
         private readonly TempFolder m_Folder = new TempFolder();
@@ -25,18 +24,11 @@ namespace RaltaZa.Tests.Runners
                 Directory.Delete(Path.Combine(registry, "LocalMachine/software/microsoft/visualstudio/14.0/generators"), true);
             new RegistrySystem().WriteValue(@"SOFTWARE\Microsoft\VisualStudio\14.0", "InstallDir", Path.Combine(m_Folder.Path, "vs14"), RegistryHive.LocalMachine, RegistryView.Registry32);
             m_Folder.Link("vs14/devenv.exe", Path.Combine(Stubs, "devenv/devenv.exe"));
-            // the block starts regasm by its Windows path: Mono checks that name, then runs it with '/' for '\'
-            m_Folder.Link(Regasm, Path.Combine(Stubs, "regasm/regasm.exe"));
-            m_Folder.Link(Regasm.Replace('\\', '/'), Path.Combine(Stubs, "regasm/regasm.exe"));
             Environment.CurrentDirectory = m_Folder.Path;
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs, "RegEdit") + Path.PathSeparator + m_Path);
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs, "RegEdit") + Path.PathSeparator + Path.Combine(Stubs, "regasm") + Path.PathSeparator + m_Path);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(m_Folder.Path, "config"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(m_Folder.Path, "data"));
             m_Folder.Write("config/JetBrains/ReSharper/vAny/packages.config", "<packages/>");
-            m_Folder.Link(@"config/JetBrains\ReSharper\vAny\packages.config", "JetBrains/ReSharper/vAny/packages.config");
-            File.WriteAllText(Path.Combine(ExeFolder, @"LangCodeGenerator\LangCodeGenerator.dll"), "MZ");
-            Directory.CreateDirectory(Path.Combine(ExeFolder, "ReSharperSettingsAutodiscoveryDeploy"));
-            File.WriteAllText(Path.Combine(ExeFolder, "ReSharperSettingsAutodiscoveryDeploy/settings.xml"), "<settings/>");
             File.Delete(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt"));
         }
 
@@ -46,9 +38,7 @@ namespace RaltaZa.Tests.Runners
             Environment.SetEnvironmentVariable("PATH", m_Path);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-            File.Delete(Path.Combine(ExeFolder, @"LangCodeGenerator\LangCodeGenerator.dll"));
             File.Delete(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt"));
-            Directory.Delete(Path.Combine(ExeFolder, "ReSharperSettingsAutodiscoveryDeploy"), true);
             m_Folder.Dispose();
         }
 
@@ -58,11 +48,11 @@ namespace RaltaZa.Tests.Runners
             RunManager.GetRunner(new PrepareDevEnvArgs(), typeof(PrepareDevEnvRunner)).Execute();
 
             var generator = @"SOFTWARE\Microsoft\VisualStudio\14.0\Generators\{FAE04EC1-301F-11D3-BF4B-00C04F79EFBC}\LangCodeGenerator";
-            Assert.Equal(Path.Combine(ExeFolder, @"LangCodeGenerator\LangCodeGenerator.dll"), new RegistrySystem().ReadValue(generator, "CodeBase", RegistryHive.LocalMachine, RegistryView.Registry32));
+            Assert.Equal(Path.Combine(ExeFolder, "LangCodeGenerator/LangCodeGenerator.dll"), new RegistrySystem().ReadValue(generator, "CodeBase", RegistryHive.LocalMachine, RegistryView.Registry32));
             Assert.Contains("/setup", File.ReadAllText(Path.Combine(m_Folder.Path, "vs14/setup.log")));
             Assert.Equal("1", File.ReadAllText(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt")));
             Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(Path.Combine(m_Folder.Path, "config/JetBrains/ReSharper/vAny/packages.config")));
-            Assert.True(File.Exists(Path.Combine(m_Folder.Path, @"data/JetBrains\ReSharper\vAny\packages/QualiReshSettingsDiscover.1.0.4/settings.xml")));
+            Assert.True(File.Exists(Path.Combine(m_Folder.Path, "data/JetBrains/ReSharper/vAny/packages/QualiReshSettingsDiscover.1.0.4/QualiReshSettingsDiscover.nuspec")));
         }
     }
 }

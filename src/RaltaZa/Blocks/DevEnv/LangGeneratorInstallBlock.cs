@@ -30,7 +30,7 @@ namespace RaltaZa.Blocks.DevEnv
 
         public void Install()
         {
-            string langGenratorpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, @"LangCodeGenerator\LangCodeGenerator.dll");
+            string langGenratorpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "LangCodeGenerator", "LangCodeGenerator.dll");
             string arguments = string.Format("/codebase \"{0}\"", langGenratorpath);
             m_ProcessRunnerHelper.Run(@"C:\Windows\Microsoft.NET\Framework\v4.0.30319\regasm.exe", arguments, null, 0, true, true);
 

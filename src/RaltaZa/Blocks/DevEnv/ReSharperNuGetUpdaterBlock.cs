@@ -31,7 +31,7 @@ namespace RaltaZa.Blocks.DevEnv
             m_Logger.Info("Source Folder: " + packageSourceFolder);
 
             string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string packagesFile = System.IO.Path.Combine(appDataFolder, @"JetBrains\ReSharper\vAny\packages.config");
+            string packagesFile = System.IO.Path.Combine(appDataFolder, "JetBrains", "ReSharper", "vAny", "packages.config");
 
             if (!m_FileSystem.FileExists(packagesFile))
             {
@@ -49,7 +49,7 @@ namespace RaltaZa.Blocks.DevEnv
         private void DeployPackage(string packageId, string packageVersion, string packageSourceFolder)
         {
             string localAppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string reSharperPackagesFolder = System.IO.Path.Combine(localAppDataFolder, @"JetBrains\ReSharper\vAny\packages");
+            string reSharperPackagesFolder = System.IO.Path.Combine(localAppDataFolder, "JetBrains", "ReSharper", "vAny", "packages");
             string destinationFolder = System.IO.Path.Combine(reSharperPackagesFolder, packageId + "." + packageVersion);
 
             if (m_FileSystem.DirectoryExists(destinationFolder))
