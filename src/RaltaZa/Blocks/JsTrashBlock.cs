@@ -29,7 +29,7 @@ namespace RaltaZa.Blocks
             {
                 return;
             }
-            var portalNg = Path.Combine(rootPath, "Portal\\WebSite\\Scripts\\ng");
+            var portalNg = Path.Combine(rootPath, "Portal", "WebSite", "Scripts", "ng");
 
             if (!m_FileSystem.Directory.Exists(portalNg))
             {

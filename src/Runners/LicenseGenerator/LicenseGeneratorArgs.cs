@@ -69,12 +69,12 @@ namespace RaltaZa.Runners.LicenseGenerator
 
         public string AddRemoveIconPath
         {
-            get { return Path.Combine(SolutionRoot, @"Setup\Input\Shared\App.ico"); }
+            get { return Path.Combine(SolutionRoot, "Setup", "Input", "Shared", "App.ico"); }
         }
 
         public string WixBaseProjectPath
         {
-            get { return Path.Combine(SolutionRoot, @"Setup\Common\Wix\Base\BaseSetup.wixproj"); }
+            get { return Path.Combine(SolutionRoot, "Setup", "Common", "Wix", "Base", "BaseSetup.wixproj"); }
         }
 
         public string OutputDiskStructureXml
@@ -84,7 +84,7 @@ namespace RaltaZa.Runners.LicenseGenerator
 
         public string TimeStampFolder
         {
-            get { return Path.Combine(SolutionRoot, @"Setup\Output\License Generator\Data"); }
+            get { return Path.Combine(SolutionRoot, "Setup", "Output", "License Generator", "Data"); }
         }
 
         public BrandName[] Brands { get {return new BrandName[] { BrandName.False }; } }

@@ -15,8 +15,8 @@ namespace RaltaZa.Tests.Runners
     public class BuildJobsTests : IDisposable
     {
         private const string BuildInfo = "[assembly: System.Reflection.AssemblyFileVersion(\"1.0.0.0\")]";
-        private const string PublishScripts = @"<Target Name=""AfterBuild""><MakeDir Directories=""$(OutputPath)_PublishedWebsites%5CQS.Portal%5CScripts%5Clib"" />
-  <WriteLinesToFile File=""$(OutputPath)_PublishedWebsites%5CQS.Portal%5CScripts%5Clib/site.js"" Lines=""function add(first, second) { return first + second%3B }"" Overwrite=""true"" /></Target>";
+        private const string PublishScripts = @"<Target Name=""AfterBuild""><MakeDir Directories=""$(OutputPath)_PublishedWebsites/QS.Portal/Scripts/lib"" />
+  <WriteLinesToFile File=""$(OutputPath)_PublishedWebsites/QS.Portal/Scripts/lib/site.js"" Lines=""function add(first, second) { return first + second%3B }"" Overwrite=""true"" /></Target>";
 
         private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
         private readonly TempFolder m_TfsState = new TempFolder();
@@ -80,17 +80,17 @@ namespace RaltaZa.Tests.Runners
                 DemoSolution.Write(folder, "Testing/Shells/ShellsTesting.sln", libName: "Shells");
                 folder.Write("Build/Scripts/Copy/3rdParty.xml", @"<CopyFiles><Copy Source=""Third.dll"" Target=""."" /></CopyFiles>");
                 folder.Write("Build/Scripts/Copy/Third.dll", "third");
-                folder.Write(@"Portal\WebSite\QS.Portal.csproj", @"<Content Include=""Content\all.css"" />");
+                folder.Write("Portal/WebSite/QS.Portal.csproj", @"<Content Include=""Content\all.css"" />");
                 foreach (var script in new[] { "a.ts", "a.js", "b.js" })
-                    folder.Write(@"Portal\WebSite\Scripts\ng/app/" + script, "");
+                    folder.Write("Portal/WebSite/Scripts/ng/app/" + script, "");
                 var args = new CiArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, Version = "1.2.3.0", Changeset = 100 };
                 folder.Write(Path.Combine(args.BinariesRoot, "Stale.dll"), "stale");
 
                 RunManager.GetRunner(args, typeof(CiRunner)).Execute();
 
                 Assert.Equal(new[] { "App.exe", "Lib.dll", "QS.Testing.Scenarios.dll", "Shells.dll", "Third.dll" }, Directory.GetFiles(args.BinariesRoot).Select(Path.GetFileName).OrderBy(f => f));
-                Assert.Equal("function add(n,t){return n+t}", File.ReadAllText(Path.Combine(args.BinariesRoot, @"_PublishedWebsites\QS.Portal\Scripts\lib", "site.js")));
-                Assert.Equal(new[] { "a.js", "a.ts" }, Directory.GetFiles(Path.Combine(folder.Path, @"Portal\WebSite\Scripts\ng", "app")).Select(Path.GetFileName).OrderBy(f => f));
+                Assert.Equal("function add(n,t){return n+t}", File.ReadAllText(Path.Combine(args.BinariesRoot, "_PublishedWebsites/QS.Portal/Scripts/lib/site.js")));
+                Assert.Equal(new[] { "a.js", "a.ts" }, Directory.GetFiles(Path.Combine(folder.Path, "Portal/WebSite/Scripts/ng/app")).Select(Path.GetFileName).OrderBy(f => f));
                 Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
                 Assert.Equal(BuildInfo, File.ReadAllText(Path.Combine(folder.Path, "BuildInfo.cs")));
             }
@@ -114,7 +114,7 @@ namespace RaltaZa.Tests.Runners
                     RunManager.GetRunner(args, typeof(LicenseGeneratorRunner)).Execute();
                     var mail = sink.Mail();
 
-                    Assert.Contains("<Changeset>42</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
+                    Assert.Contains("<Changeset>42</Changeset>", File.ReadAllText(Path.Combine(folder.Path, "Setup/Output/License Generator/Data/TimeStamp.txt")));
                     Assert.True(File.Exists(Path.Combine(disk, "Tool", "LicenseGenerator.dll")));
                     Assert.True(File.Exists(Path.Combine(disk, "Setup", "LicenseGenerator.msi")));
                     Assert.Contains("Subject: License Generator 1.2.3.0 build succeeded. (Main 42)", mail);

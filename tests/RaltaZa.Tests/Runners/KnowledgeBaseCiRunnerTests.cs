@@ -25,11 +25,11 @@ Global
 	EndGlobalSection
 EndGlobal";
 
-        // publishes the site as a web application build does, to $(OutputPath)_PublishedWebsites\KnowledgeBase
+        // publishes the site as a web application build does, to $(OutputPath)_PublishedWebsites/KnowledgeBase
         private const string Project = @"<Project DefaultTargets=""Build"" xmlns=""http://schemas.microsoft.com/developer/msbuild/2003"" ToolsVersion=""4.0"">
   <ItemGroup><Content Include=""Site/**/*"" /></ItemGroup>
   <Target Name=""Build"">
-    <Copy SourceFiles=""@(Content)"" DestinationFiles=""@(Content->'$(OutputPath)_PublishedWebsites%5CKnowledgeBase/%(RecursiveDir)%(Filename)%(Extension)')"" />
+    <Copy SourceFiles=""@(Content)"" DestinationFiles=""@(Content->'$(OutputPath)_PublishedWebsites/KnowledgeBase/%(RecursiveDir)%(Filename)%(Extension)')"" />
   </Target>
 </Project>";
 
@@ -53,7 +53,6 @@ EndGlobal";
 
             m_Folder.Write("Tools/KnowledgeBase/KnowledgeBase.sln", Solution);
             m_Folder.Write("Tools/KnowledgeBase/KnowledgeBase.csproj", Project);
-            m_Folder.Link(@"Tools\KnowledgeBase", "Tools/KnowledgeBase");
             m_Folder.Write("Tools/KnowledgeBase/Site/PortalIisExpress80AppHost.config", AppHost);
             m_Folder.Write("Tools/KnowledgeBase/Site/Scripts/tipuesearch_content-cloudshell.js", "var tipuesearch = {\"pages\":");
             m_Folder.Write("Tools/KnowledgeBase/Site/index.html", "<html><head><script src='Scripts/tipuesearch_content-cloudshell.js'></script></head><body>" +

@@ -36,7 +36,7 @@ namespace RaltaZa.Blocks.KnowledgeBase
 
         private KnowledgeBaseOutput Export(string solutionRoot, string binariesRoot)
         {
-            var kbSolutionPath = Path.Combine(binariesRoot, @"_PublishedWebsites\KnowledgeBase");
+            var kbSolutionPath = Path.Combine(binariesRoot, "_PublishedWebsites", "KnowledgeBase");
             var tempKbBinaryPath = Path.Combine(binariesRoot, "KnowledgeBaseTempSites");
             var tempHtmlTestShell = Path.Combine(tempKbBinaryPath, "TempHtmlTestShell");
             var tempHtmlCloudShell = Path.Combine(tempKbBinaryPath, "TempHtmlCloudShell");

@@ -93,7 +93,7 @@ namespace RaltaZa.Runners.Ci
 
                     m_CompileBlock.Compile(m_Args.SolutionsToBuild);
 
-                    m_CompressorBlock.MinifyFiles(Path.Combine(m_Args.BinariesRoot, @"_PublishedWebsites\QS.Portal\Scripts\lib"), "*.js");
+                    m_CompressorBlock.MinifyFiles(Path.Combine(m_Args.BinariesRoot, "_PublishedWebsites", "QS.Portal", "Scripts", "lib"), "*.js");
 
                     m_TestWithTooLongNameValidator.Validate(Path.Combine(m_Args.BinariesRoot, "QS.Testing.Scenarios.dll"));
                 }

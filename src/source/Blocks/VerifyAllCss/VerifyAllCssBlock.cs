@@ -25,10 +25,10 @@ namespace RaltaZa.Blocks.VerifyAllCss
         public void Verify(string solutionRoot)
         {
             // C:\Projects\develop_git_test\Portal\WebSite\QS.Portal.csproj
-            var portalProjectFilePath = Path.Combine(solutionRoot, @"Portal\WebSite\QS.Portal.csproj");
+            var portalProjectFilePath = Path.Combine(solutionRoot, "Portal", "WebSite", "QS.Portal.csproj");
 
             // C:\Projects\develop_git_test\Portal\WebSite\Content\all.css
-            var allCssFilePath = Path.Combine(solutionRoot, @"Portal\WebSite\Content\all.css");
+            var allCssFilePath = Path.Combine(solutionRoot, "Portal", "WebSite", "Content", "all.css");
 
             if (!m_FileSystem.FileExists(portalProjectFilePath))
             {m_Logger.ErrorFormat($"File not found: {portalProjectFilePath}");
