@@ -4,6 +4,8 @@
 //   <root>/<host>/<vm file name>/snapshot          the name of the snapshot last reverted to
 //   <root>/<host>/<vm file name>/guest/<drive>/... the guest's files (C:\keys\a.bat -> guest/C/keys/a.bat)
 //   <root>/<host>/<vm file name>/screen.png        what the VM's screen shows
+//   <root>/<host>/<vm file name>/processes         the guest's programs left running, "<pid> <image name>" a line (written by
+//                                                  stubs/Products' QsSetup.exe, stopped by stubs/TaskKill's taskkill /s <guest's IP>)
 using System;
 using System.Configuration;
 using System.IO;

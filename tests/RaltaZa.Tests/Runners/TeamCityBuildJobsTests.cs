@@ -235,7 +235,7 @@ namespace RaltaZa.Tests.Runners
             return Path.Combine(m_Work.Path, "src");
         }
 
-        private static string Run(IBuildInfo args, Type runnerType)
+        internal static string Run(IBuildInfo args, Type runnerType)
         {
             var output = new StringWriter();
             var previousOut = Console.Out;

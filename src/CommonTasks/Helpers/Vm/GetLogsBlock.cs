@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.TeamFoundation.Build.Client;
+using RaltaZa.Blocks.Remote;
 using RaltaZa.Logging;
 
 namespace RaltaZa.Helpers.Vm
@@ -18,7 +19,7 @@ namespace RaltaZa.Helpers.Vm
         {
             try
             {
-                var contents = File.ReadAllText(PathToReadLogs);
+                var contents = File.ReadAllText(NetUseBlock.ToLocalPath(PathToReadLogs));
                 m_Logger.Info(contents);
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.TeamFoundation.Build.Client;
+using RaltaZa.Blocks.Remote;
 using RaltaZa.Logging;
 
 namespace RaltaZa.Helpers.Vm
@@ -24,7 +25,7 @@ namespace RaltaZa.Helpers.Vm
                 try
                 {
                     var filename = $"{DateTime.Now:yyyy-MM-dd_hh-mm-ss-tt}.png";
-                    var path = pathToSavePrintScreen;
+                    var path = NetUseBlock.ToLocalPath(pathToSavePrintScreen);
                     var actualFilePath = Path.Combine(path, filename);
 
                     using (var fileStream = File.OpenWrite(actualFilePath))

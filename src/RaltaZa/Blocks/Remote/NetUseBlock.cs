@@ -7,8 +7,9 @@ using RaltaZa.Logging;
 namespace RaltaZa.Blocks.Remote
 {
     /// <summary>
-    /// Stand-in for `net use`: the share \\host\share is the folder &lt;NetUseStandInRoot&gt;/host/share (appSetting).
-    /// Use creates that folder and Use/Close are recorded in &lt;NetUseStandInRoot&gt;/host/net-use.log;
+    /// Stand-in for `net use`: the share \\host\share is the folder &lt;root&gt;/host/share (root = the environment variable
+    /// NET_USE_STANDIN_ROOT, else the appSetting NetUseStandInRoot).
+    /// Use creates that folder and Use/Close are recorded in &lt;root&gt;/host/net-use.log;
     /// off Windows, <see cref="ToLocalPath"/> turns paths on a share into paths in its folder.
     /// </summary>
     public class NetUseBlock : INetUseBlock
@@ -46,7 +47,8 @@ namespace RaltaZa.Blocks.Remote
         private static string MapShare(string uncPath)
         {
             var parts = uncPath.Split(m_Separators, StringSplitOptions.RemoveEmptyEntries);
-            return Path.Combine(new[] { RaltaZaAppSettings.Instance.NetUseStandInRoot.Value }.Concat(parts).ToArray());
+            var root = Environment.GetEnvironmentVariable("NET_USE_STANDIN_ROOT") ?? RaltaZaAppSettings.Instance.NetUseStandInRoot.Value;
+            return Path.Combine(new[] { root }.Concat(parts).ToArray());
         }
 
         private static void Record(string shareName, string line)

@@ -101,7 +101,7 @@ namespace RaltaZa.Runners.FastQsConfig
         private string CreateDateFolder(string folderName)
         {
             var dateFolderPath = Path.Combine(@"\\nas1.example\Engineering\Builds\Tests\", folderName, string.Format("{0}", DateTime.Now.ToString("yyyy_MM_dd")));
-            this.m_FileSystem.Directory.CreateDirectory(dateFolderPath);
+            this.m_FileSystem.Directory.CreateDirectory(NetUseBlock.ToLocalPath(dateFolderPath));
             return dateFolderPath;
         }
         #endregion
