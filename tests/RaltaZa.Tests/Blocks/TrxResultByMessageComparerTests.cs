@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using RaltaZa.Blocks.BuildAnalysis;
 using RaltaZa.Helpers.MsTest.Domain;
 using Xunit;
@@ -17,6 +18,7 @@ namespace RaltaZa.Tests.Blocks
 
             Assert.True(comparer.Equals(failure, similar));
             Assert.False(comparer.Equals(failure, different));
+            Assert.Empty(new[] { failure }.Except(new[] { similar }, comparer));
         }
 
         private static TrxEntity CreateResult(string testName, string message)

@@ -20,7 +20,8 @@ namespace RaltaZa.Blocks.BuildAnalysis
 
         public int GetHashCode(ITrxEntity obj)
         {
-            return obj.Message.GetHashCode();
+            // Equals needs the same test (ITrxEntity's own equality); messages that are only alike hash differently.
+            return obj.GetHashCode();
         }
     }
 }
