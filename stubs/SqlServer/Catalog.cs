@@ -1,7 +1,8 @@
-// Stand-in for SQL Server: database files attached and detached, the catalog views (sys.*, INFORMATION_SCHEMA.*) and
-// OBJECTPROPERTY computed from SQLite's own catalog, and the T-SQL forms around them (BEGIN..END, (a EXCEPT b) UNION ALL (..), 'a' + b).
+// Stand-in for SQL Server: database files attached and detached, the catalog views (sys.*, INFORMATION_SCHEMA.*), OBJECTPROPERTY and the
+// key-violation error (2627) computed from SQLite's own catalog, and the T-SQL forms around them (BEGIN..END, (a EXCEPT b) UNION ALL (..), 'a' + b).
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
@@ -22,6 +23,24 @@ namespace SqlServer
             connection.CreateFunction("OBJECT_ID", (string name) => name);
             connection.CreateFunction("OBJECTPROPERTY", (string id, string property) =>
                 property.Equals("IsPrimaryKey", StringComparison.OrdinalIgnoreCase) && id != null && id.StartsWith("PK_") ? 1 : 0);
+        }
+
+        /// <summary>SQLite's "UNIQUE constraint failed: T.a, T.b" as SQL Server's error 2627 words it, naming the constraint on those columns
+        /// that T's CREATE TABLE names (else PK_T for the primary key, as KEY_COLUMN_USAGE lists it, or UQ_T); null for any other error.</summary>
+        public static string KeyViolation(SqliteConnection connection, SqliteException error)
+        {
+            var failed = error == null ? Match.Empty : Regex.Match(error.Message, @"UNIQUE constraint failed: (\w+)\.\w+(?:, \w+\.\w+)*");
+            if (!failed.Success) return null;
+            var table = failed.Groups[1].Value;
+            var columns = string.Join(",", Regex.Matches(failed.Value, @"\.(\w+)").Select(m => m.Groups[1].Value));
+            var command = connection.CreateCommand();
+            command.CommandText = "SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @table";
+            command.Parameters.AddWithValue("@table", table);
+            var named = Regex.Matches(command.ExecuteScalar() as string ?? "", @"\bCONSTRAINT\s+""?(\w+)""?\s+(PRIMARY\s+KEY|UNIQUE)\s*(?:NON)?(?:CLUSTERED)?\s*\(([^)]*)\)", RegexOptions.IgnoreCase)
+                .FirstOrDefault(m => string.Equals(Regex.Replace(m.Groups[3].Value, @"[\s""]|\b(?:ASC|DESC)\b", ""), columns, StringComparison.OrdinalIgnoreCase));
+            var primary = named != null ? named.Groups[2].Value.StartsWith("P", StringComparison.OrdinalIgnoreCase) : error.SqliteExtendedErrorCode == 1555; // SQLITE_CONSTRAINT_PRIMARYKEY
+            var name = named != null ? named.Groups[1].Value : (primary ? "PK_" : "UQ_") + table;
+            return string.Format("Violation of {0} constraint '{1}'. Cannot insert duplicate key in object 'dbo.{2}'.", primary ? "PRIMARY KEY" : "UNIQUE KEY", name, table);
         }
 
         public static string Rewrite(string sql, string database, SqliteDatabases databases, Action<string> attach)

@@ -56,7 +56,8 @@ namespace SqlServer
             }
             catch (Exception ex) when (ex is SqliteException || ex is InvalidOperationException || ex is FormatException || ex is InvalidCastException)
             {
-                reply.Error(ex is SqliteException ? 50000 + ((SqliteException)ex).SqliteErrorCode : 50000, ex.Message);
+                var keyViolation = Catalog.KeyViolation(m_Connection, ex as SqliteException);
+                reply.Error(keyViolation != null ? 2627 : ex is SqliteException ? 50000 + ((SqliteException)ex).SqliteErrorCode : 50000, keyViolation ?? ex.Message);
                 status = 0x02;
             }
             if (inProcedure)

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.CustomTests;
 using RaltaZa.Runners.InsertToMtm;
@@ -99,28 +101,46 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
-        public void TestsPipeline_PullsThePitcherAndRunsTheTestsOfTheClassInChunks_AndStoresTheTrxInTheMtmDatabase()
+        public void TestsPipeline_PullsThePitcherAndRunsTheTestsOfTheClassInChunks_StoresTheTrxInTheMtmDatabase_AndLagoonUpdatesTheBuildsTestData()
         {
             var previousDirectory = System.Environment.CurrentDirectory;
             using (new PitcherRemote())
             using (var sql = new SqlServerStandIn())
             using (var solution = new MsTestSolution())
+            using (var teamCity = new TempFolder())
             {
+                var settings = RaltaZaAppSettings.Instance;
+                teamCity.Write("users.json", $"[{{username:'{settings.TeamCityUser.Value}',password:'{settings.TeamCityPassword.Value}'}}]");
+                teamCity.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk',parameters:{property:[{name:'BranchVersionXYZ',value:'10.1'}]}}]");
+                teamCity.Write("builds.json", "[{id:501,buildTypeId:'bt1'}]");
+                System.Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", teamCity.Write("build.properties", "teamcity.build.id=501\nteamcity.buildType.id=bt1\n"));
+                var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TeamCityServer.exe")}\" {new System.Uri(settings.TeamCityServerHost.Value).Port} \"{teamCity.Path}\"")
+                                           { UseShellExecute = false, RedirectStandardOutput = true });
                 var args = new TestsPipelineArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, BuildId = 1, TestAssemblies = new[] { "Calc.Tests.dll" },
-                                                   ExtractorType = ExtractorType.Gate, TestClassNames = new[] { "CalcTests" }, TfsRoot = "$/P/Main" };
+                                                   ExtractorType = ExtractorType.Lagoon, TestClassNames = new[] { "CalcTests" }, TfsRoot = "$/P/Main" };
                 System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the test names are read in an AppDomain based there
                 try
                 {
+                    Assert.Contains("listening", server.StandardOutput.ReadLine());
                     RunManager.GetRunner(args, typeof(TestsPipelineRunner)).Execute();
+                    using (var connection = sql.Open("TeamCityStatistics"))
+                        new SqlCommand("UPDATE TestData SET Result = 'Stale'", connection).ExecuteNonQuery();
+                    RunManager.GetRunner(args, typeof(TestsPipelineRunner)).Execute(); // the same build again: its rows are updated
                 }
                 finally
                 {
                     System.Environment.CurrentDirectory = previousDirectory;
+                    System.Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", null);
+                    server.Kill();
+                    server.WaitForExit();
                 }
 
                 Assert.Equal(new[] { "Adds:Passed", "Fails:Failed" }, solution.Outcomes("TestResults", "_Page_1_42_"));
                 using (var connection = sql.Open("MTM"))
-                    Assert.Equal(1, System.Convert.ToInt32(new SqlCommand("SELECT COUNT(*) FROM TrxData WHERE BuildConfigurationId LIKE '_Page_1_42_%'", connection).ExecuteScalar()));
+                    Assert.Equal("bt1_1", Read(connection, "SELECT BuildConfigurationId FROM TrxData")); // named after the TeamCity build configuration
+                using (var connection = sql.Open("TeamCityStatistics"))
+                    Assert.Equal("MSTest: Calc.Tests.CalcTests.Adds:Passed:501:bt1:10.1 MSTest: Calc.Tests.CalcTests.Fails:Failed:501:bt1:10.1",
+                                 Read(connection, "SELECT TestName, Result, BuildId, BuildConfigId, BranchVersion FROM TestData ORDER BY TestName"));
             }
         }
 
