@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;
-using Newtonsoft.Json.Linq;
 using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.AgentMaintenance;
@@ -122,18 +121,14 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void AgentMaintenance_DropsTheTestsDatabasesAndDisablesTheAgentOnTeamCity_ThenSchedulesTheRestart()
         {
-            var settings = RaltaZaAppSettings.Instance;
-            var state = m_Folder.Write("tc/users.json", $"[{{username:'{settings.TeamCityUser.Value}',password:'{settings.TeamCityPassword.Value}'}}]");
-            m_Folder.Write("tc/agents.json", "[{id:7,name:'agent1'},{id:8,name:'agent2'}]");
             var properties = m_Folder.Write("build.properties", "agent.name=agent1\n");
-            var server = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeamCityServer.exe");
-            using (var teamCity = Process.Start(new ProcessStartInfo("mono", $"\"{server}\" {new Uri(settings.TeamCityServerHost.Value).Port} \"{Path.GetDirectoryName(state)}\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+            using (var teamCity = new TeamCityServerStandIn())
             using (var sql = new SqlServerStandIn())
             {
+                teamCity.Write("agents.json", "[{id:7,name:'agent1'},{id:8,name:'agent2'}]");
                 Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", properties);
                 try
                 {
-                    Assert.Contains("listening", teamCity.StandardOutput.ReadLine());
                     foreach (var database in new[] { "Tests_A", "Tests_B_Snapshot", "Keep_C" })
                         sql.Open(database).Dispose();
 
@@ -142,11 +137,10 @@ namespace RaltaZa.Tests.Runners
                 finally
                 {
                     Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", null);
-                    teamCity.Kill();
                 }
 
                 Assert.Equal(new[] { "Keep_C", "master" }, Directory.GetFiles(sql.DataFolder, "*.sqlite").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
-                var agents = JArray.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(state), "agents.json")));
+                var agents = teamCity.Read("agents");
                 Assert.Equal(new bool?[] { false, null }, agents.Select(a => (bool?)a["enabled"]));
                 Assert.Equal("Agent restarting after maintenance", (string)agents[0]["enabledInfo"]["comment"]);
                 Assert.Equal(4, ServiceValue("TCBuildAgent", "Start"));

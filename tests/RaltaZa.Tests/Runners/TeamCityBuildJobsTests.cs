@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.CSharp;
-using Newtonsoft.Json.Linq;
 using RaltaZa.Helpers;
 using RaltaZa.Helpers.RestApi;
 using RaltaZa.Helpers.TeamCity;
@@ -28,35 +27,23 @@ namespace RaltaZa.Tests.Runners
     /// </summary>
     public class TeamCityBuildJobsTests : IDisposable
     {
-        private readonly TempFolder m_State = new TempFolder();
+        private readonly TeamCityServerStandIn m_TeamCity = new TeamCityServerStandIn();
         private readonly TempFolder m_Work = new TempFolder();
-        private readonly Process m_Server;
         private readonly string m_Path = Environment.GetEnvironmentVariable("PATH");
 
         public TeamCityBuildJobsTests()
         {
-            var settings = RaltaZaAppSettings.Instance;
-            m_State.Write("users.json", $"[{{username:'{settings.TeamCityUser.Value}',password:'{settings.TeamCityPassword.Value}'}},{{username:'u',password:'p'}}]");
-            m_State.Write("projects.json", "[{id:'Trunk'},{id:'Trunk_Green'},{id:'Trunk_Red'}]");
-            m_State.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk'},{id:'Trunk_Tpl',projectId:'Trunk'}]");
-            m_State.Write("builds.json", "[{id:1,buildTypeId:'bt1',status:'SUCCESS',pinned:true},{id:2,buildTypeId:'bt1',status:'SUCCESS'},{id:3,buildTypeId:'bt1',status:'FAILURE'}]");
-            m_State.Write("changes.json", "[{id:11,version:'10',buildId:1},{id:12,version:'11',buildId:2},{id:13,version:'12',buildId:3}]");
-            var server = Path.Combine(Path.GetDirectoryName(typeof(TeamCityBuildJobsTests).Assembly.Location), "TeamCityServer.exe");
-            m_Server = Process.Start(new ProcessStartInfo("mono", $"\"{server}\" {new Uri(settings.TeamCityServerHost.Value).Port} \"{m_State.Path}\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            Assert.Contains("listening", m_Server.StandardOutput.ReadLine());
+            m_TeamCity.Write("projects.json", "[{id:'Trunk'},{id:'Trunk_Green'},{id:'Trunk_Red'}]");
+            m_TeamCity.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk'},{id:'Trunk_Tpl',projectId:'Trunk'}]");
+            m_TeamCity.Write("builds.json", "[{id:1,buildTypeId:'bt1',status:'SUCCESS',pinned:true},{id:2,buildTypeId:'bt1',status:'SUCCESS'},{id:3,buildTypeId:'bt1',status:'FAILURE'}]");
+            m_TeamCity.Write("changes.json", "[{id:11,version:'10',buildId:1},{id:12,version:'11',buildId:2},{id:13,version:'12',buildId:3}]");
         }
 
         public void Dispose()
         {
-            m_Server.Kill();
-            m_Server.WaitForExit();
             Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", null);
             Environment.SetEnvironmentVariable("PATH", m_Path);
-            m_State.Dispose();
+            m_TeamCity.Dispose();
             m_Work.Dispose();
         }
 
@@ -98,7 +85,7 @@ namespace RaltaZa.Tests.Runners
 
             RunManager.GetRunner(args, typeof(BuildRetryRunner)).Execute();
 
-            var queued = Read("buildQueue").Single();
+            var queued = m_TeamCity.Read("buildQueue").Single();
             Assert.Equal("bt1", (string)queued["buildTypeId"]);
             Assert.Equal(12L, (long)queued.SelectToken("lastChanges.change[0].id"));
         }
@@ -123,8 +110,8 @@ namespace RaltaZa.Tests.Runners
 
             RunManager.GetRunner(args, typeof(BuildPerClassSplitRunner)).Execute();
 
-            Assert.Equal(new[] { "Trunk_Green_NoneTestsTemplateA", "Trunk_Red_NoneTestsTemplateB" }, Read("buildQueue").Select(b => (string)b["buildTypeId"]));
-            var created = Read("buildTypes").Skip(2).Single(b => (string)b["id"] == "Trunk_Green_NoneTestsTemplateA");
+            Assert.Equal(new[] { "Trunk_Green_NoneTestsTemplateA", "Trunk_Red_NoneTestsTemplateB" }, m_TeamCity.Read("buildQueue").Select(b => (string)b["buildTypeId"]));
+            var created = m_TeamCity.Read("buildTypes").Skip(2).Single(b => (string)b["id"] == "Trunk_Green_NoneTestsTemplateA");
             Assert.Equal("Trunk_Tpl", (string)created.SelectToken("template.id"));
             Assert.Equal("!Stabilization&!Reservoir", (string)created.SelectToken("parameters.property[?(@.name=='raltaza.TestCategories')].value"));
         }
@@ -132,9 +119,9 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void TeamCityArtifactsDownloader_ExtractsTheZipOfTheBuildNumber_OrTellsWhatIsMissing()
         {
-            m_State.Write("artifacts/2/in/x.dll", "x");
-            new FastZip().CreateZip(Path.Combine(m_State.Path, "artifacts", "2", "Binaries.zip"), Path.Combine(m_State.Path, "artifacts", "2", "in"), false, null);
-            m_State.Write("builds.json", "[{id:2,buildTypeId:'bt1',number:'11'},{id:3,buildTypeId:'bt1',number:'12'}]");
+            m_TeamCity.Write("artifacts/2/in/x.dll", "x");
+            new FastZip().CreateZip(Path.Combine(m_TeamCity.Path, "artifacts", "2", "Binaries.zip"), Path.Combine(m_TeamCity.Path, "artifacts", "2", "in"), false, null);
+            m_TeamCity.Write("builds.json", "[{id:2,buildTypeId:'bt1',number:'11'},{id:3,buildTypeId:'bt1',number:'12'}]");
             var details = new TeamCityConnectionDetails();
             var downloader = new TeamCityArtifactsDownloader(new RemoteTcFactory(details), new RestClientFactory(), details, new ZipExtractor(new FileSystem()));
 
@@ -146,7 +133,7 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void BuildAnalyzer_NoNewFailedTests_SaysSo()
         {
-            m_State.Write("testOccurrences.json", "[{id:'1',name:'Demo.Tests.dll: Demo.CalcTests.Adds',status:'FAILURE',newFailure:false,build:{id:3}}]");
+            m_TeamCity.Write("testOccurrences.json", "[{id:'1',name:'Demo.Tests.dll: Demo.CalcTests.Adds',status:'FAILURE',newFailure:false,build:{id:3}}]");
 
             using (new SqlServerStandIn())
             {
@@ -154,7 +141,7 @@ namespace RaltaZa.Tests.Runners
 
                 Assert.Contains("##teamcity[buildStatus  text='No new failed tests']", output);
             }
-            Assert.Empty(Read("buildQueue"));
+            Assert.Empty(m_TeamCity.Read("buildQueue"));
         }
 
         [Fact]
@@ -162,11 +149,11 @@ namespace RaltaZa.Tests.Runners
         {
             var solutionRoot = WriteCalcTestsHistory();
             Environment.SetEnvironmentVariable("PATH", StandIns.Folder("TaskKill") + Path.PathSeparator + m_Path);
-            m_State.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk','snapshot-dependencies':{'snapshot-dependency':[{id:'Compile'}]}},{id:'Compile',projectId:'Trunk'}]");
-            m_State.Write("builds.json", "[{id:3,buildTypeId:'bt1',status:'FAILURE'},{id:11,buildTypeId:'Compile',number:'11'},{id:12,buildTypeId:'Compile',number:'12'}]");
-            m_State.Write("changes.json", "[{id:21,version:'11',username:'alice',date:'2026-12-09T10:00:00Z',buildId:3}," +
+            m_TeamCity.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk','snapshot-dependencies':{'snapshot-dependency':[{id:'Compile'}]}},{id:'Compile',projectId:'Trunk'}]");
+            m_TeamCity.Write("builds.json", "[{id:3,buildTypeId:'bt1',status:'FAILURE'},{id:11,buildTypeId:'Compile',number:'11'},{id:12,buildTypeId:'Compile',number:'12'}]");
+            m_TeamCity.Write("changes.json", "[{id:21,version:'11',username:'alice',date:'2026-12-09T10:00:00Z',buildId:3}," +
                 "{id:22,version:'12',username:'bob',user:{username:'bob'},comment:'new sums',date:'2026-12-09T11:00:00Z',buildId:3}]");
-            m_State.Write("testOccurrences.json", "[{id:'1',name:'Demo.Tests.dll: Demo.CalcTests.Adds',status:'FAILURE',newFailure:true,build:{id:3}," +
+            m_TeamCity.Write("testOccurrences.json", "[{id:'1',name:'Demo.Tests.dll: Demo.CalcTests.Adds',status:'FAILURE',newFailure:true,build:{id:3}," +
                 "details:'Microsoft.VisualStudio.TestTools.UnitTesting.AssertFailedException: Assert.Fail failed. sum is wrong'}," +
                 "{id:'2',name:'Demo.Tests.dll: Demo.CalcTests.Flaky',status:'FAILURE',newFailure:true,details:'System.TimeoutException: timed out',build:{id:3}}]");
             var report = Path.Combine(Path.GetTempPath(), "BuildAnalysisReport.csv");
@@ -183,7 +170,7 @@ namespace RaltaZa.Tests.Runners
             var rows = File.ReadAllText(report);
             Assert.Contains("\nFlaky,alice,11,faster sums,UnstableTest,", rows);
             Assert.Contains("\nAdds,bob,12,new sums,TestFailedWithMultipleChanges,", rows);
-            Assert.Equal("bt1", (string)Read("buildQueue").Single()["buildTypeId"]);
+            Assert.Equal("bt1", (string)m_TeamCity.Read("buildQueue").Single()["buildTypeId"]);
         }
 
         [Fact]
@@ -195,7 +182,7 @@ namespace RaltaZa.Tests.Runners
             var msTest = Process.Start(new ProcessStartInfo("mono", $"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MSTest.exe")} /testcontainer:{m_Work.Path}/bin12/Demo.Tests.dll /resultsfile:{trx}") { UseShellExecute = false, RedirectStandardOutput = true });
             msTest.StandardOutput.ReadToEnd();
             msTest.WaitForExit();
-            new FastZip().CreateZip(Path.Combine(Directory.CreateDirectory(Path.Combine(m_State.Path, "artifacts", "3")).FullName, "Binaries.zip"), Path.GetDirectoryName(trx), false, null);
+            new FastZip().CreateZip(Path.Combine(Directory.CreateDirectory(Path.Combine(m_TeamCity.Path, "artifacts", "3")).FullName, "Binaries.zip"), Path.GetDirectoryName(trx), false, null);
 
             RunManager.GetRunner(new TestsOwnerFinderArgs { SolutionRoot = solutionRoot, User = "u", ProjectId = "Trunk" }, typeof(TestsOwnerFinderRunner)).Execute();
 
@@ -229,7 +216,7 @@ namespace RaltaZa.Tests.Runners
                 Assert.Empty(compiled.Errors);
                 new[] { framework, typeof(ValraLor.Infrastructure.Common.Testegator.TestegatorTestType).Assembly.Location }.ToList()
                     .ForEach(f => File.Copy(f, Path.Combine(binaries, Path.GetFileName(f))));
-                new FastZip().CreateZip(Path.Combine(Directory.CreateDirectory(Path.Combine(m_State.Path, "artifacts", change.Item1.ToString())).FullName, "Binaries.zip"), binaries, false, null);
+                new FastZip().CreateZip(Path.Combine(Directory.CreateDirectory(Path.Combine(m_TeamCity.Path, "artifacts", change.Item1.ToString())).FullName, "Binaries.zip"), binaries, false, null);
             }
 
             return Path.Combine(m_Work.Path, "src");
@@ -250,12 +237,6 @@ namespace RaltaZa.Tests.Runners
             }
 
             return output.ToString();
-        }
-
-        private JArray Read(string collection)
-        {
-            var path = Path.Combine(m_State.Path, collection + ".json");
-            return File.Exists(path) ? JArray.Parse(File.ReadAllText(path)) : new JArray();
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using RaltaZa.Helpers;
 using RaltaZa.Helpers.TeamCity;
 using RaltaZa.Runners.BuildPerClassCopier;
@@ -17,42 +15,28 @@ namespace RaltaZa.Tests.Runners
     /// </summary>
     public class TeamCityRunnerTests : IDisposable
     {
-        private readonly TempFolder m_State = new TempFolder();
-        private readonly Process m_Server;
+        private readonly TeamCityServerStandIn m_TeamCity = new TeamCityServerStandIn();
 
         public TeamCityRunnerTests()
         {
-            var settings = RaltaZaAppSettings.Instance;
-            m_State.Write("users.json", $"[{{username:'{settings.TeamCityUser.Value}',password:'{settings.TeamCityPassword.Value}'}},{{username:'u',password:'p'}}]");
-            m_State.Write("agents.json", "[{id:7,name:'agent1'}]");
-            m_State.Write("projects.json", "[{id:'Trunk'}]");
-            m_State.Write("buildTypes.json", "[{id:'Trunk_Red_A',projectId:'Trunk'},{id:'Trunk_Green_B',projectId:'Trunk'},{id:'Other',projectId:'Other'}]");
-            var server = Path.Combine(Path.GetDirectoryName(typeof(TeamCityRunnerTests).Assembly.Location), "TeamCityServer.exe");
-            var arguments = $"{new Uri(settings.TeamCityServerHost.Value).Port} \"{m_State.Path}\"";
-            var onMono = Type.GetType("Mono.Runtime") != null;
-            m_Server = Process.Start(new ProcessStartInfo(onMono ? "mono" : server, onMono ? $"\"{server}\" {arguments}" : arguments)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            Assert.Contains("listening", m_Server.StandardOutput.ReadLine());
+            m_TeamCity.Write("agents.json", "[{id:7,name:'agent1'}]");
+            m_TeamCity.Write("projects.json", "[{id:'Trunk'}]");
+            m_TeamCity.Write("buildTypes.json", "[{id:'Trunk_Red_A',projectId:'Trunk'},{id:'Trunk_Green_B',projectId:'Trunk'},{id:'Other',projectId:'Other'}]");
         }
 
         public void Dispose()
         {
-            m_Server.Kill();
-            m_Server.WaitForExit();
-            m_State.Dispose();
+            m_TeamCity.Dispose();
         }
 
         [Fact]
         public void PinBuild_PinsTheBuildAndAddsTheTag()
         {
-            m_State.Write("builds.json", "[{id:42,buildTypeId:'Trunk_Red_A',tags:['old']}]");
+            m_TeamCity.Write("builds.json", "[{id:42,buildTypeId:'Trunk_Red_A',tags:['old']}]");
 
             RunManager.GetRunner(new PinBuildArgs { User = "u", Password = "p", BuildId = 42, Tag = "good" }, typeof(PinBuildRunner)).Execute();
 
-            var build = Read("builds")[0];
+            var build = m_TeamCity.Read("builds")[0];
             Assert.True((bool)build["pinned"]);
             Assert.Equal(new[] { "old", "good" }, build["tags"].ToObject<string[]>());
         }
@@ -62,7 +46,7 @@ namespace RaltaZa.Tests.Runners
         {
             RunManager.GetRunner(new TriggerBuildArgs { ProjectId = "Trunk" }, typeof(TriggerBuildRunner)).Execute();
 
-            var queue = Read("buildQueue");
+            var queue = m_TeamCity.Read("buildQueue");
             Assert.Equal(new[] { "Trunk_Red_A", "Trunk_Green_B" }, queue.Select(b => (string)b["buildTypeId"]));
             Assert.All(queue, b => Assert.Null(b["agent"]));
         }
@@ -75,18 +59,18 @@ namespace RaltaZa.Tests.Runners
             var exception = Assert.Throws<AgentNotFoundException>(() => runner.Execute());
 
             Assert.Contains("agent9", exception.Message);
-            Assert.Empty(Read("buildQueue"));
+            Assert.Empty(m_TeamCity.Read("buildQueue"));
         }
 
         [Fact]
         public void TeamCityQueueCleaner_RemovesTheQueuedBuildsOfMatchingConfigurations()
         {
-            m_State.Write("buildQueue.json", "[{id:11,buildTypeId:'Trunk_Red_A'},{id:12,buildTypeId:'Trunk_Green_B'}]");
+            m_TeamCity.Write("buildQueue.json", "[{id:11,buildTypeId:'Trunk_Red_A'},{id:12,buildTypeId:'Trunk_Green_B'}]");
             var args = new TeamCityQueueCleanerArgs { PartOfBuildConfigurationId = "red", RemoveFromQueue = true };
 
             RunManager.GetRunner(args, typeof(TeamCityQueueCleaner)).Execute();
 
-            Assert.Equal(new[] { 12L }, Read("buildQueue").Select(b => (long)b["id"]));
+            Assert.Equal(new[] { 12L }, m_TeamCity.Read("buildQueue").Select(b => (long)b["id"]));
         }
 
         [Fact]
@@ -94,16 +78,10 @@ namespace RaltaZa.Tests.Runners
         {
             new TeamCityAjaxRequest(new TeamCityConnectionDetails()).DisableAgent(7, 1, "Agent restarting after maintenance");
 
-            var agent = Read("agents")[0];
+            var agent = m_TeamCity.Read("agents")[0];
             Assert.False((bool)agent["enabled"]);
             Assert.Equal("Agent restarting after maintenance", (string)agent["enabledInfo"]["comment"]);
             Assert.Equal("1", (string)agent["enabledInfo"]["restoreStatusAfterMinutes"]);
-        }
-
-        private JArray Read(string collection)
-        {
-            var path = Path.Combine(m_State.Path, collection + ".json");
-            return File.Exists(path) ? JArray.Parse(File.ReadAllText(path)) : new JArray();
         }
     }
 }

@@ -123,21 +123,16 @@ namespace RaltaZa.Tests.Runners
             using (new PitcherRemote())
             using (var sql = new SqlServerStandIn())
             using (var solution = new MsTestSolution())
-            using (var teamCity = new TempFolder())
+            using (var teamCity = new TeamCityServerStandIn())
             {
-                var settings = RaltaZaAppSettings.Instance;
-                teamCity.Write("users.json", $"[{{username:'{settings.TeamCityUser.Value}',password:'{settings.TeamCityPassword.Value}'}}]");
                 teamCity.Write("buildTypes.json", "[{id:'bt1',projectId:'Trunk',parameters:{property:[{name:'BranchVersionXYZ',value:'10.1'}]}}]");
                 teamCity.Write("builds.json", "[{id:501,buildTypeId:'bt1'}]");
                 System.Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", teamCity.Write("build.properties", "teamcity.build.id=501\nteamcity.buildType.id=bt1\n"));
-                var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TeamCityServer.exe")}\" {new System.Uri(settings.TeamCityServerHost.Value).Port} \"{teamCity.Path}\"")
-                                           { UseShellExecute = false, RedirectStandardOutput = true });
                 var args = new TestsPipelineArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, BuildId = 1, TestAssemblies = new[] { "Calc.Tests.dll" },
                                                    ExtractorType = ExtractorType.Lagoon, TestClassNames = new[] { "CalcTests" }, TfsRoot = "$/P/Main" };
                 System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the test names are read in an AppDomain based there
                 try
                 {
-                    Assert.Contains("listening", server.StandardOutput.ReadLine());
                     RunManager.GetRunner(args, typeof(TestsPipelineRunner)).Execute();
                     using (var connection = sql.Open("TeamCityStatistics"))
                         new SqlCommand("UPDATE TestData SET Result = 'Stale'", connection).ExecuteNonQuery();
@@ -147,8 +142,6 @@ namespace RaltaZa.Tests.Runners
                 {
                     System.Environment.CurrentDirectory = previousDirectory;
                     System.Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", null);
-                    server.Kill();
-                    server.WaitForExit();
                 }
 
                 Assert.Equal(new[] { "Adds:Passed", "Fails:Failed" }, solution.Outcomes("TestResults", "_Page_1_42_"));
