@@ -35,20 +35,9 @@ namespace RaltaZa.Tests.Blocks
             using (var folder = new TempFolder())
             {
                 var script = folder.Write("broken.js", "var a = 1;\nvar b = (2 + ;\n");
-                var output = new StringWriter();
-                var previousOut = Console.Out;
-                Console.SetOut(output);
-                try
-                {
-                    var exception = Assert.Throws<RaltaZaFailedException>(() => m_Minifier.MinifySingleFile(script));
-                    Assert.Equal("Minify Error", exception.FailureReason);
-                }
-                finally
-                {
-                    Console.SetOut(previousOut);
-                }
+                var output = ConsoleOutput.Of(() => Assert.Equal("Minify Error", Assert.Throws<RaltaZaFailedException>(() => m_Minifier.MinifySingleFile(script)).FailureReason));
 
-                Assert.Contains("in line 2", output.ToString());
+                Assert.Contains("in line 2", output);
             }
         }
     }

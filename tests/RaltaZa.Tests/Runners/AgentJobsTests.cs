@@ -85,7 +85,7 @@ namespace RaltaZa.Tests.Runners
 
             using (new SqlServerStandIn())
             {
-                var output = Capture(() => Assert.Equal("SQL Server not ready", Assert.Throws<RaltaZaFailedException>(() => runner.Execute()).FailureReason));
+                var output = ConsoleOutput.Of(() => Assert.Equal("SQL Server not ready", Assert.Throws<RaltaZaFailedException>(() => runner.Execute()).FailureReason));
                 Assert.Contains("Service 'SQL Server (X)' must be stopped and disabled.", output);
             }
 
@@ -154,23 +154,6 @@ namespace RaltaZa.Tests.Runners
             {
                 return key.GetValue(name);
             }
-        }
-
-        private static string Capture(Action action)
-        {
-            var output = new StringWriter();
-            var previousOut = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(previousOut);
-            }
-
-            return output.ToString();
         }
 
         private static void Run(string program, string arguments)

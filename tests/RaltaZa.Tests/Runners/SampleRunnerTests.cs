@@ -31,21 +31,11 @@ namespace RaltaZa.Tests.Runners
         public void Sample_WritesTheArgumentAndLogsTheBlockCall()
         {
             var args = new SampleArgs { SolutionRoot = m_Folder, BuildFlavor = BuildFlavor.Debug, MyArg1 = "hello" };
-            var output = new StringWriter();
-            var previousOut = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                RunManager.GetRunner(args, typeof(SampleRunner)).Execute();
-            }
-            finally
-            {
-                Console.SetOut(previousOut);
-            }
+            var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(SampleRunner)).Execute());
 
             Assert.Equal("hello", File.ReadAllText(Path.Combine(m_Folder, @"C:\bla.txt")));
-            Assert.Contains("Before: SampleBlock.Do", output.ToString());
-            Assert.Contains("Return Value: hello1", output.ToString());
+            Assert.Contains("Before: SampleBlock.Do", output);
+            Assert.Contains("Return Value: hello1", output);
         }
 
         [Theory]

@@ -137,7 +137,7 @@ namespace RaltaZa.Tests.Runners
 
             using (new SqlServerStandIn())
             {
-                var output = Run(new BuildAnalyzerArgs { SolutionRoot = m_Work.Path, FailingBuildId = 3, IsStable = true, IsTeamCity = true }, typeof(BuildAnalyzerRunner));
+                var output = ConsoleOutput.Of(() => RunManager.GetRunner(new BuildAnalyzerArgs { SolutionRoot = m_Work.Path, FailingBuildId = 3, IsStable = true, IsTeamCity = true }, typeof(BuildAnalyzerRunner)).Execute());
 
                 Assert.Contains("##teamcity[buildStatus  text='No new failed tests']", output);
             }
@@ -161,7 +161,7 @@ namespace RaltaZa.Tests.Runners
             using (new SqlServerStandIn())
             using (var smtp = new SmtpSink())
             {
-                var output = Run(new BuildAnalyzerArgs { SolutionRoot = solutionRoot, FailingBuildId = 3, IsStable = false, IsTeamCity = true }, typeof(BuildAnalyzerRunner));
+                var output = ConsoleOutput.Of(() => RunManager.GetRunner(new BuildAnalyzerArgs { SolutionRoot = solutionRoot, FailingBuildId = 3, IsStable = false, IsTeamCity = true }, typeof(BuildAnalyzerRunner)).Execute());
 
                 Assert.Contains("##teamcity[publishArtifacts '" + report + "']", output);
                 Assert.Contains("##teamcity[buildStatus  text='1 Unstable test, 1 Test failed with multiple change']", output);
@@ -220,23 +220,6 @@ namespace RaltaZa.Tests.Runners
             }
 
             return Path.Combine(m_Work.Path, "src");
-        }
-
-        internal static string Run(IBuildInfo args, Type runnerType)
-        {
-            var output = new StringWriter();
-            var previousOut = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                RunManager.GetRunner(args, runnerType).Execute();
-            }
-            finally
-            {
-                Console.SetOut(previousOut);
-            }
-
-            return output.ToString();
         }
     }
 }

@@ -72,7 +72,7 @@ namespace RaltaZa.Tests.Runners
             var args = new InstallationFlowArgs { hostName = "vc", userName = "builder", password = "pw", vmName = "tmpl", VmUser = "adm", VmPassword = "vpw",
                 Ip_Vm = "0.0.0.0", vmFilename = "tmpl-ci-1", vmSnapshotName = "Clean", SuiteLocation = Path.Combine(m_Folder.Path, "suite") };
 
-            var output = TeamCityBuildJobsTests.Run(args, typeof(InstallationFlowRunner));
+            var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(InstallationFlowRunner)).Execute());
 
             Assert.Contains("QsSetup.exe /silent /answers:" + Path.Combine(m_Folder.Path, "suite") + @"/CloudShell\Utilities\AnswerFiles\StandaloneSqlServer.xml", output);
             Assert.DoesNotContain(Path.Combine(m_Folder.Path, "vms"), Processes());
