@@ -3,9 +3,11 @@ using System.IO;
 using System.Linq;
 using RaltaZa.Helpers;
 using RaltaZa.Runners;
+using RaltaZa.Runners.BuildPendingChanges;
 using RaltaZa.Runners.Ci;
 using RaltaZa.Runners.Compile;
 using RaltaZa.Runners.LicenseGenerator;
+using RaltaZa.Runners.ParallelBuild;
 using RaltaZa.Runners.Suite;
 using ValraLor.Infrastructure.Common.CopyFiles;
 using Xunit;
@@ -66,6 +68,56 @@ namespace RaltaZa.Tests.Runners
             }
         }
     
+        [Fact]
+        public void BuildPendingChanges_BuildsTheProjectOfThePendingEditAfterTheProjectItReferences()
+        {
+            using (var folder = new TempFolder())
+            {
+                var catalog = DemoSolution.Write(folder, "Catalog.sln");
+                MapWorkspace(folder, "$/Proj/Main", "App/App.cs", File.ReadAllText(Path.Combine(folder.Path, "App", "App.cs")));
+                m_TfsState.Write("workspaces.xml", File.ReadAllText(Path.Combine(m_TfsState.Path, "workspaces.xml")).Replace("</Workspace>",
+                    "<PendingChange serverItem=\"$/Proj/Main/App/App.cs\" localItem=\"" + Path.Combine(folder.Path, "App", "App.cs") + "\" type=\"Edit\" itemType=\"File\" /></Workspace>"));
+                var args = new BuildPendingChangesArgs { SolutionRoot = folder.Path, Catalog = catalog, BuildFlavor = BuildFlavor.Debug };
+
+                RunManager.GetRunner(args, typeof(BuildPendingChangesRunner)).Execute();
+
+                Assert.Equal(new[] { "Lib.dll", "App.exe" }, Directory.GetFiles(args.BinariesRoot).OrderBy(File.GetLastWriteTimeUtc).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void ParallelBuild_BuildsTheSolutionAndCountsItsProjects()
+        {
+            using (var folder = new TempFolder())
+            {
+                var solution = DemoSolution.Write(folder, "Demo.sln");
+                var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Release };
+
+                var output = RunWithConsole(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute());
+
+                Assert.Contains("Demo.sln finished (", output);
+                Assert.Contains(", 2 succeeded, 0 failed).", output);
+                Assert.Equal(new[] { "App.exe", "Lib.dll" }, Directory.GetFiles(args.BinariesRoot).Select(Path.GetFileName).OrderBy(f => f));
+            }
+        }
+
+        [Fact]
+        public void ParallelBuild_WithASyntaxError_ShowsTheCompilerErrorAndFails()
+        {
+            using (var folder = new TempFolder())
+            {
+                var solution = DemoSolution.Write(folder, "Demo.sln", "namespace Lib { class Broken { int x = } }");
+                var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Debug, Verbosity = BuildVerbosity.Min };
+                RaltaZaFailedException exception = null;
+
+                var output = RunWithConsole(() => exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute()));
+
+                Assert.Equal("Compilation Error", exception.Message);
+                Assert.Contains("Lib.cs(1,", output);
+                Assert.Contains(", 0 succeeded, 2 failed).", output);
+            }
+        }
+
         [Fact]
         public void Ci_PullsVersionsCleansBuildsTheFiveSolutionsAndMinifiesThePortalScripts()
         {
@@ -153,6 +205,22 @@ namespace RaltaZa.Tests.Runners
                 Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(args.TimeStampFolder, "TimeStamp.txt")));
                 Assert.Contains(@"<type name=""RaltaZa.Tests.TempFolder"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
             }
+        }
+
+        private static string RunWithConsole(Action run)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
         }
 
         private void MapWorkspace(TempFolder folder, string serverPath, string file, string text)

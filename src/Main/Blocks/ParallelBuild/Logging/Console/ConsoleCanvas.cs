@@ -58,7 +58,8 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console
 
         private static string[] PrepareText(ConsoleCanvasMode mode, string[] lines)
         {
-            var availableSpace = System.Console.BufferWidth - 1;
+            // Mono gives no columns when the output is not a terminal: nothing is cut or wrapped there
+            var availableSpace = (System.Console.BufferWidth > 0 ? System.Console.BufferWidth : int.MaxValue) - 1;
             var result = new List<string>();
             foreach (var text in lines)
             {
