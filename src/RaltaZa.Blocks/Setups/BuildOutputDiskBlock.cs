@@ -3,6 +3,7 @@ using System.IO;
 using ValraLor.Infrastructure.Common.ConfigWizard;
 using ValraLor.Infrastructure.Common.FileSystem;
 using ValraLor.Infrastructure.Common.ProductInformation;
+using RaltaZa.Blocks.Remote;
 using RaltaZa.Logging;
 using RaltaZa.Runners;
 
@@ -40,7 +41,7 @@ namespace RaltaZa.Blocks.Setups
                 BrandName brandName = (product.BrandName == default(BrandName))
                                           ? BrandName.Valralor
                                           : product.BrandName;
-                string outputDiskPath = setupProductInfo.GetOutputDiskPath(Path.Combine(setupDiskRoot, brandName.ToString()));
+                string outputDiskPath = NetUseBlock.ToLocalPath(setupProductInfo.GetOutputDiskPath(Path.Combine(setupDiskRoot, brandName.ToString())));
                 CopyProduct(setupProductInfo, outputDiskPath);
             }
         }
