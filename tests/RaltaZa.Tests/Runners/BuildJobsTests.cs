@@ -1,6 +1,9 @@
 using System;
+using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
+using Microsoft.CSharp;
+using RaltaZa.Blocks.Setups;
 using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.BuildPendingChanges;
@@ -9,7 +12,10 @@ using RaltaZa.Runners.Compile;
 using RaltaZa.Runners.LicenseGenerator;
 using RaltaZa.Runners.ParallelBuild;
 using RaltaZa.Runners.Suite;
+using ValraLor.Infrastructure.Common.ConfigWizard;
 using ValraLor.Infrastructure.Common.CopyFiles;
+using ValraLor.Infrastructure.Common.ProductInformation;
+using ValraLor.Infrastructure.Common.ProductInformation.Repository;
 using Xunit;
 
 namespace RaltaZa.Tests.Runners
@@ -29,7 +35,9 @@ namespace RaltaZa.Tests.Runners
             Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", m_TfsState.Path);
             Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", Path.Combine(m_TfsState.Path, "taskkill.log"));
             Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", Path.Combine(m_TfsState.Path, "dotfuscator.log"));
-            Environment.SetEnvironmentVariable("PATH", string.Join(Path.PathSeparator.ToString(), new[] { "TaskKill", "Dotfuscator" }.Select(s => Path.Combine(stubs, s))) + Path.PathSeparator + m_Path);
+            Environment.SetEnvironmentVariable("SIGNTOOL_STANDIN_LOG", Path.Combine(m_TfsState.Path, "signtool.log"));
+            Environment.SetEnvironmentVariable("WixTargetsPath", Path.Combine(stubs, "Wix", "wix.targets"));
+            Environment.SetEnvironmentVariable("PATH", string.Join(Path.PathSeparator.ToString(), new[] { "TaskKill", "Dotfuscator", "SignTool" }.Select(s => Path.Combine(stubs, s))) + Path.PathSeparator + m_Path);
         }
 
         public void Dispose()
@@ -37,6 +45,8 @@ namespace RaltaZa.Tests.Runners
             Environment.SetEnvironmentVariable("TFS_STANDIN_ROOT", null);
             Environment.SetEnvironmentVariable("TASKKILL_STANDIN_LOG", null);
             Environment.SetEnvironmentVariable("DOTFUSCATOR_STANDIN_LOG", null);
+            Environment.SetEnvironmentVariable("SIGNTOOL_STANDIN_LOG", null);
+            Environment.SetEnvironmentVariable("WixTargetsPath", null);
             Environment.SetEnvironmentVariable("PATH", m_Path);
             m_TfsState.Dispose();
         }
@@ -181,30 +191,85 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void Suite_BuildsSignsAndShipsTheSetupsMailsAndAddsTheNextVersion()
+        {
+            var disk = Path.Combine(RaltaZaAppSettings.Instance.NetUseStandInRoot.Value, "builds.example");
+            using (var remote = new PitcherRemote())
+            using (var folder = new TempFolder())
+            {
+                var args = WriteSuiteSource(remote, folder, "a", false);
+                var products = new CloudShellBrandInformation().Products.Select(p => new SetupProductInfo(new BrandedProductRepository().GetBrandedProduct(p, BrandName.CloudShell), args)).ToArray();
+                foreach (var product in products)
+                    folder.Write(product.CopyFilesXmlPath, @"<CopyFiles><Copy Source=""QualiSystems.Infrastructure.Common.dll"" Target=""."" /></CopyFiles>");
+                folder.Write("Setup/Common/Wix/Base/BaseSetup.wixproj", @"<Project ToolsVersion=""4.0"" DefaultTargets=""Build"" xmlns=""http://schemas.microsoft.com/developer/msbuild/2003"">
+  <ItemGroup><Compile Include=""Product.wxs"" /></ItemGroup><Import Project=""$(WixTargetsPath)"" /></Project>");
+                folder.Write("Setup/Output/Suite/Suite.xml", @"<CopyFiles><Copy Source=""ConfigKeys.csv"" Target=""Docs"" /></CopyFiles>");
+                m_TfsState.Write("globallists.xml", "<gl:GLOBALLISTS xmlns:gl=\"http://schemas.microsoft.com/VisualStudio/2005/workitemtracking/globallists\"><GLOBALLIST name=\"ValralorVersions\" /></gl:GLOBALLISTS>");
+                Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", m_TfsState.Write("build.properties", "teamcity.build.id=77"));
+                var certificate = RaltaZaAppSettings.Instance.CodeSigningCertificate.Value;
+                if (!File.Exists(certificate))
+                    folder.Write(certificate, "certificate");
+                var sink = new SmtpSink();
+                try
+                {
+                    RunManager.GetRunner(args, typeof(SuiteRunner)).Execute();
+                    var mail = sink.Mail();
+
+                    var suiteDisk = Path.Combine(disk, "Suites", "1.2.3.0 [Main 100]");
+                    Assert.Contains("ProductVersion=1.2.3.0", File.ReadAllText(Path.Combine(suiteDisk, "CloudShell", "Data", "Runtime", "Runtime.msi")));
+                    Assert.True(File.Exists(Path.Combine(suiteDisk, "Docs", "ConfigKeys.csv")));
+                    Assert.True(File.Exists(Path.Combine(args.MsiRoot, "ProductInfo.xml")));
+                    Assert.Contains(Path.Combine(args.MsiRoot, "CloudShell", "Runtime", "Runtime.msi"), File.ReadAllText(Path.Combine(m_TfsState.Path, "signtool.log")));
+                    Assert.Contains("SUCCEEDED", mail);
+                    Assert.Contains("value=\"1.2.3.0001\"", File.ReadAllText(Path.Combine(m_TfsState.Path, "globallists.xml")));
+                }
+                finally
+                {
+                    sink.Dispose();
+                    Environment.SetEnvironmentVariable("TEAMCITY_BUILD_PROPERTIES_FILE", null);
+                    if (Directory.Exists(disk))
+                        Directory.Delete(disk, true);
+                }
+            }
+        }
+
+        [Fact]
         public void Suite_ObfuscationThatRenamesOtherwiseThanTheVerifiedMap_Fails()
         {
             using (var remote = new PitcherRemote())
             using (var folder = new TempFolder())
             {
-                remote.Git(Environment.GetEnvironmentVariable("PitcherRemote"), "clone -q --bare dev.git setup.git");
-                var args = new SuiteArgs { SolutionRoot = folder.Path, SourceControlRoot = "$/Suite/Main", BuildFlavor = BuildFlavor.Release, Changeset = 100, IsEscrow = true };
-                Directory.CreateDirectory(args.BinariesRoot);
-                File.Copy(typeof(TempFolder).Assembly.Location, args.PathToVersionAssembly);
-                folder.Write("Build/Obfuscation/Dotfuscator.xml", @"<dotfuscator><input><asmlist><inputassembly>
+                var args = WriteSuiteSource(remote, folder, "zz", true);
+
+                var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(SuiteRunner)).Execute());
+
+                Assert.Equal("Obfuscation map differs from the verified map", exception.Message);
+                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(folder.Path, "Setup/Output/Suite/Shared/Data/TimeStamp.txt")));
+                Assert.Contains(@"<type name=""Suite.Info"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
+            }
+        }
+
+        /// <summary>
+        /// A Suite source tree at changeset 100 of $/Suite/Main: the setup repository beside dev.git, the version assembly (1.2.3.0, hotfix 0)
+        /// compiled into the binaries, and the Dotfuscator project whose verified map renames its one type to the given name.
+        /// </summary>
+        private static SuiteArgs WriteSuiteSource(PitcherRemote remote, TempFolder folder, string verifiedName, bool isEscrow)
+        {
+            remote.Git(Environment.GetEnvironmentVariable("PitcherRemote"), "clone -q --bare dev.git setup.git");
+            var args = new SuiteArgs { SolutionRoot = folder.Path, SourceControlRoot = "$/Suite/Main", BuildFlavor = BuildFlavor.Release, Changeset = 100, IsEscrow = isEscrow };
+            Directory.CreateDirectory(args.BinariesRoot);
+            var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new string[0], args.PathToVersionAssembly),
+                "[assembly: System.Reflection.AssemblyFileVersion(\"1.2.3.0\")] [assembly: System.Reflection.AssemblyInformationalVersion(\"v1.2.3-0, c100\")] namespace Suite { public class Info { } }");
+            Assert.False(compiled.Errors.HasErrors);
+            folder.Write("Build/Obfuscation/Dotfuscator.xml", @"<dotfuscator><input><asmlist><inputassembly>
   <file dir=""${BinariesRoot}"" name=""QualiSystems.Infrastructure.Common.dll"" />
 </inputassembly></asmlist></input><output>
   <file dir=""${BinariesRoot}\Obfuscated"" />
 </output><renaming><mapping><mapoutput overwrite=""true"">
   <file dir=""${BinariesRoot}\Obfuscated"" name=""Map.xml"" />
 </mapoutput></mapping></renaming></dotfuscator>");
-                folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""RaltaZa.Tests.TempFolder"" newname=""zz"" /></module></dotfuscatorMap>");
-
-                var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(SuiteRunner)).Execute());
-
-                Assert.Equal("Obfuscation map differs from the verified map", exception.Message);
-                Assert.Contains("<Changeset>100</Changeset>", File.ReadAllText(Path.Combine(folder.Path, "Setup/Output/Suite/Shared/Data/TimeStamp.txt")));
-                Assert.Contains(@"<type name=""RaltaZa.Tests.TempFolder"" newname=", File.ReadAllText(Path.Combine(args.BinariesRoot, "Obfuscated", "Map.xml")));
-            }
+            folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""Suite.Info"" newname=""" + verifiedName + @""" /></module></dotfuscatorMap>");
+            return args;
         }
 
         private static string RunWithConsole(Action run)
