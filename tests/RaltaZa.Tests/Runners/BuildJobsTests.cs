@@ -103,7 +103,7 @@ namespace RaltaZa.Tests.Runners
                 var solution = DemoSolution.Write(folder, "Demo.sln");
                 var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Release };
 
-                var output = RunWithConsole(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute());
+                var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute());
 
                 Assert.Contains("Demo.sln finished (", output);
                 Assert.Contains(", 2 succeeded, 0 failed).", output);
@@ -120,7 +120,7 @@ namespace RaltaZa.Tests.Runners
                 var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Debug, Verbosity = BuildVerbosity.Min };
                 RaltaZaFailedException exception = null;
 
-                var output = RunWithConsole(() => exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute()));
+                var output = ConsoleOutput.Of(() => exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute()));
 
                 Assert.Equal("Compilation Error", exception.Message);
                 Assert.Contains("Lib.cs(1,", output);
@@ -270,22 +270,6 @@ namespace RaltaZa.Tests.Runners
 </mapoutput></mapping></renaming></dotfuscator>");
             folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""Suite.Info"" newname=""" + verifiedName + @""" /></module></dotfuscatorMap>");
             return args;
-        }
-
-        private static string RunWithConsole(Action run)
-        {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                run();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
         }
 
         private void MapWorkspace(TempFolder folder, string serverPath, string file, string text)
