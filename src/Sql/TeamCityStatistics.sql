@@ -1,6 +1,7 @@
 -- TeamCityStatistics database: TeamCity test results (TestData), the tests of the test assemblies (TestInfo) and the MTM test cases
--- (MtmTestCaseInfo) per branch, the view TestInformation the statistics mail reads (each test with the test case whose Test Location, Class.Method,
--- ends its full name) and the mail's figures per run (ReportableStatistics; the view keeps the last two runs of a version).
+-- (MtmTestCaseInfo) per branch, the view TestInformation the statistics mail reads (each test of the branch's latest run with the test case whose
+-- Test Location, Class.Method, ends its full name, and with its latest TeamCity result, the TestData row whose TestName ends the same way)
+-- and the mail's figures per run (ReportableStatistics; the view keeps the last two runs of a version).
 CREATE TABLE TestData (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     BuildId BIGINT NOT NULL,
@@ -43,8 +44,12 @@ CREATE TABLE MtmTestCaseInfo (
 );
 CREATE VIEW TestInformation AS
 SELECT t.TestClass, t.TestName, CONCAT(t.TestClass, '.', t.TestName) AS FullTestName, t.IsWeb, t.IsIntegration, t.IsStabilization, t.IsSmoke,
-       t.IsSanity, t.IsTryout, t.IsIgnored, t.IsReservoir, m.WorkItemId, m.Title, m.LastTestOutcome, m.TestLocation, t.Branch, m.LastTestDate, t.InsertionDate
-FROM TestInfo t LEFT JOIN MtmTestCaseInfo m ON m.Branch = t.Branch AND CONCAT(t.TestClass, '.', t.TestName) LIKE CONCAT('%', m.TestLocation);
+       t.IsSanity, t.IsTryout, t.IsIgnored, t.IsReservoir, m.WorkItemId, m.Title, m.LastTestOutcome, m.TestLocation, t.Branch, m.LastTestDate, t.InsertionDate,
+       d.Result, d.StatusText, d.InvestigatorName, d.BuildId, d.TestId, d.ProjectId, d.BuildConfigId, d.TestName AS FullyQualifiedName, d.Start AS StartTime, d.[End] AS EndTime
+FROM TestInfo t LEFT JOIN MtmTestCaseInfo m ON m.Branch = t.Branch AND CONCAT(t.TestClass, '.', t.TestName) LIKE CONCAT('%', m.TestLocation)
+LEFT JOIN TestData d ON d.TestName LIKE CONCAT('%', t.TestClass, '.', t.TestName) AND NOT EXISTS (SELECT 1 FROM TestData n
+    WHERE n.TestName LIKE CONCAT('%', t.TestClass, '.', t.TestName) AND (n.Start > d.Start OR (n.Start = d.Start AND n.Id > d.Id)))
+WHERE t.InsertionDate = (SELECT MAX(i.InsertionDate) FROM TestInfo i WHERE i.Branch = t.Branch);
 CREATE TABLE ReportableStatistics (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     Name NVARCHAR(256) NOT NULL,

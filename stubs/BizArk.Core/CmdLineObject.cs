@@ -1,5 +1,6 @@
 // Stand-in for BizArk.Core's CmdLineObject: fills the [CmdLineArg] properties of a class from
 // Environment.GetCommandLineArgs() ("/Name=Value" by default), checks the required ones and writes the help text.
+// An array argument that was not given is an empty array.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -57,6 +58,9 @@ namespace BizArk.Core.CmdLine
 
             foreach (var property in GetArgProperties().Where(p => GetArgAttribute(p).Required && !given.Contains(p)))
                 m_Errors.Add(string.Format("{0} is required.", property.Name));
+
+            foreach (var property in GetArgProperties().Where(p => p.PropertyType.IsArray && !given.Contains(p) && p.GetValue(this, null) == null))
+                property.SetValue(this, Array.CreateInstance(property.PropertyType.GetElementType(), 0), null);
         }
 
         public bool IsValid()

@@ -134,18 +134,7 @@ namespace RaltaZa.Tests.Runners
             using (var remote = new PitcherRemote())
             using (var folder = new TempFolder())
             {
-                MapWorkspace(folder, "$/Suite/Main", "BuildInfo.cs", BuildInfo);
-                DemoSolution.Write(folder, "Build/BuildElementals.sln");
-                DemoSolution.Write(folder, "Build/BuildMinions.sln");
-                DemoSolution.Write(folder, "Build/Build.sln", libTargets: PublishScripts);
-                DemoSolution.Write(folder, "Testing/Testing.sln", libName: "QS.Testing.Scenarios");
-                DemoSolution.Write(folder, "Testing/Shells/ShellsTesting.sln", libName: "Shells");
-                folder.Write("Build/Scripts/Copy/3rdParty.xml", @"<CopyFiles><Copy Source=""Third.dll"" Target=""."" /></CopyFiles>");
-                folder.Write("Build/Scripts/Copy/Third.dll", "third");
-                folder.Write("Portal/WebSite/QS.Portal.csproj", @"<Content Include=""Content\all.css"" />");
-                foreach (var script in new[] { "a.ts", "a.js", "b.js" })
-                    folder.Write("Portal/WebSite/Scripts/ng/app/" + script, "");
-                var args = new CiArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, Version = "1.2.3.0", Changeset = 100 };
+                var args = WriteCiSolutions(folder);
                 folder.Write(Path.Combine(args.BinariesRoot, "Stale.dll"), "stale");
 
                 RunManager.GetRunner(args, typeof(CiRunner)).Execute();
@@ -156,6 +145,48 @@ namespace RaltaZa.Tests.Runners
                 Assert.True(File.Exists(Path.Combine(remote.PitcherFolder, "dev", "readme.txt")));
                 Assert.Equal(BuildInfo, File.ReadAllText(Path.Combine(folder.Path, "BuildInfo.cs")));
             }
+        }
+
+        [Fact]
+        public void Ci_FailsOnATestNamedLongerThan136_AndListsItInTheReport()
+        {
+            var testName = new string('N', 137);
+            using (new PitcherRemote())
+            using (var sink = new SmtpSink())
+            using (var folder = new TempFolder())
+            {
+                var args = WriteCiSolutions(folder, "using Microsoft.VisualStudio.TestTools.UnitTesting; using ValraLor.Infrastructure.Common.Testegator; namespace Lib { public static class Greeter { public static string Hello() { return \"hi\"; } } " +
+                                                    "[TestClass, TestegatorType(TestegatorTestType.All)] public class LongTests { [TestMethod] public void " + testName + "() { } } }",
+                    "<ItemGroup>" + string.Concat(new[] { "Microsoft.VisualStudio.TestPlatform.TestFramework", "ValraLor.Infrastructure.Common" }.Select(name =>
+                        "<Reference Include='" + name + "'><HintPath>" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll") + "</HintPath></Reference>")) + "</ItemGroup>");
+
+                var startInfo = new System.Diagnostics.ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" /RunnerType=Ci /SolutionRoot={folder.Path} /BuildFlavor=Release /Version=1.2.3.0 /Hotfix=0 /Changeset=100")
+                                { UseShellExecute = false, RedirectStandardOutput = true }; // a process of its own: the scenarios assembly that it loads stays out of the other tests
+                using (var process = System.Diagnostics.Process.Start(startInfo))
+                {
+                    Assert.Contains("1 test having name longer than 136", process.StandardOutput.ReadToEnd());
+                    process.WaitForExit();
+                    Assert.Equal(255, process.ExitCode);
+                }
+                Assert.Contains(testName, File.ReadAllText(Directory.GetFiles(args.BinariesRoot, "*.csv").Single()));
+                Assert.Contains("1 test having name longer than 136", sink.Mail());
+            }
+        }
+
+        private CiArgs WriteCiSolutions(TempFolder folder, string scenariosCode = null, string scenariosTargets = "")
+        {
+            MapWorkspace(folder, "$/Suite/Main", "BuildInfo.cs", BuildInfo);
+            DemoSolution.Write(folder, "Build/BuildElementals.sln");
+            DemoSolution.Write(folder, "Build/BuildMinions.sln");
+            DemoSolution.Write(folder, "Build/Build.sln", libTargets: PublishScripts);
+            DemoSolution.Write(folder, "Testing/Testing.sln", scenariosCode, "QS.Testing.Scenarios", scenariosTargets);
+            DemoSolution.Write(folder, "Testing/Shells/ShellsTesting.sln", libName: "Shells");
+            folder.Write("Build/Scripts/Copy/3rdParty.xml", @"<CopyFiles><Copy Source=""Third.dll"" Target=""."" /></CopyFiles>");
+            folder.Write("Build/Scripts/Copy/Third.dll", "third");
+            folder.Write("Portal/WebSite/QS.Portal.csproj", @"<Content Include=""Content\all.css"" />");
+            foreach (var script in new[] { "a.ts", "a.js", "b.js" })
+                folder.Write("Portal/WebSite/Scripts/ng/app/" + script, "");
+            return new CiArgs { SolutionRoot = folder.Path, BuildFlavor = BuildFlavor.Release, Version = "1.2.3.0", Changeset = 100 };
         }
 
         [Fact]

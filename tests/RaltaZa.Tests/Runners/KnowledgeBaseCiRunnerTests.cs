@@ -57,7 +57,7 @@ EndGlobal";
             m_Folder.Write("Tools/KnowledgeBase/Site/Scripts/tipuesearch_content-cloudshell.js", "var tipuesearch = {\"pages\":");
             m_Folder.Write("Tools/KnowledgeBase/Site/index.html", "<html><head><script src='Scripts/tipuesearch_content-cloudshell.js'></script></head><body>" +
                 "<div class='row'><h2>Getting started</h2><p class='NNormal'>Install the server first.</p><a href='setup.html'>Setup</a></div></body></html>");
-            m_Folder.Write("Tools/KnowledgeBase/Site/setup.html", "<html><body><div class='row'><h2>Setup</h2><p class='NNormal'>Run the installer.</p></div></body></html>");
+            m_Folder.Write("Tools/KnowledgeBase/Site/setup.html", "<html><body><div class='row'><h2>Setup</h2><p class='NNormal'>Run the installer.</p><a href='index.html'>Home</a></div></body></html>"); // HTTrack saves index.html beside the entry page
         }
 
         public void Dispose()

@@ -154,19 +154,33 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
-        public void TestStatistics_WritesTheTestsOfTheAssemblyAndTheAutomatedTestCasesOfThePlan_AndMailsTheReport()
+        public void TestStatistics_WritesTheTestsOfTheAssemblyAndTheAutomatedTestCasesOfThePlan_AndMailsTheSameFiguresOnTheNextRun()
         {
             var previousDirectory = System.Environment.CurrentDirectory;
-            using (var sink = new SmtpSink())
             using (var sql = new SqlServerStandIn())
             using (var solution = new MsTestSolution())
             {
                 WriteMainTestPlan(solution);
-                var args = new TestStatisticsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, Assemblies = new[] { "Calc.Tests.dll" }, Version = "10.1", TfsRoot = "$/P/Main", SendEmail = true, Recipients = new[] { "qa@example.com" } };
+                using (var connection = sql.Open("TeamCityStatistics")) // two unlinked tests in TeamCity; Fails' latest result is its failure
+                {
+                    var insert = new SqlCommand("INSERT INTO TestData (BuildId, TestId, Result, Start, TestName) VALUES (2, 'f2', 'FAILURE', '2026-12-02', @Fails), (1, 'f1', 'SUCCESS', '2026-12-01', @Fails), " +
+                                                "(1, 'o1', 'SUCCESS', '2026-12-01', @Opens)", connection);
+                    insert.Parameters.AddWithValue("Fails", "MSTest: Calc.Tests.CalcTests.Fails");
+                    insert.Parameters.AddWithValue("Opens", "MSTest: Calc.Tests.WebTests.Opens");
+                    insert.ExecuteNonQuery();
+                }
+                var args = new TestStatisticsArgs(); // no Recipients: the default one
+                args.Initialize(new[] { "/SolutionRoot=" + solution.Path, "/BuildFlavor=Debug", "/Assemblies=Calc.Tests.dll", "/Version=10.1", "/TfsRoot=$/P/Main", "/SendEmail=True" });
                 System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the tests are read in an AppDomain based there
+                var mails = new string[2];
                 try
                 {
-                    RunManager.GetRunner(args, typeof(TestStatisticsRunner)).Execute();
+                    for (var run = 0; run < 2; run++)
+                        using (var sink = new SmtpSink())
+                        {
+                            RunManager.GetRunner(args, typeof(TestStatisticsRunner)).Execute();
+                            mails[run] = sink.Mail();
+                        }
                 }
                 finally
                 {
@@ -175,13 +189,15 @@ namespace RaltaZa.Tests.Runners
 
                 using (var connection = sql.Open("TeamCityStatistics"))
                 {
-                    Assert.Equal("Adds:1:0:10.1 Fails:0:0:10.1 Opens:0:1:10.1 Skipped:0:0:10.1",
-                                 Read(connection, "SELECT TestName, IsSmoke, IsWeb, Branch FROM TestInfo ORDER BY TestName"));
+                    Assert.Equal("Adds:1:0:10.1: Fails:0:0:10.1:FAILURE Opens:0:1:10.1:SUCCESS Skipped:0:0:10.1:",
+                                 Read(connection, "SELECT TestName, IsSmoke, IsWeb, Branch, Result FROM TestInformation ORDER BY TestName"));
                     Assert.Equal("1:CalcTests.Adds:Passed:10.1", Read(connection, "SELECT WorkItemId, TestLocation, LastTestOutcome, Branch FROM MtmTestCaseInfo"));
                 }
-                var mail = sink.Mail();
-                Assert.Contains("Subject: Tests Statistics Daily Report For Version: 10.1", mail);
-                Assert.Contains("<tr><td>All Test Cases</td><td>4</td><td>4</td></tr><tr><td>All MTM Test Cases</td><td>1</td><td>1</td></tr>", mail);
+                Assert.Contains("RCPT TO:<statistics@reports.example>", mails[0]);
+                Assert.Contains("Subject: Tests Statistics Daily Report For Version: 10.1", mails[1]);
+                Assert.Contains("<tr><td>All Test Cases</td><td>4</td><td>4</td></tr><tr><td>All MTM Test Cases</td><td>1</td><td>1</td></tr>", mails[1]);
+                Assert.Contains("<tr><td>Passed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr><tr><td>Failed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr>", mails[1]);
+                Assert.DoesNotContain("(+", mails[1]);
             }
         }
 

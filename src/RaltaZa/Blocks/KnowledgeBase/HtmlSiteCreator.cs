@@ -48,9 +48,10 @@ namespace RaltaZa.Blocks.KnowledgeBase
 
         private void RenameIndex(string innerTempFolder)
         {
-            string indexFile = Directory.GetFiles(innerTempFolder, "index*.html").FirstOrDefault();
+            string indexFile = Directory.GetFiles(innerTempFolder, "index*.html").FirstOrDefault(f => Path.GetFileName(f) != "index.html");
             if (!string.IsNullOrWhiteSpace(indexFile))
             {
+                File.Delete(Path.Combine(innerTempFolder, "index.html"));
                 File.Move(indexFile, Path.Combine(innerTempFolder, "index.html"));
                 File.Delete(indexFile);
             }
