@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Microsoft.CSharp;
@@ -160,9 +161,9 @@ namespace RaltaZa.Tests.Runners
                     "<ItemGroup>" + string.Concat(new[] { "Microsoft.VisualStudio.TestPlatform.TestFramework", "ValraLor.Infrastructure.Common" }.Select(name =>
                         "<Reference Include='" + name + "'><HintPath>" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll") + "</HintPath></Reference>")) + "</ItemGroup>");
 
-                var startInfo = new System.Diagnostics.ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" /RunnerType=Ci /SolutionRoot={folder.Path} /BuildFlavor=Release /Version=1.2.3.0 /Hotfix=0 /Changeset=100")
+                var startInfo = new ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" /RunnerType=Ci /SolutionRoot={folder.Path} /BuildFlavor=Release /Version=1.2.3.0 /Hotfix=0 /Changeset=100")
                                 { UseShellExecute = false, RedirectStandardOutput = true }; // a process of its own: the scenarios assembly that it loads stays out of the other tests
-                using (var process = System.Diagnostics.Process.Start(startInfo))
+                using (var process = Process.Start(startInfo))
                 {
                     Assert.Contains("1 test having name longer than 136", process.StandardOutput.ReadToEnd());
                     process.WaitForExit();
