@@ -100,8 +100,15 @@ namespace SqlServer
             while (reader.BaseStream.Position < reader.BaseStream.Length)
             {
                 string name = new string(reader.ReadChars(reader.ReadByte()));
-                reader.ReadByte();
+                byte status = reader.ReadByte();
                 values.Add(new KeyValuePair<string, object>(name, TdsValueReader.Read(reader)));
+                if ((status & 0x02) != 0 && values.Count > 2)
+                {
+                    // fDefaultValue: a parameter sent without a value (SqlParameter.Value null); sp_executesql's parameters have no default
+                    reply.Error(8178, string.Format("The parameterized query '({0}){1}' expects the parameter '{2}', which was not supplied.", values[1].Value, values[0].Value, name));
+                    reply.Done(0x02, 0, 0, true);
+                    return;
+                }
             }
             if (procedure != "#10" && !procedure.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {

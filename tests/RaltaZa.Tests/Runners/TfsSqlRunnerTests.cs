@@ -30,17 +30,22 @@ namespace RaltaZa.Tests.Runners
         [Fact]
         public void PvReport_WritesTheWorkItemsOfTheStoredQueryIntoTheTable()
         {
-            m_TfsState.Write("wit/MainProject/Queries/Shared/Bugs.wiq", "<WorkItemQuery><Wiql>SELECT [ID] FROM WorkItems WHERE [Team Project] = @project ORDER BY [ID]</Wiql></WorkItemQuery>");
-            m_TfsState.Write("wit/MainProject/WorkItemTypes/Bug.xml", "<WORKITEMTYPE name=\"Bug\"><FIELDS><FIELD name=\"Priority\" /><FIELD name=\"Team\" /><FIELD name=\"Resolved Date\" /></FIELDS></WORKITEMTYPE>");
-            foreach (var id in new[] { 1, 2 })
-                m_TfsState.Write("workitems/" + id + ".xml", "<WorkItem project=\"MainProject\" type=\"Bug\"><Revision><Field name=\"Team Project\">MainProject</Field><Field name=\"State\">Active</Field>" +
-                    "<Field name=\"Priority\">" + id + "</Field><Field name=\"Team\">Red</Field><Field name=\"Assigned To\">Ann</Field><Field name=\"Created Date\">2026-12-0" + id + "T09:00:00</Field></Revision></WorkItem>");
-            var args = new PvReportArgs { SolutionRoot = m_TfsState.Path, BuildFlavor = BuildFlavor.Debug, TfsQuery = "Bugs", DbTable = "AllBugsLife" };
+            WriteBugs("<Field name=\"Assigned To\">Ann</Field>", 1, 2);
 
-            RunManager.GetRunner(args, typeof(PvReportRunner)).Execute();
+            RunManager.GetRunner(new PvReportArgs { SolutionRoot = m_TfsState.Path, BuildFlavor = BuildFlavor.Debug, TfsQuery = "Bugs", DbTable = "AllBugsLife" }, typeof(PvReportRunner)).Execute();
 
             Assert.Equal(new[] { "1 1 Ann Red Active 2026-12-01", "2 2 Ann Red Active 2026-12-02" },
                 Read("PvReportingDB", "SELECT Id, Priority, AssignedTo, Team, State, CreateDate FROM AllBugsLife ORDER BY Id"));
+        }
+
+        [Fact]
+        public void PvReport_WritesAWorkItemAssignedToNoOneWithoutAssignee()
+        {
+            WriteBugs("", 3);
+
+            RunManager.GetRunner(new PvReportArgs { SolutionRoot = m_TfsState.Path, BuildFlavor = BuildFlavor.Debug, TfsQuery = "Bugs", DbTable = "AllBugsLife" }, typeof(PvReportRunner)).Execute();
+
+            Assert.Equal(new[] { "3 3  Red Active 2026-12-03" }, Read("PvReportingDB", "SELECT Id, Priority, AssignedTo, Team, State, CreateDate FROM AllBugsLife ORDER BY Id"));
         }
 
         [Fact]
@@ -75,6 +80,16 @@ namespace RaltaZa.Tests.Runners
             var exception = Assert.Throws<RaltaZaFailedException>(() => RunManager.GetRunner(new DatabaseComparerArgs { HistoryFolder = m_TfsState.Path }, typeof(DatabaseComparerRunner)).Execute());
 
             Assert.Equal("ChangesFolder argument is missing.", exception.FailureReason);
+        }
+
+        /// <summary>The stored query Bugs of MainProject and an active bug of team Red for each id, with the assignee field given.</summary>
+        private void WriteBugs(string assignee, params int[] ids)
+        {
+            m_TfsState.Write("wit/MainProject/Queries/Shared/Bugs.wiq", "<WorkItemQuery><Wiql>SELECT [ID] FROM WorkItems WHERE [Team Project] = @project ORDER BY [ID]</Wiql></WorkItemQuery>");
+            m_TfsState.Write("wit/MainProject/WorkItemTypes/Bug.xml", "<WORKITEMTYPE name=\"Bug\"><FIELDS><FIELD name=\"Priority\" /><FIELD name=\"Team\" /><FIELD name=\"Resolved Date\" /></FIELDS></WORKITEMTYPE>");
+            foreach (var id in ids)
+                m_TfsState.Write("workitems/" + id + ".xml", "<WorkItem project=\"MainProject\" type=\"Bug\"><Revision><Field name=\"Team Project\">MainProject</Field><Field name=\"State\">Active</Field>" +
+                    "<Field name=\"Priority\">" + id + "</Field><Field name=\"Team\">Red</Field>" + assignee + "<Field name=\"Created Date\">2026-12-0" + id + "T09:00:00</Field></Revision></WorkItem>");
         }
 
         private void CreateDatabase(string name, string rows)

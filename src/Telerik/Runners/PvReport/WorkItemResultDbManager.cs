@@ -34,7 +34,7 @@ namespace RaltaZa.Runners.PvReport
                 command.Parameters.Add("Id", SqlDbType.Int).Value = workItem.Id;
                 command.Parameters.Add("Priority", SqlDbType.Int).Value = workItem.Fields["Priority"].Value ?? DBNull.Value;
                 command.Parameters.Add("Team", SqlDbType.NVarChar).Value = workItem.Fields["Team"].Value ?? DBNull.Value;
-                command.Parameters.Add("AssignedTo", SqlDbType.NVarChar).Value = workItem.Fields["Assigned To"].Value;
+                command.Parameters.Add("AssignedTo", SqlDbType.NVarChar).Value = workItem.Fields["Assigned To"].Value ?? DBNull.Value;
                 command.Parameters.Add("State", SqlDbType.NVarChar).Value = workItem.State;
                 command.Parameters.Add("InsertDate", SqlDbType.DateTime).Value = DateTime.Now;
                 command.Parameters.Add("CreateDate", SqlDbType.DateTime).Value = workItem.CreatedDate;
