@@ -90,9 +90,11 @@ namespace SqlServer
                 case "information_schema.key_column_usage":
                     return "SELECT * FROM (" + columns + ") WHERE pk > 0";
                 case "sys.columns":
+                case "sys.all_columns":
                     return "SELECT COLUMN_NAME AS name, object_id, collation_name FROM (" + columns + ")";
                 case "sys.tables":
                 case "sys.objects":
+                case "sys.all_objects":
                     return "SELECT name, rootpage AS object_id, 1 AS schema_id, 0 AS is_ms_shipped FROM \"" + schema + "\".sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%'";
                 case "sys.schemas":
                     return "SELECT 1 AS schema_id, 'dbo' AS name";

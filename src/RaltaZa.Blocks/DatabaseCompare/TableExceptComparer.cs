@@ -59,7 +59,7 @@ namespace RaltaZa.Blocks.DatabaseCompare
         {
             var query = @"
                 SELECT cols.name
-                FROM sys.columns cols INNER JOIN sys.objects objs ON cols.OBJECT_ID = objs.OBJECT_ID
+                FROM sys.all_columns cols INNER JOIN sys.all_objects objs ON cols.OBJECT_ID = objs.OBJECT_ID
                 WHERE objs.name = @tableName AND collation_name IS NOT NULL AND collation_name NOT LIKE 'Latin1_%'";
 
             var nonLatinColumns = new HashSet<string>();
@@ -68,7 +68,7 @@ namespace RaltaZa.Blocks.DatabaseCompare
                 var dbCommand = m_SqlCommandManager.Create(query, dbConnection);
                 var tableNameParameter = dbCommand.CreateParameter();
                 tableNameParameter.ParameterName = "@tableName";
-                tableNameParameter.Value = tableName ?? String.Empty;
+                tableNameParameter.Value = (tableName ?? String.Empty).Trim('[', ']');
                 dbCommand.Parameters.Add(tableNameParameter);
                 var reader = dbCommand.ExecuteReader();
 

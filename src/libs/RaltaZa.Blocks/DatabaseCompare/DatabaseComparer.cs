@@ -98,8 +98,8 @@ namespace RaltaZa.Blocks.DatabaseCompare
                    SELECT T.name
                     FROM  sys.tables AS T
                     INNER JOIN sys.schemas AS S ON S.schema_id = T.schema_id
-                    LEFT JOIN sys.extended_properties AS EP ON EP.major_id = T.[object_id]
-                    WHERE (EP.class_desc IS NULL OR (EP.class_desc <> 'OBJECT_OR_COLUMN' AND EP.[name] <> 'microsoft_database_tools_support'))
+                    LEFT JOIN sys.extended_properties AS EP ON EP.major_id = T.[object_id] AND EP.class_desc = 'OBJECT_OR_COLUMN' AND EP.[name] = 'microsoft_database_tools_support'
+                    WHERE EP.major_id IS NULL
                     AND T.schema_id = 1
                     AND T.is_ms_shipped = 0";
 

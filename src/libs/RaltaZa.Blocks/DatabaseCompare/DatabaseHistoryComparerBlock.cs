@@ -215,11 +215,11 @@ namespace RaltaZa.Blocks.DatabaseCompare
             // Attach new
             m_SqlDbManager.AttachDb(newDatabase, newMdf, newLdf);
 
-            // Attach old
-            m_SqlDbManager.AttachDb(oldDatabase, oldMdf, oldLdf);
-
             try
             {
+                // Attach old
+                m_SqlDbManager.AttachDb(oldDatabase, oldMdf, oldLdf);
+
                 return m_DatabaseComparer.Compare(".", oldDatabase, newDatabase);
             }
             finally
