@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using RaltaZa.Blocks.TestStatistics;
 using RaltaZa.Helpers;
+using RaltaZa.Logging;
 using RaltaZa.Runners;
 using RaltaZa.Runners.CustomTests;
 using RaltaZa.Runners.InsertToMtm;
@@ -198,6 +200,25 @@ namespace RaltaZa.Tests.Runners
                 Assert.Contains("<tr><td>All Test Cases</td><td>4</td><td>4</td></tr><tr><td>All MTM Test Cases</td><td>1</td><td>1</td></tr>", mails[1]);
                 Assert.Contains("<tr><td>Passed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr><tr><td>Failed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr>", mails[1]);
                 Assert.DoesNotContain("(+", mails[1]);
+            }
+        }
+
+        [Fact]
+        public void TestStatistics_QueryHelperPassesTheParameters_AndRetriesWhileTheServerIsNotUpYet()
+        {
+            SqlServerStandIn sql = null;
+            var start = System.Threading.Tasks.Task.Run(() => { System.Threading.Thread.Sleep(1500); sql = new SqlServerStandIn(); });
+            try
+            {
+                var rows = new DatabasePocoHelper(new RaltaZaLogger(false, BuildVerbosity.Normal)).Query<TestInformation>(
+                    "Data Source=" + SqlServerStandIn.Server + ";Initial Catalog=TeamCityStatistics;User ID=test;Password=test;Connect Timeout=1", "SELECT @0 AS Branch", new object[] { "10.1" });
+
+                Assert.Equal("10.1", rows.Single().Branch);
+            }
+            finally
+            {
+                start.Wait();
+                sql.Dispose();
             }
         }
 

@@ -34,12 +34,13 @@ namespace RaltaZa.Helpers
                try
                {
                    m_Logger.Info("DatabasePocoHelper:Query: Started");
-                   results = db.Fetch<T>(queryString);
+                   results = db.Fetch<T>(queryString, paramsObjects);
                    m_Logger.Info("DatabasePocoHelper:Query: Success");
                }
                catch (Exception e)
                {
                    m_Logger.Error($"DatabasePocoHelper:Query: failed: {e.Message}", e);
+                   throw;
                }
            });
 
