@@ -25,7 +25,7 @@ namespace RaltaZa.Helpers
                     settings.ValidationType = ValidationType.Schema;
 
                     var serializer = new XmlSerializer(typeof(TSchema));
-                    var result = (TSchema)serializer.Deserialize(reader);
+                    var result = (TSchema)serializer.Deserialize(XmlReader.Create(reader, settings));
 
                     schemaDefinition.Dispose();
 

@@ -80,6 +80,21 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void UnitTests_FailsOnACatalogThatItsSchemaRefuses()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                var catalog = Directory.CreateDirectory(Path.Combine(solution.Path, "Testing", "UnitTests")).FullName;
+                File.WriteAllText(Path.Combine(catalog, "BuildTestsCatalog.xml"), // Assembly misspelt
+                    @"<UnitTestsCatalog xmlns=""http://schemas.valralor.com/UnitTestsCatalog.xsd""><UnitTests><UnitTest Assembley=""Calc.Tests.dll"" /></UnitTests></UnitTestsCatalog>");
+
+                var error = Assert.ThrowsAny<System.Exception>(() => RunManager.GetRunner(new UnitTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug }, typeof(UnitTestsRunner)).Execute());
+
+                Assert.IsType<System.Xml.Schema.XmlSchemaValidationException>(error.InnerException);
+            }
+        }
+
+        [Fact]
         public void CustomTests_RunsTheCatalogProjectByCategory_AndStoresTheTrxInTheMtmDatabase()
         {
             using (var sql = new SqlServerStandIn())
