@@ -6,7 +6,7 @@ namespace RaltaZa.Helpers
     {
         public HtmlDocument Load(string filePath, bool fixNestedTags, bool checkSyntax)
         {
-            var htmlDocument = new HtmlDocument();
+            var htmlDocument = new HtmlDocument { OptionFixNestedTags = fixNestedTags, OptionCheckSyntax = checkSyntax };
             htmlDocument.Load(filePath);
             return htmlDocument;
         }

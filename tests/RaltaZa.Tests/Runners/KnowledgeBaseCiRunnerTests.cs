@@ -81,5 +81,22 @@ EndGlobal";
             Assert.Contains("comment=\"Help updated\"", File.ReadAllText(Path.Combine(m_Folder.Path, "tfs/changesets.xml")));
             Assert.Equal(File.ReadAllBytes(Path.Combine(m_Folder.Path, "html/CloudShell/help.zip")), File.ReadAllBytes(Path.Combine(m_Folder.Path, "tfs/vc/Help/CloudShell/help.zip")));
         }
+
+        [Fact]
+        public void KnowledgeBaseCi_IndexesEachRowOfAPageUnderItsOwnHeading()
+        {
+            m_Folder.Write("Tools/KnowledgeBase/Site/index.html", "<html><head><script src='Scripts/tipuesearch_content-cloudshell.js'></script></head><body>\r\n" +
+                "<div class='row'><h2>Getting started</h2><p class='NNormal'>Install the\r\nserver first &lt;as admin&gt;.</p></div>\r\n" +
+                "<div class='row'><h2>Licensing</h2><p class='NNormal'>Enter the key.</p></div>\r\n<div class='row'><a href='setup.html'>Setup</a></div></body></html>");
+            var args = new KnowledgeBaseCiArgs { SolutionRoot = m_Folder.Path, BuildFlavor = BuildFlavor.Release, HtmlSiteRoot = Path.Combine(m_Folder.Path, "html") };
+            RunManager.GetRunner(args, typeof(KnowledgeBaseCiRunner)).Execute();
+
+            using (var zip = new ZipFile(Path.Combine(m_Folder.Path, "html/CloudShell/help.zip")))
+            {
+                var index = new StreamReader(zip.GetInputStream(zip.GetEntry("Scripts/tipuesearch_content-cloudshell.js"))).ReadToEnd();
+                Assert.Contains("{\"title\":\"Getting started\",\"text\":\"Install the server first as admin.\",\"tags\":\"\",\"loc\":\"index.html\"}", index);
+                Assert.Contains("{\"title\":\"Licensing\",\"text\":\"Enter the key.\",\"tags\":\"\",\"loc\":\"index.html\"}", index);
+            }
+        }
     }
 }

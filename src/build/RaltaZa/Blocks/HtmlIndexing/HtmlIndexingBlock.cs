@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using RaltaZa.Helpers;
 using RaltaZa.Logging;
@@ -90,7 +91,7 @@ namespace RaltaZa.Blocks.HtmlIndexing
 		private static int CountOfFoundTitles(HtmlDocument html)
 		{
 			var countOfFound = 0; 
-			var resultNodes = html.DocumentNode.SelectNodes("//h3") ?? html.DocumentNode.SelectNodes("//h2");
+			var resultNodes = html.DocumentNode.SelectNodes("//div[contains(@class,'tab-pane')]") ?? html.DocumentNode.SelectNodes("//div[contains(@class,'row')]");
 			if (resultNodes == null)
 			{
 				return countOfFound;
@@ -117,7 +118,7 @@ namespace RaltaZa.Blocks.HtmlIndexing
 			else
 			{
 				const string key = "//div[contains(@class,'row')]";
-				const string tit = ".//h2";
+				const string tit = "//h2";
 				const string content = "//p[contains(@class,'NNormal')]";
 				const string unique = "";
 				result = IndexingContent(html, id, key, tit, content, unique);
@@ -141,7 +142,7 @@ namespace RaltaZa.Blocks.HtmlIndexing
 												node.SelectSingleNode(".//p[contains(@class,'NKeyHeading')]") ??
 												node.SelectSingleNode(".//div[contains(@class,'media-body')]");
 					
-					var text = articleContentNode.InnerText.Replace("\r", " ").Replace("\n", " ").Replace("&lt", "").Replace("&quot", "").Replace("&gt", "").Replace("  ", "");
+					var text = Regex.Replace(articleContentNode.InnerText.Replace("\r", " ").Replace("\n", " ").Replace("&lt;", "").Replace("&quot;", "").Replace("&gt;", ""), " {2,}", " ").Trim();
 					
 					var uniq = tabNode != "" ? "#tab_" + node.Attributes["id"].Value : "";
 					result = new [] { title, text, uniq };
