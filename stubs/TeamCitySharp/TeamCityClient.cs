@@ -1,4 +1,4 @@
-// Stand-in for TeamCitySharp's TeamCityClient: talks to the TeamCity REST API at the host it is given.
+// Stand-in for TeamCitySharp's TeamCityClient: talks to the TeamCity REST API at the host it is given (name[:port][/path]), over https with useSsl, else http, as TeamCitySharp does.
 using TeamCitySharp.ActionTypes;
 using TeamCitySharp.Connection;
 
@@ -10,7 +10,7 @@ namespace TeamCitySharp
 
         public TeamCityClient(string hostName, bool useSsl = false)
         {
-            m_Caller = new TeamCityCaller(hostName, useSsl);
+            m_Caller = new TeamCityCaller((useSsl ? "https://" : "http://") + hostName, useSsl);
             Builds = new Builds(m_Caller);
             BuildConfigs = new BuildConfigs(m_Caller);
             Projects = new Projects(m_Caller);

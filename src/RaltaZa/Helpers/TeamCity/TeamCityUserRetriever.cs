@@ -1,3 +1,4 @@
+using System;
 using RaltaZa.Helpers.TeamCity.Domain;
 using TeamCitySharp;
 using TeamCitySharp.DomainEntities;
@@ -15,7 +16,8 @@ namespace RaltaZa.Helpers.TeamCity
 
 		public User GetUser(string userName)
 		{
-			var tcClient = new TeamCityClient(m_TeamCityConnectionDetails.ServerHost, false);
+			var serverUri = new Uri(m_TeamCityConnectionDetails.ServerHost);
+			var tcClient = new TeamCityClient(serverUri.Authority + serverUri.AbsolutePath.TrimEnd('/'), serverUri.Scheme == Uri.UriSchemeHttps);
 			tcClient.Connect(m_TeamCityConnectionDetails.Username, m_TeamCityConnectionDetails.Password);
 			return tcClient.Users.Details(userName);
 		}

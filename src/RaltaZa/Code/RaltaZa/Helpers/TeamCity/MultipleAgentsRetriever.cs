@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TeamCitySharp;
 using TeamCitySharp.DomainEntities;
@@ -8,7 +9,8 @@ namespace RaltaZa.Helpers.TeamCity
     {
         public List<Agent> Retrieve(string teamCityUrl, string userName, string password)
         {
-            var teamCity = new TeamCityClient(teamCityUrl, false);
+            var serverUri = new Uri(teamCityUrl);
+            var teamCity = new TeamCityClient(serverUri.Authority + serverUri.AbsolutePath.TrimEnd('/'), serverUri.Scheme == Uri.UriSchemeHttps);
             teamCity.Connect(userName, password);
             var agents = teamCity.Agents.All();
             return agents;

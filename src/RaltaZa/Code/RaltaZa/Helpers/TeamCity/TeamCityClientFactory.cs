@@ -1,3 +1,4 @@
+using System;
 using RaltaZa.Helpers.TeamCity.Domain;
 using TeamCitySharp;
 
@@ -7,7 +8,8 @@ namespace RaltaZa.Helpers.TeamCity
     {
         public ITeamCityClient CreateTeamCityClient(ITeamCityConnectionDetails teamCityConnectionDetails)
         {
-            var teamCityClient = new TeamCityClient(teamCityConnectionDetails.ServerHost, false);
+            var serverUri = new Uri(teamCityConnectionDetails.ServerHost);
+            var teamCityClient = new TeamCityClient(serverUri.Authority + serverUri.AbsolutePath.TrimEnd('/'), serverUri.Scheme == Uri.UriSchemeHttps);
             teamCityClient.Connect(teamCityConnectionDetails.Username, teamCityConnectionDetails.Password);
             return teamCityClient;
         }
