@@ -7,10 +7,12 @@ namespace RaltaZa.Runners.PermissionTestParser
     {
         public JObject RetrieveTestCategories(string artifactPermissionPath)
         {
-            var webClient = new WebClient();
-            string jsonContent = webClient.DownloadString(artifactPermissionPath);
-            var categories = JObject.Parse(jsonContent);
-            return categories;
+            using (var webClient = new WebClient())
+            {
+                string jsonContent = webClient.DownloadString(artifactPermissionPath);
+                var categories = JObject.Parse(jsonContent);
+                return categories;
+            }
         }
     }
 }

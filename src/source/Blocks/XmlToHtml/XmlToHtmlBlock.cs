@@ -29,8 +29,14 @@ namespace RaltaZa.Blocks.XmlToHtml
 
             var myWriter = new XmlTextWriter(targetHtml, null);
             
-            myXslTransform.Transform(myStyleSheet, null, myWriter);
-            myWriter.Close();
+            try
+            {
+                myXslTransform.Transform(myStyleSheet, null, myWriter);
+            }
+            finally
+            {
+                myWriter.Close();
+            }
         }
     }
 }
