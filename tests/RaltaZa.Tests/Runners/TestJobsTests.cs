@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using RaltaZa.Blocks.TestStatistics;
 using RaltaZa.Helpers;
+using RaltaZa.Logging;
 using RaltaZa.Runners;
 using RaltaZa.Runners.CustomTests;
 using RaltaZa.Runners.InsertToMtm;
@@ -74,6 +76,21 @@ namespace RaltaZa.Tests.Runners
                 RunManager.GetRunner(new UnitTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug }, typeof(UnitTestsRunner)).Execute();
 
                 Assert.Equal(new[] { "Adds:Passed", "Fails:Failed", "Opens:Passed" }, solution.Outcomes("UnitTestResults", "Calc.Tests_42_"));
+            }
+        }
+
+        [Fact]
+        public void UnitTests_FailsOnACatalogThatItsSchemaRefuses()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                var catalog = Directory.CreateDirectory(Path.Combine(solution.Path, "Testing", "UnitTests")).FullName;
+                File.WriteAllText(Path.Combine(catalog, "BuildTestsCatalog.xml"), // Assembly misspelt
+                    @"<UnitTestsCatalog xmlns=""http://schemas.valralor.com/UnitTestsCatalog.xsd""><UnitTests><UnitTest Assembley=""Calc.Tests.dll"" /></UnitTests></UnitTestsCatalog>");
+
+                var error = Assert.ThrowsAny<System.Exception>(() => RunManager.GetRunner(new UnitTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug }, typeof(UnitTestsRunner)).Execute());
+
+                Assert.IsType<System.Xml.Schema.XmlSchemaValidationException>(error.InnerException);
             }
         }
 
@@ -198,6 +215,25 @@ namespace RaltaZa.Tests.Runners
                 Assert.Contains("<tr><td>All Test Cases</td><td>4</td><td>4</td></tr><tr><td>All MTM Test Cases</td><td>1</td><td>1</td></tr>", mails[1]);
                 Assert.Contains("<tr><td>Passed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr><tr><td>Failed UNLINKED Test Cases (From TeamCity Data)</td><td>1</td><td>1</td></tr>", mails[1]);
                 Assert.DoesNotContain("(+", mails[1]);
+            }
+        }
+
+        [Fact]
+        public void TestStatistics_QueryHelperPassesTheParameters_AndRetriesWhileTheServerIsNotUpYet()
+        {
+            SqlServerStandIn sql = null;
+            var start = System.Threading.Tasks.Task.Run(() => { System.Threading.Thread.Sleep(1500); sql = new SqlServerStandIn(); });
+            try
+            {
+                var rows = new DatabasePocoHelper(new RaltaZaLogger(false, BuildVerbosity.Normal)).Query<TestInformation>(
+                    "Data Source=" + SqlServerStandIn.Server + ";Initial Catalog=TeamCityStatistics;User ID=test;Password=test;Connect Timeout=1", "SELECT @0 AS Branch", new object[] { "10.1" });
+
+                Assert.Equal("10.1", rows.Single().Branch);
+            }
+            finally
+            {
+                start.Wait();
+                sql.Dispose();
             }
         }
 
