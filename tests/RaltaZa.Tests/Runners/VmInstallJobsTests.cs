@@ -61,23 +61,25 @@ namespace RaltaZa.Tests.Runners
             Assert.Single(Directory.GetFiles(Path.Combine(m_Folder.Path, "shares/nas1.example/Engineering/Builds/Tests/ScreenShotsFastQsConfig"), "*.png", SearchOption.AllDirectories));
         }
 
-        [Fact]
-        public void InstallationFlow_InstallsTheSuiteSilentlyInAClone_ThenStopsTheProductPrintsItsLogTakesAScreenShotAndDeletesTheClone()
+        [Theory]
+        [InlineData("tmpl")]
+        [InlineData("Win 10 (x64)")]
+        public void InstallationFlow_InstallsTheSuiteSilentlyInAClone_ThenStopsTheProductPrintsItsLogTakesAScreenShotAndDeletesTheClone(string template)
         {
-            m_Folder.Write("vms/vc/tmpl/snapshots/Clean/disk.txt", "clean");
-            Directory.CreateDirectory(Path.Combine(m_Folder.Path, "vms/vc/tmpl/snapshots/Clean/guest/C/Windows/System32"));
-            File.Copy(Path.Combine(m_Stubs, "WindowsTools/cmd.exe"), Path.Combine(m_Folder.Path, "vms/vc/tmpl/snapshots/Clean/guest/C/Windows/System32/cmd.exe"));
+            m_Folder.Write("vms/vc/" + template + "/snapshots/Clean/disk.txt", "clean");
+            Directory.CreateDirectory(Path.Combine(m_Folder.Path, "vms/vc/" + template + "/snapshots/Clean/guest/C/Windows/System32"));
+            File.Copy(Path.Combine(m_Stubs, "WindowsTools/cmd.exe"), Path.Combine(m_Folder.Path, "vms/vc/" + template + "/snapshots/Clean/guest/C/Windows/System32/cmd.exe"));
             File.Copy(Path.Combine(m_Stubs, "Products/product"), m_Folder.Write(@"suite/CloudShell\Data\QsSetup.exe", ""), true);
             var screenShots = Directory.CreateDirectory(Path.Combine(m_Folder.Path, "shares/nas1.example/Shared/TestingAutomation/SetupAutomation/PS/NewInstallationFlow/ScreenShotsInstalaltionFlow")).FullName;
-            var args = new InstallationFlowArgs { hostName = "vc", userName = "builder", password = "pw", vmName = "tmpl", VmUser = "adm", VmPassword = "vpw",
-                Ip_Vm = "0.0.0.0", vmFilename = "tmpl-ci-1", vmSnapshotName = "Clean", SuiteLocation = Path.Combine(m_Folder.Path, "suite") };
+            var args = new InstallationFlowArgs { hostName = "vc", userName = "builder", password = "pw", vmName = template, VmUser = "adm", VmPassword = "vpw",
+                Ip_Vm = "0.0.0.0", vmFilename = template + "-ci-1", vmSnapshotName = "Clean", SuiteLocation = Path.Combine(m_Folder.Path, "suite") };
 
             var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(InstallationFlowRunner)).Execute());
 
             Assert.Contains("QsSetup.exe /silent /answers:" + Path.Combine(m_Folder.Path, "suite") + @"/CloudShell\Utilities\AnswerFiles\StandaloneSqlServer.xml", output);
             Assert.DoesNotContain(Path.Combine(m_Folder.Path, "vms"), Processes());
             Assert.Single(Directory.GetFiles(screenShots, "*.png"));
-            Assert.False(Directory.Exists(Path.Combine(m_Folder.Path, "vms/vc/tmpl-ci-1")));
+            Assert.False(Directory.Exists(Path.Combine(m_Folder.Path, "vms/vc/" + template + "-ci-1")));
             Assert.Equal("builder", Lines("windows/cmdkey/builds").Single());
             Assert.Equal("Restricted", Lines("windows/executionpolicy").Single());
         }

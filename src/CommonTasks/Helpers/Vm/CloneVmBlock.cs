@@ -28,9 +28,12 @@ namespace RaltaZa.Helpers.Vm
         public string CloneStartVm(string vmname, string vmHostName, string vmUsername, string vmPassword,
             string vmFileName, string vmSnapshotName)
         {
-            vmPassword = vmPassword.Replace("$", "`$");
-            vmname = vmname.Replace("(", "`(");
-            vmname = vmname.Replace(")", "`)");
+            vmname = PowerShellArgument.Quote(vmname);
+            vmHostName = PowerShellArgument.Quote(vmHostName);
+            vmUsername = PowerShellArgument.Quote(vmUsername);
+            vmPassword = PowerShellArgument.Quote(vmPassword);
+            vmFileName = PowerShellArgument.Quote(vmFileName);
+            vmSnapshotName = PowerShellArgument.Quote(vmSnapshotName);
 
             var vmNameParam = " -name " + vmname;
             var cloneNameParam = " -cloneName " + vmFileName;

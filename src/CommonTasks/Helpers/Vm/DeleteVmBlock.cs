@@ -20,7 +20,10 @@ namespace RaltaZa.Helpers.Vm
 
         public void PowerOff_DeleteVm(string vmname, string vmHostName, string vmUsername, string vmPassword)
         {
-            vmPassword = vmPassword.Replace("$", "`$");
+            vmname = PowerShellArgument.Quote(vmname);
+            vmHostName = PowerShellArgument.Quote(vmHostName);
+            vmUsername = PowerShellArgument.Quote(vmUsername);
+            vmPassword = PowerShellArgument.Quote(vmPassword);
             var vmNameParam = " -cloneNamePattern " + vmname;
             var viSeverDataParam = $" -viServerData {vmHostName},{vmUsername},{vmPassword}";
             var deployFile = m_deployFile.DeployScriptFile("StopDeleteVM.ps1");

@@ -26,9 +26,10 @@ namespace RaltaZa.Helpers.Vm
 
         public string FullVmPath(string vmname, string vmHostName, string vmUsername, string vmPassword)
         {
-            vmPassword = vmPassword.Replace("$", "`$");
-            vmname = vmname.Replace("(", "`(");
-            vmname = vmname.Replace(")", "`)");
+            vmname = PowerShellArgument.Quote(vmname);
+            vmHostName = PowerShellArgument.Quote(vmHostName);
+            vmUsername = PowerShellArgument.Quote(vmUsername);
+            vmPassword = PowerShellArgument.Quote(vmPassword);
 
             var vmNameParam = " -Vmname " + vmname;
             var vmHostParam = " -viServerAddress " + vmHostName;
