@@ -54,5 +54,15 @@ namespace RaltaZa.Tests.Runners
             Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(Path.Combine(m_Folder.Path, "config/JetBrains/ReSharper/vAny/packages.config")));
             Assert.True(File.Exists(Path.Combine(m_Folder.Path, "data/JetBrains/ReSharper/vAny/packages/QualiReshSettingsDiscover.1.0.4/QualiReshSettingsDiscover.nuspec")));
         }
+
+        [Fact]
+        public void PrepareDevEnv_PackageListedAtAnOlderVersion_ListsTheDeployedVersion()
+        {
+            var packages = m_Folder.Write("config/JetBrains/ReSharper/vAny/packages.config", "<packages><package id=\"QualiReshSettingsDiscover\" version=\"1.0.3\" /></packages>");
+
+            RunManager.GetRunner(new PrepareDevEnvArgs { SkipLang = true }, typeof(PrepareDevEnvRunner)).Execute();
+
+            Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(packages));
+        }
     }
 }

@@ -42,6 +42,11 @@ namespace RaltaZa.Blocks.DevEnv
             XElement packageElement = FindPackageById(packagesFile, packageId);
             if (packageElement == null)
                 AddPackage(packagesFile, packageId, packageVersion);
+            else if ((string)packageElement.Attribute("version") != packageVersion)
+            {
+                packageElement.SetAttributeValue("version", packageVersion);
+                packageElement.Document.Save(packagesFile);
+            }
             
             DeployPackage(packageId, packageVersion, packageSourceFolder);
         }
