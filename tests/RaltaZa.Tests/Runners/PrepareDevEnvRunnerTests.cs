@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Win32;
+using RaltaZa.Runners;
 using RaltaZa.Runners.PrepareDevEnv;
 using ValraLor.Infrastructure.Common.FileSystem;
 using Xunit;
@@ -63,6 +64,25 @@ namespace RaltaZa.Tests.Runners
             RunManager.GetRunner(new PrepareDevEnvArgs { SkipLang = true }, typeof(PrepareDevEnvRunner)).Execute();
 
             Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(packages));
+        }
+
+        [Fact]
+        public void PrepareDevEnv_SetupOfOneVisualStudioFails_FailsAndRunsTheSetupAgainNextTime()
+        {
+            new RegistrySystem().WriteValue(@"SOFTWARE\Microsoft\VisualStudio\15.0", "InstallDir", Path.Combine(m_Folder.Path, "vs15"), RegistryHive.LocalMachine, RegistryView.Registry32);
+            m_Folder.Link("vs15/devenv.exe", "/bin/false");
+            try
+            {
+                var runner = RunManager.GetRunner(new PrepareDevEnvArgs { SkipR = true }, typeof(PrepareDevEnvRunner));
+
+                Assert.Equal("Error Running devenv /setup", Assert.Throws<RaltaZaFailedException>(() => runner.Execute()).FailureReason);
+                Assert.Throws<RaltaZaFailedException>(() => runner.Execute());
+                Assert.False(File.Exists(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt")));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\VisualStudio\15.0", false);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,7 +69,7 @@ namespace RaltaZa.Blocks.DevEnv
             foreach (string version in versions)
             {
                 double vsVersion;
-                if (double.TryParse(version, out vsVersion) && vsVersion >= 11)
+                if (double.TryParse(version, NumberStyles.Float, CultureInfo.InvariantCulture, out vsVersion) && vsVersion >= 11)
                 {
                     var vsInstallDir = m_RegistrySystem.ReadValue(@"SOFTWARE\Microsoft\VisualStudio\" + version, "InstallDir", RegistryHive.LocalMachine, RegistryView.Registry32);
                     if (vsInstallDir != null)
@@ -80,6 +81,8 @@ namespace RaltaZa.Blocks.DevEnv
             }
             foreach (Task task in tasks) task.Wait();
 
+            if (result && tasks.Count > 0)
+                m_FileSystem.WriteAllText(LastVersionFile, Version.ToString(), false);
             return result;
         }
 
@@ -92,7 +95,6 @@ namespace RaltaZa.Blocks.DevEnv
             if (result.ExitCode != 0)
                 return false;
 
-            m_FileSystem.WriteAllText(LastVersionFile, Version.ToString(), false);
             return true;
         }
 
