@@ -31,7 +31,7 @@ namespace RaltaZa.Blocks.DevEnv
                     Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "ReSharperSettingsAutodiscoveryDeploy"));
             }
 
-            Environment.SetEnvironmentVariable("VSCOMNTOOLS_Quali", "%VS120COMNTOOLS%", EnvironmentVariableTarget.Machine);
+            Environment.SetEnvironmentVariable("VSCOMNTOOLS_Quali", Environment.ExpandEnvironmentVariables("%VS120COMNTOOLS%"), EnvironmentVariableTarget.Machine);
         }
     }
 }
