@@ -61,7 +61,14 @@ namespace RaltaZa.Blocks.Pitcher
             if (string.IsNullOrEmpty(envVarPath))
             {
                 envVarPath = defaultValue;
-                Environment.SetEnvironmentVariable(envVarName, envVarPath, EnvironmentVariableTarget.Machine);
+                try
+                {
+                    Environment.SetEnvironmentVariable(envVarName, envVarPath, EnvironmentVariableTarget.Machine);
+                }
+                catch (System.Security.SecurityException)
+                {
+                    // without administrator rights the default is used, not kept for the machine
+                }
             }
             return envVarPath;
         }
