@@ -39,7 +39,7 @@ namespace RaltaZa.Helpers
 				{
 					return false;
 				} 
-				var state = m_Thread.ThreadState;
+				var state = m_Thread.ThreadState & ~ThreadState.Background;
 				var isRunning = state != ThreadState.Aborted &&
 									state != ThreadState.AbortRequested &&
 									state != ThreadState.Stopped &&
