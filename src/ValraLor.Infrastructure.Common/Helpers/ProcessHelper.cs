@@ -89,8 +89,10 @@ namespace ValraLor.Infrastructure.Common.Helpers
                     continue;
                 }
 
-                // the program itself, or the first non-option argument of an interpreter such as mono
-                var isMatch = parts.Take(2).Any(part => string.Equals(Path.GetFileName(part), exeFileName, StringComparison.OrdinalIgnoreCase));
+                // the program itself, or the first non-option argument of an interpreter such as mono; X.exe is also a process of X
+                var program = parts.Skip(1).FirstOrDefault(part => !part.StartsWith("-"));
+                var isMatch = new[] { parts[0], program }.Any(part => part != null &&
+                    new[] { exeFileName, exeFileName + ".exe" }.Contains(Path.GetFileName(part), StringComparer.OrdinalIgnoreCase));
                 if (isMatch)
                 {
                     yield return pid;
