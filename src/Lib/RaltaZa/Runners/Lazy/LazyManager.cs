@@ -203,8 +203,9 @@ namespace RaltaZa.Runners.Lazy
                     process.Kill();
                     process.WaitForExit();
                 }
-                catch
+                catch (InvalidOperationException)
                 {
+                    // the process has exited meanwhile
                 }
             }
         }

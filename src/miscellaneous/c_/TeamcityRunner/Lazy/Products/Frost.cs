@@ -32,7 +32,7 @@ namespace RaltaZa.Runners.Lazy.Products
         {
             if (silent)
             {
-                base.Configure(true, debug);
+                base.Configure(true, debug, waitForExit);
                 return;
             }
 

@@ -141,6 +141,10 @@ namespace RaltaZa.Runners.Lazy.Products
             {
                 throw new Exception(String.Format("Error in command: {0} {1}", filename, args), ex);
             }
+            finally
+            {
+                process.Dispose();
+            }
         }
     }
 }
