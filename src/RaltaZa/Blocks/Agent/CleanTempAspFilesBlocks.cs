@@ -49,7 +49,7 @@ namespace RaltaZa.Blocks.Agent
                             m_FileSystem.DeleteDirectory(folder, false, true);
                             break;
                         }
-                        catch (IOException) { }
+                        catch (IOException) when (try_i < 2) { }
                     }
                 }
                 catch (Exception ex)

@@ -67,14 +67,17 @@ namespace RaltaZa.Blocks.Agent
 
         private static void VerifyServiceIsRunning(StringBuilder errors)
         {
-            var sqlService = new ServiceController(ServiceName);
-            if (sqlService.Status != ServiceControllerStatus.Running)
-                errors.AppendLine("Service is not started: MSSQLSERVER");
+            using (var sqlService = new ServiceController(ServiceName))
+            {
+                if (sqlService.Status != ServiceControllerStatus.Running)
+                    errors.AppendLine("Service is not started: MSSQLSERVER");
+            }
         }
 
         private static void VerifyNoneDefaultInstancesAreDisabled(StringBuilder errors)
         {
-            var sqlServices = ServiceController.GetServices().Where(x => x.ServiceName.StartsWith("MSSQL$"));
+            var services = ServiceController.GetServices();
+            var sqlServices = services.Where(x => x.ServiceName.StartsWith("MSSQL$"));
             foreach (var service in sqlServices)
             {
                 var serviceInfo = new WindowsServiceInfo(service.ServiceName);
@@ -82,6 +85,8 @@ namespace RaltaZa.Blocks.Agent
                     errors.AppendLine(String.Format(
                         "Service '{0}' must be stopped and disabled.", service.DisplayName));
             }
+            foreach (var service in services)
+                service.Dispose();
         }
 
         private void VerifyVersion(StringBuilder errors)

@@ -15,8 +15,11 @@ namespace RaltaZa.Blocks.Agent
 
         public void Verify()
         {
-            RegistryKey myKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System", false);
-            var enableLUA = myKey.GetValue("EnableLUA");
+            object enableLUA;
+            using (RegistryKey myKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System", false))
+            {
+                enableLUA = myKey.GetValue("EnableLUA");
+            }
             if (enableLUA != null && System.Convert.ToInt32(enableLUA) == 1)
             {
                 m_Logger.ErrorFormat("UAC is enabled - Please disable UAC.");
