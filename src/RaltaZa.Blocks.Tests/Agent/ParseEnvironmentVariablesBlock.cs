@@ -10,7 +10,7 @@ namespace RaltaZa.Blocks.Agent
 		{
 			try
 			{
-				Dictionary<string, string> variables = variablesString?.Split(';').ToDictionary(s => s.Split('=')[0], s => s.Split('=')[1]);
+				Dictionary<string, string> variables = variablesString?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary(s => s.Split('=')[0], s => s.Split(new[] { '=' }, 2)[1]);
 				return variables;
 			}
 			catch
