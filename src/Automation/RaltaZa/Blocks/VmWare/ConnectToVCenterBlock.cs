@@ -38,7 +38,15 @@ namespace RaltaZa.Blocks.VmWare
         public IConnectedVm ConnectedToNewVm(string pathNewVm)
         {
             var connectedVm = this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathNewVm);
-            connectedVm.LoginInGuest(this.m_Args.VmUser, this.m_Args.VmPassword);
+            try
+            {
+                connectedVm.LoginInGuest(this.m_Args.VmUser, this.m_Args.VmPassword);
+            }
+            catch
+            {
+                connectedVm.Dispose();
+                throw;
+            }
 
             return connectedVm;
 
