@@ -26,8 +26,15 @@ namespace RaltaZa.Blocks.Agent
                 int year, month, day;
                 if (int.TryParse(nameParts[0], out year) && int.TryParse(nameParts[1], out month) && int.TryParse(nameParts[2], out day))
                 {
-                    folderDate = new DateTime(year, month, day);
-                    return true;
+                    try
+                    {
+                        folderDate = new DateTime(year, month, day);
+                        return true;
+                    }
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        // three numbers that make no date: an ordinary folder
+                    }
                 }
             }
 
