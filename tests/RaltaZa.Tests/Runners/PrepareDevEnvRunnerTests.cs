@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Win32;
+using RaltaZa.Runners;
 using RaltaZa.Runners.PrepareDevEnv;
 using ValraLor.Infrastructure.Common.FileSystem;
 using Xunit;
@@ -53,6 +54,35 @@ namespace RaltaZa.Tests.Runners
             Assert.Equal("1", File.ReadAllText(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt")));
             Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(Path.Combine(m_Folder.Path, "config/JetBrains/ReSharper/vAny/packages.config")));
             Assert.True(File.Exists(Path.Combine(m_Folder.Path, "data/JetBrains/ReSharper/vAny/packages/QualiReshSettingsDiscover.1.0.4/QualiReshSettingsDiscover.nuspec")));
+        }
+
+        [Fact]
+        public void PrepareDevEnv_PackageListedAtAnOlderVersion_ListsTheDeployedVersion()
+        {
+            var packages = m_Folder.Write("config/JetBrains/ReSharper/vAny/packages.config", "<packages><package id=\"QualiReshSettingsDiscover\" version=\"1.0.3\" /></packages>");
+
+            RunManager.GetRunner(new PrepareDevEnvArgs { SkipLang = true }, typeof(PrepareDevEnvRunner)).Execute();
+
+            Assert.Contains("id=\"QualiReshSettingsDiscover\" version=\"1.0.4\"", File.ReadAllText(packages));
+        }
+
+        [Fact]
+        public void PrepareDevEnv_SetupOfOneVisualStudioFails_FailsAndRunsTheSetupAgainNextTime()
+        {
+            new RegistrySystem().WriteValue(@"SOFTWARE\Microsoft\VisualStudio\15.0", "InstallDir", Path.Combine(m_Folder.Path, "vs15"), RegistryHive.LocalMachine, RegistryView.Registry32);
+            m_Folder.Link("vs15/devenv.exe", "/bin/false");
+            try
+            {
+                var runner = RunManager.GetRunner(new PrepareDevEnvArgs { SkipR = true }, typeof(PrepareDevEnvRunner));
+
+                Assert.Equal("Error Running devenv /setup", Assert.Throws<RaltaZaFailedException>(() => runner.Execute()).FailureReason);
+                Assert.Throws<RaltaZaFailedException>(() => runner.Execute());
+                Assert.False(File.Exists(Path.Combine(ExeFolder, "LangGeneratorInstallVersion.txt")));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\VisualStudio\15.0", false);
+            }
         }
     }
 }
