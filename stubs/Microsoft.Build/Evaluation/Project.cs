@@ -33,7 +33,7 @@ namespace Microsoft.Build.Evaluation
 
         public ICollection<ProjectItem> Items
         {
-            get { return m_Project.EvaluatedItems.Cast<BuildItem>().Select(item => new ProjectItem(item.Name, item.Include)).ToList(); }
+            get { return m_Project.EvaluatedItems.Cast<BuildItem>().Select(item => new ProjectItem(item.Name, item.Include, item.FinalItemSpec)).ToList(); }
         }
 
         public ProjectInstance CreateProjectInstance()

@@ -3,6 +3,11 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 {
     public abstract class VersionSpec
     {
+        public static VersionSpec Latest
+        {
+            get { return new LatestVersionSpec(); }
+        }
+
         // Changeset the spec names, or null for the latest version.
         internal abstract int? ChangesetNumber { get; }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client: WorkItem. Saved as workitems/<id>.xml of the state folder:
-// <WorkItem project type><Revision><Field name>value</Field>...</Revision>...<Link relatedId/><Attachment name/></WorkItem>
+// <WorkItem project type><Revision><Field name>value</Field>...</Revision>...<Link relatedId/><Hyperlink location/><Attachment name/></WorkItem>
 // (one Revision per save, holding all values; attached files are copied to workitems/<id>/).
 using System;
 using System.Collections;
@@ -43,6 +43,10 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             foreach (var link in element.Elements("Link"))
             {
                 m_Links.Add(new RelatedLink((int)link.Attribute("relatedId")));
+            }
+            foreach (var hyperlink in element.Elements("Hyperlink"))
+            {
+                m_Links.Add(new Hyperlink((string)hyperlink.Attribute("location")));
             }
             foreach (var attachment in element.Elements("Attachment"))
             {
@@ -146,10 +150,12 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
                 element.SetAttributeValue("project", m_Type.Project.Name);
                 element.SetAttributeValue("type", m_Type.Name);
                 element.Elements("Link").Remove();
+                element.Elements("Hyperlink").Remove();
                 element.Elements("Attachment").Remove();
                 element.Add(new XElement("Revision", m_Fields.Cast<Field>().Where(f => f.Value != null)
                     .Select(f => new XElement("Field", new XAttribute("name", f.Name), ToText(f.Value)))));
                 element.Add(m_Links.OfType<RelatedLink>().Select(l => new XElement("Link", new XAttribute("relatedId", l.RelatedWorkItemId))));
+                element.Add(m_Links.OfType<Hyperlink>().Select(l => new XElement("Hyperlink", new XAttribute("location", l.Location))));
                 var attachmentsFolder = Path.Combine(store.WorkItemsFolder, Id.ToString(CultureInfo.InvariantCulture));
                 foreach (Attachment attachment in m_Attachments)
                 {
