@@ -30,8 +30,10 @@ namespace RaltaZa.Blocks.TfsCheckIn
             {
                 // first version means only add
                 workspace = m_TeamFoundationWorkspaceRetriever.GetWorkspace(oldPath);
-                workspace.PendAdd(filesInNewPath);
-                m_TeamFoundationWrapper.Checkin(filesInNewPath, "First time add");
+                var firstFiles = new HashSet<string>();
+                foreach (string sourceFile in filesInNewPath)
+                    AddForPend(firstFiles, workspace, new FileInfo(oldPath + sourceFile.Replace(newPath, "")), sourceFile);
+                m_TeamFoundationWrapper.Checkin(firstFiles.ToArray(), "First time add");
                 return;
             }
 
@@ -123,7 +125,7 @@ namespace RaltaZa.Blocks.TfsCheckIn
                 throw new Exception(String.Format("File '{0}' is ReadOnly, PendEdit returned: {1}", destFile.FullName, pendEditResult));
 
             if (!IsImage(destFile.FullName))
-                File.WriteAllText(destFile.FullName, File.ReadAllText(sourceFile));
+                File.WriteAllBytes(destFile.FullName, File.ReadAllBytes(sourceFile));
             else
             {
                 if (destFile.DirectoryName != null)

@@ -35,8 +35,7 @@ namespace RaltaZa.Tests.Helpers
         [Fact]
         public void TfsCheckInBlock_ChecksInTheNewVersionOfAMappedFolder()
         {
-            var local = Path.Combine(m_TfsState.Path, "ws", "Release");
-            m_TfsState.Write("workspaces.xml", "<Workspaces><Workspace name=\"ws\"><Mapping serverItem=\"$/Proj/Release\" localItem=\"" + local + "\" /></Workspace></Workspaces>");
+            var local = MapRelease();
             foreach (var folder in new[] { "vc/Proj/Release", "ws/Release" })
             {
                 m_TfsState.Write(folder + "/a.txt", "old a");
@@ -56,6 +55,26 @@ namespace RaltaZa.Tests.Helpers
             Assert.Equal(new[] { "Added new files", "Files were removed from the last version", "Changed files" },
                 XDocument.Load(Path.Combine(m_TfsState.Path, "changesets.xml")).Root.Elements().Select(c => (string)c.Attribute("comment")));
             Assert.Empty(wrapper.GetStatus(local));
+        }
+
+        [Fact]
+        public void TfsCheckInBlock_AddsTheFirstVersionToTheEmptyMappedFolder_ThenKeepsTheBytesOfTheChangedArchive()
+        {
+            var local = MapRelease();
+            Directory.CreateDirectory(local);
+            m_TfsState.Write("v1/lib.zip", "PK");
+            var archive = new byte[] { 0x50, 0x4B, 0x03, 0x04, 0xC8, 0x00, 0xFF };
+            File.WriteAllBytes(m_TfsState.Write("v2/lib.zip", ""), archive);
+            var retriever = new TeamFoundationWorkspaceRetriever();
+            var block = new TfsCheckInBlock(new TeamFoundationWrapper(new TeamFoundationCheckin(retriever), new TeamFoundationCheckout(retriever),
+                new TeamFoundationGet(retriever), new TeamFoundationUndo(retriever), new TeamFoundationExtras(), retriever), retriever);
+
+            block.CheckFilesForChange(Path.Combine(m_TfsState.Path, "v1"), local);
+            block.CheckFilesForChange(Path.Combine(m_TfsState.Path, "v2"), local);
+
+            Assert.Equal(archive, File.ReadAllBytes(Path.Combine(m_TfsState.Path, "vc", "Proj", "Release", "lib.zip")));
+            Assert.Equal(new[] { "First time add", "Changed files" },
+                XDocument.Load(Path.Combine(m_TfsState.Path, "changesets.xml")).Root.Elements().Select(c => (string)c.Attribute("comment")));
         }
 
         [Fact]
@@ -103,6 +122,13 @@ namespace RaltaZa.Tests.Helpers
             Assert.Equal("Failed", fields["LastTestOutcome"]);
             Assert.Equal("ann", fields["QS.LastTestExecutedBy"]);
             Assert.StartsWith("2026-12-01T10:00:00", fields["LastTestDate"]);
+        }
+
+        private string MapRelease()
+        {
+            var local = Path.Combine(m_TfsState.Path, "ws", "Release");
+            m_TfsState.Write("workspaces.xml", "<Workspaces><Workspace name=\"ws\"><Mapping serverItem=\"$/Proj/Release\" localItem=\"" + local + "\" /></Workspace></Workspaces>");
+            return local;
         }
     }
 }
