@@ -16,7 +16,7 @@ namespace RaltaZa.Helpers.TeamFoundation
         {
             var workspace = m_TeamFoundationWorkspaceRetriever.GetWorkspace(files.First());
             foreach (var file in files)
-                workspace.GetServerItemForLocalItem(file);
+                workspace.Get(new GetRequest(new ItemSpec(workspace.GetServerItemForLocalItem(file), RecursionType.None), VersionSpec.Latest), GetOptions.None);
         }
     }
 }

@@ -78,6 +78,18 @@ namespace RaltaZa.Tests.Helpers
         }
 
         [Fact]
+        public void TeamFoundationGet_FetchesTheLatestVersionOfTheFile()
+        {
+            MapRelease();
+            m_TfsState.Write("vc/Proj/Release/out.html", "server");
+            var file = m_TfsState.Write("ws/Release/out.html", "old");
+
+            new TeamFoundationGet(new TeamFoundationWorkspaceRetriever()).Get(new[] { file });
+
+            Assert.Equal("server", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void CreatedBug_IsFoundByTheBugsQuery()
         {
             m_TfsState.Write("wit/Proj/WorkItemTypes/Bug.xml", BugType);
