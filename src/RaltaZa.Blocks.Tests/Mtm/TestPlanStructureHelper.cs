@@ -53,12 +53,14 @@ namespace RaltaZa.Blocks.Tests.Mtm
                         }
                     }
                 }
+                if (SuitePaths.All(pair => pair.Key != suite.Id))
+                    SuitePaths.Add(suite.Id, recursivePath);
             }
             else
             {
                 if (!FullPaths.Contains(recursivePath))
                 {
-                    if (recursivePath.ToLower().Contains("invalid"))
+                    if (recursivePath.ToLower().Contains("invalid") && System.Diagnostics.Debugger.IsAttached)
                         System.Diagnostics.Debugger.Break();
                 }
 

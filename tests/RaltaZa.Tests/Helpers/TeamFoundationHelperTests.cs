@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Microsoft.TeamFoundation.TestManagement.Client;
 using RaltaZa.Blocks.Tests.Mtm;
 using RaltaZa.Blocks.TfsCheckIn;
 using RaltaZa.Blocks.TFS;
@@ -116,24 +117,57 @@ namespace RaltaZa.Tests.Helpers
             Assert.False(Directory.Exists(Path.Combine(m_TfsState.Path, "workitems")));
         }
 
-        [Fact]
-        public void MtmCustomFieldsUpdater_CopiesTheLastResultToTheTestCase()
+        [Theory]
+        [InlineData("Trunk")]
+        [InlineData("Release 7.0")]
+        public void MtmCustomFieldsUpdater_CopiesTheLastResultOfTheBranchPlanToTheTestCase(string branchName)
         {
             m_TfsState.Write("wit/Valralor/WorkItemTypes/Test Case.xml",
                 "<WORKITEMTYPE name=\"Test Case\"><FIELDS><FIELD name=\"LastTestDate\" /><FIELD name=\"LastTestOutcome\" /><FIELD name=\"QS.LastTestExecutedBy\" /></FIELDS></WORKITEMTYPE>");
             m_TfsState.Write("workitems/7.xml", "<WorkItem project=\"Valralor\" type=\"Test Case\"><Revision><Field name=\"Title\">Login</Field></Revision></WorkItem>");
-            m_TfsState.Write("tcm/Valralor.xml", "<TestManagement><TestPlan PlanId=\"1\" PlanName=\"Trunk\" RootSuiteId=\"1\" />" +
-                "<TestSuite SuiteId=\"1\" PlanId=\"1\" ParentId=\"0\" Title=\"Trunk\"><Entry TestCaseId=\"7\" /></TestSuite>" +
+            m_TfsState.Write("tcm/Valralor.xml", "<TestManagement><TestPlan PlanId=\"1\" PlanName=\"" + branchName + "\" RootSuiteId=\"1\" />" +
+                "<TestSuite SuiteId=\"1\" PlanId=\"1\" ParentId=\"0\" Title=\"" + branchName + "\"><Entry TestCaseId=\"7\" /></TestSuite>" +
                 "<TestPoint PointId=\"1\" PlanId=\"1\" SuiteId=\"1\" TestCaseId=\"7\" ConfigurationId=\"0\" />" +
                 "<TestRun RunId=\"1\" PlanId=\"1\" Title=\"Login\"><TestResult TestPointId=\"1\" TestCaseId=\"7\" State=\"Completed\" Outcome=\"Failed\" RunBy=\"ann\" LastUpdated=\"2026-12-01T10:00:00\" /></TestRun></TestManagement>");
 
-            new MtmCustomFieldsUpdater(new RaltaZaLogger(false, BuildVerbosity.Normal)).UpdateTestOutcome("Trunk");
+            new MtmCustomFieldsUpdater(new RaltaZaLogger(false, BuildVerbosity.Normal)).UpdateTestOutcome(branchName);
 
             var fields = XDocument.Load(Path.Combine(m_TfsState.Path, "workitems", "7.xml")).Root.Elements("Revision").Last().Elements("Field")
                 .ToDictionary(f => (string)f.Attribute("name"), f => f.Value);
             Assert.Equal("Failed", fields["LastTestOutcome"]);
             Assert.Equal("ann", fields["QS.LastTestExecutedBy"]);
             Assert.StartsWith("2026-12-01T10:00:00", fields["LastTestDate"]);
+        }
+
+        [Fact]
+        public void MtmServiceManager_RecordsTheResultOfATestCaseInASuiteUnderThePlan()
+        {
+            m_TfsState.Write("wit/ValraLor/WorkItemTypes/Test Case.xml", "<WORKITEMTYPE name=\"Test Case\"><FIELDS><FIELD name=\"QS.TestLocation\" /></FIELDS></WORKITEMTYPE>");
+            m_TfsState.Write("workitems/7.xml", "<WorkItem project=\"ValraLor\" type=\"Test Case\"><Revision><Field name=\"Title\">Login</Field><Field name=\"QS.TestLocation\">LoginTests.Logs</Field></Revision></WorkItem>");
+            m_TfsState.Write("tcm/ValraLor.xml", "<TestManagement><TestPlan PlanId=\"1\" PlanName=\"Main\" RootSuiteId=\"1\" />" +
+                "<TestSuite SuiteId=\"1\" PlanId=\"1\" ParentId=\"0\" Title=\"Main\"><Entry SuiteId=\"2\" /></TestSuite>" +
+                "<TestSuite SuiteId=\"2\" PlanId=\"1\" ParentId=\"1\" Title=\"Portal\"><Entry TestCaseId=\"7\" /></TestSuite>" +
+                "<TestPoint PointId=\"1\" PlanId=\"1\" SuiteId=\"2\" TestCaseId=\"7\" ConfigurationId=\"0\" /></TestManagement>");
+            var report = new MtmUpdateReport();
+
+            new MtmServiceManager("Main", new RaltaZaLogger(false, BuildVerbosity.Normal)).UpdateMtm("LoginTests.Logs", TestOutcome.Passed, report);
+
+            Assert.Empty(report.MissingLocations);
+            Assert.Contains("TestCaseId=\"7\" State=\"Completed\" Outcome=\"Passed\"", File.ReadAllText(Path.Combine(m_TfsState.Path, "tcm", "ValraLor.xml")));
+        }
+
+        [Fact]
+        public void BuildDefinition_WithoutTheDefaultDefinition_CreatesItOnAFakeControllerOfASavedHost()
+        {
+            m_TfsState.Write("build.xml", "<Builds><ProcessTemplate teamProject=\"Valralor\" type=\"Upgrade\" serverPath=\"$/Valralor/Upgrade.xaml\" /></Builds>");
+
+            new BuildDefinition().CreateManualBuild("1.0.7");
+
+            var builds = XDocument.Load(Path.Combine(m_TfsState.Path, "build.xml")).Root;
+            Assert.Equal("1.0.7", (string)builds.Element("Definition").Element("Build").Attribute("number"));
+            Assert.Equal("fake", (string)builds.Element("Definition").Attribute("controller"));
+            Assert.Equal("fake", (string)builds.Element("Controller").Attribute("serviceHost"));
+            Assert.Equal("fake", (string)builds.Element("ServiceHost").Attribute("name"));
         }
 
         private string MapRelease()

@@ -90,6 +90,7 @@ namespace RaltaZa.Blocks.Tests.Mtm
             }
             catch (BuildControllerNotFoundException)
             {
+                host.Save();
                 controller = host.CreateBuildController(controllerName);
                 controller.Save();
             }

@@ -213,8 +213,9 @@ namespace RaltaZa.Blocks.Tests.Mtm
                 build.FinalizeStatus(BuildStatus.Succeeded);
 
             }
-            GetTestPlan(m_TestPlan).BuildUri = build.Uri;
-            GetTestPlan(m_TestPlan).Save();
+            var testPlan = GetTestPlan(m_TestPlan);
+            testPlan.BuildUri = build.Uri;
+            testPlan.Save();
             m_LastBuildNumberThatWasSet = buildNumber;
         }
 

@@ -28,7 +28,7 @@ namespace RaltaZa.Blocks.Tests.Mtm
 
             foreach(var testPoint in testPoints)
             {
-                if(testPoint.Plan.Name=="Trunk" && testPoint.MostRecentResult!=null)
+                if(testPoint.Plan.Name==testPlan.Name && testPoint.MostRecentResult!=null)
                 {
                     ITestCase testCase;
                         
