@@ -86,13 +86,32 @@ namespace RaltaZa.Tests.Runners
             {
                 var catalog = DemoSolution.Write(folder, "Catalog.sln");
                 MapWorkspace(folder, "$/Proj/Main", "App/App.cs", File.ReadAllText(Path.Combine(folder.Path, "App", "App.cs")));
-                m_TfsState.Write("workspaces.xml", File.ReadAllText(Path.Combine(m_TfsState.Path, "workspaces.xml")).Replace("</Workspace>",
-                    "<PendingChange serverItem=\"$/Proj/Main/App/App.cs\" localItem=\"" + Path.Combine(folder.Path, "App", "App.cs") + "\" type=\"Edit\" itemType=\"File\" /></Workspace>"));
+                PendChange(folder, "App/App.cs", "Edit");
                 var args = new BuildPendingChangesArgs { SolutionRoot = folder.Path, Catalog = catalog, BuildFlavor = BuildFlavor.Debug };
 
                 RunManager.GetRunner(args, typeof(BuildPendingChangesRunner)).Execute();
 
                 Assert.Equal(new[] { "Lib.dll", "App.exe" }, Directory.GetFiles(args.BinariesRoot).OrderBy(File.GetLastWriteTimeUtc).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void BuildPendingChanges_FindsTheProjectThatCompilesTheEditByWildcard_PastTheDeleteOfAGoneFolder()
+        {
+            using (var folder = new TempFolder())
+            {
+                var catalog = DemoSolution.Write(folder, "Catalog.sln");
+                var app = Path.Combine(folder.Path, "App", "App.csproj");
+                File.WriteAllText(app, File.ReadAllText(app).Replace("Include=\"App.cs\"", "Include=\"*.cs\""));
+                MapWorkspace(folder, "$/Proj/Main", "Lib/Old/Gone.cs", "class Gone { }");
+                Directory.Delete(Path.Combine(folder.Path, "Lib", "Old"), true);
+                PendChange(folder, "Lib/Old/Gone.cs", "Delete");
+                PendChange(folder, "App/App.cs", "Edit");
+                var args = new BuildPendingChangesArgs { SolutionRoot = folder.Path, Catalog = catalog, BuildFlavor = BuildFlavor.Debug };
+
+                RunManager.GetRunner(args, typeof(BuildPendingChangesRunner)).Execute();
+
+                Assert.Equal(new[] { "App.exe", "Lib.dll" }, Directory.GetFiles(args.BinariesRoot).Select(Path.GetFileName).OrderBy(f => f));
             }
         }
 
@@ -302,6 +321,12 @@ namespace RaltaZa.Tests.Runners
 </mapoutput></mapping></renaming></dotfuscator>");
             folder.Write("Build/Obfuscation/VerifiedMap.xml", @"<dotfuscatorMap><module name=""QualiSystems.Infrastructure.Common.dll""><type name=""Suite.Info"" newname=""" + verifiedName + @""" /></module></dotfuscatorMap>");
             return args;
+        }
+
+        private void PendChange(TempFolder folder, string file, string type)
+        {
+            m_TfsState.Write("workspaces.xml", File.ReadAllText(Path.Combine(m_TfsState.Path, "workspaces.xml")).Replace("</Workspace>",
+                "<PendingChange serverItem=\"$/Proj/Main/" + file + "\" localItem=\"" + Path.Combine(folder.Path, file) + "\" type=\"" + type + "\" itemType=\"File\" /></Workspace>"));
         }
 
         private void MapWorkspace(TempFolder folder, string serverPath, string file, string text)

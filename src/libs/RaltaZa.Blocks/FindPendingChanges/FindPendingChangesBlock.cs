@@ -160,6 +160,8 @@ namespace RaltaZa.Blocks.FindPendingChanges
             do
             {
                 path = Path.GetDirectoryName(path) ?? string.Empty;
+                if (!Directory.Exists(path))
+                    continue;
 
                 foreach (string projectType in VsCommonHelper.AllProjectFileTypes)
                 {
@@ -183,7 +185,7 @@ namespace RaltaZa.Blocks.FindPendingChanges
 
             foreach (ProjectItem item in items)
             {
-                string itemPath = item.UnevaluatedInclude;
+                string itemPath = item.EvaluatedInclude;
 
                 // Relative path
                 if (!Path.IsPathRooted(itemPath))
