@@ -40,6 +40,22 @@ namespace RaltaZa.Tests.Runners
             }
         }
 
+        [Fact]
+        public void AutomationRegressionReporter_PassesTheSuitesHyperlinks_AndTakesATestCaseWithoutTeamLocationOrResult()
+        {
+            using (var sql = new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                WriteRegressionSuite(solution, "<Revision><Field name='Changed By'>carl</Field></Revision><Revision><Field name='Changed By'>bob</Field><Field name='Automation State'>UnitTest</Field></Revision>");
+                solution.WriteTfs("workitems/119262.xml", "<WorkItem project='ValraLor' type='Test Suite'><Hyperlink location='http://wiki.example/Regression' /><Link relatedId='10' /></WorkItem>");
+                solution.WriteTfs("workitems/10.xml", "<WorkItem project='ValraLor' type='Test Suite'><Hyperlink location='http://wiki.example/Regression/Core' /><Link relatedId='11' /></WorkItem>");
+
+                Run(solution, false);
+
+                Assert.Equal(new[] { "1:bob:UnitTest:::" }, Rows(sql, "SELECT Id, AutomationDeveloper, AutomationState, TestLocation, LastOutcome, Tags FROM RegressionSummryData"));
+            }
+        }
+
         private static void Run(MsTestSolution solution, bool summaryCsv)
         {
             var args = new AutomationRegressionReporterArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TestAssemblie = "Calc.Tests.dll", SummaryCSV = summaryCsv };

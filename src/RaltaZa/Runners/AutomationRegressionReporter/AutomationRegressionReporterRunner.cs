@@ -113,7 +113,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
 				Revision updater = null;
 				foreach (Revision revision in workItem.Revisions.Cast<Revision>().Reverse())
 				{
-					if (revision.Fields["Automation State"].Value.ToString() != "UnitTest")
+					if (Convert.ToString(revision.Fields["Automation State"].Value) != "UnitTest")
 						break;
 					updater = revision;
 				}
@@ -155,12 +155,14 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
 			foreach (var workItem in workItems)
 			{
 				testCasesResult.Add(new TestCaseResult(workItem.Id, null, workItem.Fields["Automation State"].Value.ToString(),
-					workItem.Fields["Implementation Method"].Value.ToString(), workItem.Fields["Test Location"].Value.ToString(),workItem.Fields["LastTestOutcome"].Value.ToString(), Convert.ToDateTime(workItem.Fields["LastTestDate"].Value), null));
+					Convert.ToString(workItem.Fields["Implementation Method"].Value), Convert.ToString(workItem.Fields["Test Location"].Value),Convert.ToString(workItem.Fields["LastTestOutcome"].Value), Convert.ToDateTime(workItem.Fields["LastTestDate"].Value), null));
 			}
 			return testCasesResult;
 		}
 		private static List<WorkItem> GetNonAutomationRegressionTestCases(List<int> ids)
 		{
+			if (!ids.Any())
+				return new List<WorkItem>();
 			string queryNonAutomationRegressionItem =
 				"Select [ID], [State], [Title] From WorkItems " + "Where [ID] in (" + string.Join(",", ids.ToArray()) + ")" +
 				"AND [Team] <> 'Automation Regression'";
@@ -171,7 +173,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
 		{
 			foreach (WorkItem workItem in workItems)
 			{
-				if (workItem.Fields["Team"].Value.ToString() != "Automation Regression")
+				if (Convert.ToString(workItem.Fields["Team"].Value) != "Automation Regression")
 					workItem.Open();
 				workItem.Fields["Team"].Value = "Automation Regression";
 				workItem.Save();

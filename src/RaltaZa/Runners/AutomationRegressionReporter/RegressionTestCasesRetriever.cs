@@ -17,7 +17,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
             var level1 = new List<int>();
             foreach (WorkItem wi in workitem)
             {
-                foreach (RelatedLink link in wi.Links)
+                foreach (RelatedLink link in wi.Links.OfType<RelatedLink>())
                 {
                     level1.Add(link.RelatedWorkItemId);
                 }
@@ -29,7 +29,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
             var level2 = new List<int>();
             foreach (WorkItem wi in workitem2)
             {
-                foreach (RelatedLink link in wi.Links)
+                foreach (RelatedLink link in wi.Links.OfType<RelatedLink>())
                 {
                     level2.Add(link.RelatedWorkItemId);
                 }
