@@ -45,6 +45,18 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void AllBugs_ListsTheBugOfACreatorWithoutATfsIdentity()
+        {
+            WriteBug(1, "ValraLor", "Former Worker");
+            m_TfsState.Write("identities.xml", "<Identities />");
+            var args = new AllBugsArgs { SolutionRoot = m_TfsState.Path, BuildFlavor = BuildFlavor.Debug, SendMail = false };
+
+            RunManager.GetRunner(args, typeof(AllBugsRunner)).Execute();
+
+            Assert.Equal(new[] { "WorkItemId,CreatedBy,ErrorCount", "1,Former Worker,1" }, File.ReadAllLines(Path.Combine(m_TfsState.Path, "AllBugsResults.csv")));
+        }
+
+        [Fact]
         public void BugOpener_CreatesTheBugForTheDirectoryUser_AndAddsTheVersion()
         {
             m_TfsState.Write("globallists.xml", "<gl:GLOBALLISTS xmlns:gl=\"http://schemas.microsoft.com/VisualStudio/2005/workitemtracking/globallists\"><GLOBALLIST name=\"ValralorVersions\" /></gl:GLOBALLISTS>");

@@ -15,7 +15,7 @@ namespace RaltaZa.Helpers.TeamFoundation
         {
             var user = m_IdentityManagementService.ReadIdentity(Microsoft.TeamFoundation.Framework.Common.IdentitySearchFactor.AccountName, username, Microsoft.TeamFoundation.Framework.Common.MembershipQuery.Direct,
                                                      Microsoft.TeamFoundation.Framework.Common.ReadIdentityOptions.None);
-            return new TeamFoundationUser(user.UniqueName, user.DisplayName);
+            return user == null ? null : new TeamFoundationUser(user.UniqueName, user.DisplayName);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace RaltaZa.Helpers.TeamFoundation
 
             IIdentityManagementService ims = _tfsTeamProjectCollection.GetService<IIdentityManagementService>();
             TeamFoundationIdentity tfsUser = ims.ReadIdentity(IdentitySearchFactor.DisplayName, userId, MembershipQuery.Direct, ReadIdentityOptions.ExtendedProperties);
-            return (tfsUser.GetProperty("Mail")).ToString();
+            return tfsUser?.GetProperty("Mail")?.ToString();
         }
     }
 }
