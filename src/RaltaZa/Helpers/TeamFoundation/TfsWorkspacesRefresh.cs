@@ -16,11 +16,13 @@ namespace RaltaZa.Helpers.TeamFoundation
 
         public void Run()
         {
-            var tfs = new TfsTeamProjectCollection(new Uri("http://tfs.example:8080/tfs"));
-            var workspaces = tfs.GetService<VersionControlServer>().QueryWorkspaces(null, Environment.UserName, Environment.MachineName);
-            foreach (var workspace in workspaces)
+            using (var tfs = new TfsTeamProjectCollection(new Uri("http://tfs.example:8080/tfs")))
             {
-                m_Logger.Info("TFS workspace {0} of {1} refreshed", workspace.Name, workspace.OwnerName);
+                var workspaces = tfs.GetService<VersionControlServer>().QueryWorkspaces(null, Environment.UserName, Environment.MachineName);
+                foreach (var workspace in workspaces)
+                {
+                    m_Logger.Info("TFS workspace {0} of {1} refreshed", workspace.Name, workspace.OwnerName);
+                }
             }
         }
     }
