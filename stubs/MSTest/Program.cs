@@ -9,8 +9,9 @@ namespace MSTest
 {
     /// <summary>
     /// MSTest.exe /testcontainer:&lt;dll&gt; /resultsfile:&lt;trx&gt; [/test:&lt;name&gt;]... [/category:&lt;filter&gt;] [/testsettings:&lt;file&gt;]:
-    /// a test is a public method marked [TestMethod] of a [TestClass] without [Ignore]; /test chooses the tests whose
-    /// full name (Namespace.Class.Method) contains one of the given names; /category takes "a&amp;b", "a|b" and "!a".
+    /// a test is a public method marked [TestMethod] of a [TestClass] that is not abstract, without [Ignore]; /test chooses the tests whose
+    /// full name (Namespace.Class.Method, an inherited test under the class that inherits it) contains one of the given names;
+    /// /category takes "a&amp;b", "a|b" and "!a".
     /// Exit code 0 when every test passed, 1 otherwise.
     /// </summary>
     public static class Program
@@ -33,7 +34,7 @@ namespace MSTest
             var category = values("category").FirstOrDefault();
             Console.WriteLine("Loading {0}...", container);
             var tests = Assembly.LoadFrom(container).GetTypes()
-                .Where(t => Has(t, "TestClassAttribute") && !Has(t, "IgnoreAttribute"))
+                .Where(t => Has(t, "TestClassAttribute") && !Has(t, "IgnoreAttribute") && !t.IsAbstract)
                 .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Instance))
                 .Where(m => Has(m, "TestMethodAttribute") && !Has(m, "IgnoreAttribute"))
                 .Where(m => names.Count == 0 || names.Any(n => FullName(m).Contains(n)))
@@ -61,7 +62,7 @@ namespace MSTest
 
         public static string FullName(MethodInfo method)
         {
-            return method.DeclaringType.FullName + "." + method.Name;
+            return method.ReflectedType.FullName + "." + method.Name;
         }
 
         public static bool Has(MemberInfo member, string attributeName)

@@ -24,7 +24,7 @@ namespace MSTest
             Console.SetOut(output);
             try
             {
-                var instance = Activator.CreateInstance(method.DeclaringType);
+                var instance = Activator.CreateInstance(method.ReflectedType);
                 Invoke(instance, "TestInitializeAttribute");
                 try
                 {

@@ -31,7 +31,7 @@ namespace MSTest
                     new XElement(Ns + "TestCategory", Program.Categories(run.Result.Method).Select(c => new XElement(Ns + "TestCategoryItem", new XAttribute("TestCategory", c)))),
                     new XElement(Ns + "TestMethod", new XAttribute("codeBase", container),
                         new XAttribute("adapterTypeName", "Microsoft.VisualStudio.TestTools.TestTypes.Unit.UnitTestAdapter"),
-                        new XAttribute("className", run.Result.Method.DeclaringType.AssemblyQualifiedName), new XAttribute("name", run.Result.Method.Name))))),
+                        new XAttribute("className", run.Result.Method.ReflectedType.AssemblyQualifiedName), new XAttribute("name", run.Result.Method.Name))))),
                 new XElement(Ns + "Results", runs.Select(run => new XElement(Ns + "UnitTestResult",
                     new XAttribute("executionId", run.ExecutionId), new XAttribute("testId", run.Id), new XAttribute("testName", run.Result.Method.Name),
                     new XAttribute("computerName", Environment.MachineName), new XAttribute("duration", (run.Result.End - run.Result.Start).ToString(@"hh\:mm\:ss\.fffffff")),
