@@ -1,7 +1,10 @@
+using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
+using Microsoft.CSharp;
 using RaltaZa.Helpers;
 using RaltaZa.Runners;
 using RaltaZa.Runners.CustomTests;
@@ -48,6 +51,42 @@ namespace RaltaZa.Tests.Runners
 
                 Assert.Equal("users", File.ReadAllText(Path.Combine(solution.Path, "TestResults/DataDriven/Users.mdf")));
                 Assert.Equal(new[] { "Opens:Passed" }, solution.Outcomes("TestResults", "WebTests_42_"));
+            }
+        }
+
+        [Fact]
+        public void RunTests_ByClassOrNamespace_RunsTheTestsThatAClassInherits_AndTestsPipelineNamesThemAfterIt()
+        {
+            using (var solution = new MsTestSolution())
+            {
+                var binaries = Path.Combine(solution.Path, "Binaries", "Debug");
+                var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new[] { Path.Combine(binaries, "Microsoft.VisualStudio.TestPlatform.TestFramework.dll"),
+                    Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "Facades", "System.Runtime.dll") }, Path.Combine(binaries, "Servers.Tests.dll")),
+                    "using Microsoft.VisualStudio.TestTools.UnitTesting; [assembly: System.Reflection.AssemblyInformationalVersion(\"v1.2.3-0, c42\")] namespace Servers { " +
+                    "[TestClass] public abstract class ServerTestsBase { protected abstract string Server { get; } [TestMethod] public void Connects() { Assert.AreEqual(\"sql\", Server); } } " +
+                    "[TestClass] public class SqlServerTests : ServerTestsBase { protected override string Server { get { return \"sql\"; } } } }");
+                Assert.Empty(compiled.Errors);
+                Directory.CreateDirectory(Path.Combine(solution.Path, "Testing/Scenarios/DataDriven"));
+                var args = new RunTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TestAssemblies = new[] { "Servers.Tests.dll" }, TestClassNames = new[] { "SqlServerTests" } };
+
+                RunManager.GetRunner(args, typeof(RunTestsRunner)).Execute();
+                Assert.Equal(new[] { "Connects:Passed" }, solution.Outcomes("TestResults", "SqlServerTests_42_"));
+
+                args.TestClassNames = null;
+                args.TestNamespaces = new[] { "Servers" };
+                RunManager.GetRunner(args, typeof(RunTestsRunner)).Execute();
+                Assert.Equal(new[] { "Connects:Passed" }, solution.Outcomes("TestResults", "_Page_1_42_"));
+
+                var previousDirectory = System.Environment.CurrentDirectory;
+                System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory; // the test names are read in an AppDomain based there
+                try
+                {
+                    Assert.Contains("SqlServerTests.Connects", new AssemblyTypeInNewDomainLoader().GetTestsNames(Path.Combine(binaries, "Servers.Tests.dll")));
+                }
+                finally
+                {
+                    System.Environment.CurrentDirectory = previousDirectory;
+                }
             }
         }
 

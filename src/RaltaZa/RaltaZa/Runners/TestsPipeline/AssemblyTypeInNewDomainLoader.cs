@@ -59,7 +59,7 @@ namespace RaltaZa.Runners.TestsPipeline
                         .SelectMany(t => t.GetMethods().Where(m => m.HasAttribute<TestMethodAttribute>() && !m.HasAttribute<IgnoreAttribute>()));
 
 
-                return testClasses.Select(t => $"{t.DeclaringType.Name}.{t.Name}").ToList();
+                return testClasses.Select(t => $"{t.ReflectedType.Name}.{t.Name}").ToList();
             }
 
             public List<TestInfo> GetTestsInfos(string assemblyPath)

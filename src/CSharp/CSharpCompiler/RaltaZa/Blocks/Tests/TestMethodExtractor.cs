@@ -43,7 +43,7 @@ namespace RaltaZa.Blocks.Tests
 
         private static string FormatTestName(MethodInfo testMethodInfo)
         {
-            return testMethodInfo.DeclaringType.Namespace + "." + testMethodInfo.DeclaringType.Name + "." + testMethodInfo.Name;
+            return testMethodInfo.ReflectedType.Namespace + "." + testMethodInfo.ReflectedType.Name + "." + testMethodInfo.Name;
         }
     }
 }

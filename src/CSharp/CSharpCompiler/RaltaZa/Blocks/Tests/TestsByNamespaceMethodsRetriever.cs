@@ -38,7 +38,7 @@ namespace RaltaZa.Blocks.Tests
                     throw new RaltaZaFailedException("Test classes not found.");
                 }
 
-                var methods = testClassTypes.SelectMany(t => t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
+                var methods = testClassTypes.SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public))
                                             .Where(m => m.HasAttribute<TestMethodAttribute>()).ToArray();
 
 
@@ -49,7 +49,7 @@ namespace RaltaZa.Blocks.Tests
                 }
                 
                 m_Logger.Info("Found {0} test method(s) for namespace {1}", methods.Length, testNamespace);
-                testMethods.AddRange(methods.Select(m => m.DeclaringType.Namespace + "." + m.DeclaringType.Name + "." + m.Name));
+                testMethods.AddRange(methods.Select(m => m.ReflectedType.Namespace + "." + m.ReflectedType.Name + "." + m.Name));
             }
 
             return testMethods.ToArray();
