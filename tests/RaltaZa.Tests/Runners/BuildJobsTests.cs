@@ -130,6 +130,21 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void ParallelBuild_AtMinimalVerbosity_ShowsTheCompilerWarning()
+        {
+            using (var folder = new TempFolder())
+            {
+                var solution = DemoSolution.Write(folder, "Demo.sln", "namespace Lib { public static class Greeter { public static string Hello() { int unused = 1; return \"hello\"; } } }");
+                var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Debug, Verbosity = BuildVerbosity.Min };
+
+                var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute());
+
+                Assert.Contains("CS0219", output);
+                Assert.Contains(", 2 succeeded, 0 failed).", output);
+            }
+        }
+
+        [Fact]
         public void Ci_PullsVersionsCleansBuildsTheFiveSolutionsAndMinifiesThePortalScripts()
         {
             using (var remote = new PitcherRemote())

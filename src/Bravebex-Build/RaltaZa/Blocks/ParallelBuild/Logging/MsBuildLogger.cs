@@ -50,8 +50,6 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging
 
         private void WarningRaised(object sender, BuildWarningEventArgs e)
         {
-            if (!IsOutputLevelAtLeast(BuildVerbosity.Normal)) return;
-
             if (m_BuildRequestIdToProject.ContainsKey(e.BuildEventContext.BuildRequestId))
                 e.ProjectFile = m_BuildRequestIdToProject[e.BuildEventContext.BuildRequestId];
 
