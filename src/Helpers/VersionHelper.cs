@@ -23,7 +23,7 @@ namespace RaltaZa.Helpers
             if (!m_FileSystem.File.Exists(filePath))
                 throw new System.IO.FileNotFoundException(string.Format("File '{0}' not found", filePath));
 
-            const string assemblyVersionPattern = @"AssemblyVersion\(.*\)|AssemblyVersionAttribute\(.*\)";
+            const string assemblyVersionPattern = @"(?<!//.*)AssemblyVersion\(.*\)|(?<!//.*)AssemblyVersionAttribute\(.*\)";
             var attributeRegex = new Regex(assemblyVersionPattern);
 
             var text = m_FileSystem.File.ReadAllText(filePath);
@@ -35,7 +35,7 @@ namespace RaltaZa.Helpers
 
         public Version AdvanceVersion(Version version, int major = 0, int minor = 0, int build = 0, int revision = 0)
         {
-            var advancedVersion = new Version(version.Major + major, version.Minor + minor, version.Build + build, version.Revision + revision);
+            var advancedVersion = new Version(version.Major + major, version.Minor + minor, Math.Max(version.Build, 0) + build, Math.Max(version.Revision, 0) + revision);
 
             m_Logger.Info(string.Format("Advanced version from {0} to {1}", version, advancedVersion));
 

@@ -6,6 +6,7 @@ using System.Linq;
 using Microsoft.CSharp;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Helpers;
+using RaltaZa.Logging;
 using RaltaZa.Runners;
 using RaltaZa.Runners.BuildPendingChanges;
 using RaltaZa.Runners.Ci;
@@ -141,6 +142,19 @@ namespace RaltaZa.Tests.Runners
 
                 Assert.Contains("CS0219", output);
                 Assert.Contains(", 2 succeeded, 0 failed).", output);
+            }
+        }
+
+        [Fact]
+        public void VersionHelper_ReadsTheAssemblyVersionPastTheTemplatesCommentedExample_AndAdvancesAThreePartVersion()
+        {
+            using (var folder = new TempFolder())
+            {
+                var buildInfo = folder.Write("BuildInfo.cs", "// by using the '*' as shown below:\n// [assembly: AssemblyVersion(\"1.0.*\")]\n[assembly: AssemblyVersion(\"1.0.0.0\")]\n");
+                var helper = new VersionHelper(new RaltaZaLogger(false, BuildVerbosity.Normal), new System.IO.Abstractions.FileSystem());
+
+                Assert.Equal("AssemblyVersion(\"1.0.0.0\")", helper.ReadAttributeFromAssemblyInfoFile(buildInfo));
+                Assert.Equal(new System.Version(1, 2, 3, 2), helper.AdvanceVersion(new System.Version(1, 2, 3), 0, 0, 0, 2));
             }
         }
 
