@@ -69,8 +69,8 @@ namespace RaltaZa.Runners.BuildAnalyzer
 		private string CreateAttachmentFile(string binariesRoot, IBuildAnalysisResult buildAnalysisResult, int attachmentIndex)
 		{
 			var path = m_FileSystem.Path.Combine(binariesRoot, buildAnalysisResult.TestName + "_" + attachmentIndex);
-			path = m_FileSystem.Path.ChangeExtension(path, ".txt");
-			using (var attachmentFileStream = m_FileSystem.File.OpenWrite(path))
+			path = path + ".txt";
+			using (var attachmentFileStream = m_FileSystem.File.Create(path))
 			{
 				using (var attachmentStreamWriter = new StreamWriter(attachmentFileStream))
 				{
