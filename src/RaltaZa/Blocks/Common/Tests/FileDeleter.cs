@@ -26,9 +26,16 @@ namespace RaltaZa.Blocks.Tests
                 },
                 (e, c) =>
                 {
-                    if (m_FileSystem.File.Exists(filePath))
+                    try
                     {
-                        m_FileSystem.File.Delete(filePath);
+                        if (m_FileSystem.File.Exists(filePath))
+                        {
+                            m_FileSystem.File.Delete(filePath);
+                        }
+                    }
+                    catch (System.IO.IOException)
+                    {
+                        // still locked: the policy waits and deletes again
                     }
                 })
                 .Execute(() =>
