@@ -22,7 +22,7 @@ namespace RaltaZa.Helpers
                 {
                     try
                     {
-                        if (m_File.Exists(assemblyPath))
+                        if (m_File.Exists(assemblyPath) && string.Equals(AssemblyName.GetAssemblyName(assemblyPath).Name, new AssemblyName(e.Name).Name, StringComparison.OrdinalIgnoreCase))
                         {
                             return Assembly.LoadFile(assemblyPath);
                         }
