@@ -68,7 +68,7 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging
 
         private static string GetDurationText(TimeSpan duration)
         {
-            return string.Format("{0}:{1}", duration.Minutes.ToString("00"), duration.Seconds.ToString("00"));
+            return string.Format("{0}:{1}", ((int)duration.TotalMinutes).ToString("00"), duration.Seconds.ToString("00"));
         }
     }
 }

@@ -57,7 +57,7 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging
             var level = e.Code == "MSB4098" ? BuildMessageLevel.Normal : BuildMessageLevel.Warning;
             if (level == BuildMessageLevel.Warning || IsOutputLevelAtLeast(BuildVerbosity.Normal))        
             {
-                m_BuildEventsHandler.OnMessage(new BuildMessage(level, FormatMessageWithLocation(e.ProjectFile, e.File, e.LineNumber, e.ColumnNumber, e.Code, e.Message)));
+                m_BuildEventsHandler.OnMessage(new BuildMessage(level, FormatMessageWithLocation(e.ProjectFile, e.File, e.LineNumber, e.ColumnNumber, "warning", e.Code, e.Message)));
             }
         }
 
@@ -66,15 +66,15 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging
             if (m_BuildRequestIdToProject.ContainsKey(e.BuildEventContext.BuildRequestId))
                 e.ProjectFile = m_BuildRequestIdToProject[e.BuildEventContext.BuildRequestId];
 
-            m_BuildEventsHandler.OnMessage(BuildMessage.Error(FormatMessageWithLocation(e.ProjectFile, e.File, e.LineNumber, e.ColumnNumber, e.Code, e.Message)));
+            m_BuildEventsHandler.OnMessage(BuildMessage.Error(FormatMessageWithLocation(e.ProjectFile, e.File, e.LineNumber, e.ColumnNumber, "error", e.Code, e.Message)));
         }
 
-        private static string FormatMessageWithLocation(string project, string file, int lineNumber, int columnNumber, string code, string message)
+        private static string FormatMessageWithLocation(string project, string file, int lineNumber, int columnNumber, string category, string code, string message)
         {
-            return string.Format("{0}{1}({2},{3}): error {4}: {5}",
+            return string.Format("{0}{1}({2},{3}): {4} {5}: {6}",
                 !string.IsNullOrEmpty(project) ? VsCommonHelper.GetReadableProjectFileName(project) + ":\r\n" : string.Empty,
                 file, //needed for visual studio error "mark"  
-                lineNumber, columnNumber, code, message);
+                lineNumber, columnNumber, category, code, message);
         }
 
         private void MessageRaised(object sender, BuildMessageEventArgs e)

@@ -82,7 +82,7 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console
             lock (m_ProgressLock)
             {
                 m_Canvas.Hide();
-                string formattedDuration = string.Format("{0}:{1}", duration.Minutes.ToString("00"), duration.Seconds.ToString("00"));
+                string formattedDuration = string.Format("{0}:{1}", ((int)duration.TotalMinutes).ToString("00"), duration.Seconds.ToString("00"));
                 string formattedBuildResult = string.Format("{0} finished ({1}, {2} succeeded, {3} failed).", buildName, formattedDuration, totalSuccess, totalFailures);
                 System.Console.ForegroundColor = ConsoleColor.Cyan;
                 System.Console.WriteLine(formattedBuildResult);

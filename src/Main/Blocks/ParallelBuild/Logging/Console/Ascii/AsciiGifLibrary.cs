@@ -18,8 +18,10 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.Ascii
 
         protected override string[][] ConvertStreamToAscii(Stream resourceStream)
         {
-            var image = Image.FromStream(resourceStream);
-            return m_AniGifToAscii.Convert(image);
+            using (var image = Image.FromStream(resourceStream))
+            {
+                return m_AniGifToAscii.Convert(image);
+            }
         }
     }
 }

@@ -10,6 +10,7 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips
     {
         private readonly IRandomJokeRetrieverSelector m_RandomJokeRetrieverSelector;
         private readonly TimeSpan m_SwitchJokeSpan = TimeSpan.FromSeconds(15);
+        private readonly Random m_Random = new Random();
         private readonly string[] m_QsJokes;
         private readonly bool m_IsJokesFactsAndTipsDisabled;
         private DateTime m_LastJokeSwitchTime = DateTime.MinValue;
@@ -49,14 +50,14 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips
             if (m_QsJokes == null)
                 return false;
             var l = m_QsJokes.Length;
-            var randomValue = new Random(DateTime.Now.Millisecond).Next(0, 500 + l);
+            var randomValue = m_Random.Next(0, 500 + l);
             var result = randomValue < l;
             return result;
         }
 
         private string GetRandomJokeFromFile()
         {
-            var index = new Random(DateTime.Now.Millisecond).Next(0, m_QsJokes.Length);
+            var index = m_Random.Next(0, m_QsJokes.Length);
             return m_QsJokes[index];
         }
 
