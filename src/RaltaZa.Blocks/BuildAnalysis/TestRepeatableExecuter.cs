@@ -85,7 +85,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
 
         private string GetNewFilePath(string testsResultsPath, string filePrefix)
         {
-            var fileName = filePrefix + "_" + m_FileSystem.Path.GetFileNameWithoutExtension(m_FileSystem.Path.GetTempFileName());
+            var fileName = filePrefix + "_" + m_FileSystem.Path.GetFileNameWithoutExtension(m_FileSystem.Path.GetRandomFileName());
             return m_FileSystem.Path.Combine(testsResultsPath, m_FileSystem.Path.ChangeExtension(fileName, ".txt"));
         }
 

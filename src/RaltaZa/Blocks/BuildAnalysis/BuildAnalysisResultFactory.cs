@@ -14,7 +14,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
                 change.User != null &&
                 change.User.Username != null)
             {
-                investigatorUsername = change.Username;
+                investigatorUsername = change.User.Username;
             }
 
             return new BuildAnalysisResult(currentTrxEntity.TestName, currentTrxEntity.Message, currentTrxEntity.StackTrace,
