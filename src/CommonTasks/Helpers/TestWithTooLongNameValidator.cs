@@ -43,7 +43,7 @@ namespace RaltaZa.Helpers
 
         private static string GetReportPath(string assemblyPath)
         {
-            return Path.Combine(Path.GetDirectoryName(assemblyPath) ?? Path.GetTempPath(), Path.GetFileName(Path.ChangeExtension(Path.GetTempFileName(), ".csv")));
+            return Path.Combine(Path.GetDirectoryName(assemblyPath) ?? Path.GetTempPath(), Path.ChangeExtension(Path.GetRandomFileName(), ".csv"));
         }
     }
 }

@@ -16,18 +16,30 @@ namespace RaltaZa.Runners.TestsPipeline
         {
             AppDomain domain;
             var proxy = CreateAppDomain(assemblyPath, out domain);
-            var tests = proxy.GetTestsNames(assemblyPath);
-            AppDomain.Unload(domain);
-            return tests;
+            try
+            {
+                var tests = proxy.GetTestsNames(assemblyPath);
+                return tests;
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         public IList<TestInfo> GetTestsInfos(string assemblyPath)
         {
             AppDomain domain;
             var proxy = CreateAppDomain(assemblyPath, out domain);
-            var tests = proxy.GetTestsInfos(assemblyPath);
-            AppDomain.Unload(domain);
-            return tests;
+            try
+            {
+                var tests = proxy.GetTestsInfos(assemblyPath);
+                return tests;
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         private static Proxy CreateAppDomain(string assemblyPath, out AppDomain domain)
