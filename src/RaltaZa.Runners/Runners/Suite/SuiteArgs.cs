@@ -172,7 +172,7 @@ namespace RaltaZa.Runners.Suite
         private static string GetTriggeredByString(string triggeredBy)
         {
             if (string.IsNullOrWhiteSpace(triggeredBy))
-                return "<automatically>";
+                return "&lt;automatically&gt;";
             return triggeredBy;
         }
 

@@ -87,7 +87,7 @@ namespace RaltaZa.Blocks.Versions
                                                             if (folderName == null)
                                                                 throw new RaltaZaFailedException("should contain version on format [X.Y.Z]");
                                                             
-                                                            var vesionString = folderName.Split('[')[1].TrimEnd(']');
+                                                            var vesionString = folderName.Substring(folderName.IndexOf("[" + suiteVersion + ".") + 1).Split(']')[0];
 
                                                             return new Version(vesionString);
                                                         }).Max();
