@@ -6,6 +6,7 @@ using System.Linq;
 using Microsoft.CSharp;
 using RaltaZa.Blocks.Setups;
 using RaltaZa.Helpers;
+using RaltaZa.Logging;
 using RaltaZa.Runners;
 using RaltaZa.Runners.BuildPendingChanges;
 using RaltaZa.Runners.Ci;
@@ -145,6 +146,34 @@ namespace RaltaZa.Tests.Runners
                 Assert.Equal("Compilation Error", exception.Message);
                 Assert.Contains("Lib.cs(1,", output);
                 Assert.Contains(", 0 succeeded, 2 failed).", output);
+            }
+        }
+
+        [Fact]
+        public void ParallelBuild_AtMinimalVerbosity_ShowsTheCompilerWarning()
+        {
+            using (var folder = new TempFolder())
+            {
+                var solution = DemoSolution.Write(folder, "Demo.sln", "namespace Lib { public static class Greeter { public static string Hello() { int unused = 1; return \"hello\"; } } }");
+                var args = new ParallelBuildArgs { SolutionRoot = folder.Path, Solution = solution, Catalog = solution, BuildFlavor = BuildFlavor.Debug, Verbosity = BuildVerbosity.Min };
+
+                var output = ConsoleOutput.Of(() => RunManager.GetRunner(args, typeof(ParallelBuildRunner)).Execute());
+
+                Assert.Contains("CS0219", output);
+                Assert.Contains(", 2 succeeded, 0 failed).", output);
+            }
+        }
+
+        [Fact]
+        public void VersionHelper_ReadsTheAssemblyVersionPastTheTemplatesCommentedExample_AndAdvancesAThreePartVersion()
+        {
+            using (var folder = new TempFolder())
+            {
+                var buildInfo = folder.Write("BuildInfo.cs", "// by using the '*' as shown below:\n// [assembly: AssemblyVersion(\"1.0.*\")]\n[assembly: AssemblyVersion(\"1.0.0.0\")]\n");
+                var helper = new VersionHelper(new RaltaZaLogger(false, BuildVerbosity.Normal), new System.IO.Abstractions.FileSystem());
+
+                Assert.Equal("AssemblyVersion(\"1.0.0.0\")", helper.ReadAttributeFromAssemblyInfoFile(buildInfo));
+                Assert.Equal(new System.Version(1, 2, 3, 2), helper.AdvanceVersion(new System.Version(1, 2, 3), 0, 0, 0, 2));
             }
         }
 

@@ -16,18 +16,30 @@ namespace RaltaZa.Runners.TestsPipeline
         {
             AppDomain domain;
             var proxy = CreateAppDomain(assemblyPath, out domain);
-            var tests = proxy.GetTestsNames(assemblyPath);
-            AppDomain.Unload(domain);
-            return tests;
+            try
+            {
+                var tests = proxy.GetTestsNames(assemblyPath);
+                return tests;
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         public IList<TestInfo> GetTestsInfos(string assemblyPath)
         {
             AppDomain domain;
             var proxy = CreateAppDomain(assemblyPath, out domain);
-            var tests = proxy.GetTestsInfos(assemblyPath);
-            AppDomain.Unload(domain);
-            return tests;
+            try
+            {
+                var tests = proxy.GetTestsInfos(assemblyPath);
+                return tests;
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         private static Proxy CreateAppDomain(string assemblyPath, out AppDomain domain)
@@ -59,7 +71,7 @@ namespace RaltaZa.Runners.TestsPipeline
                         .SelectMany(t => t.GetMethods().Where(m => m.HasAttribute<TestMethodAttribute>() && !m.HasAttribute<IgnoreAttribute>()));
 
 
-                return testClasses.Select(t => $"{t.DeclaringType.Name}.{t.Name}").ToList();
+                return testClasses.Select(t => $"{t.ReflectedType.Name}.{t.Name}").ToList();
             }
 
             public List<TestInfo> GetTestsInfos(string assemblyPath)
