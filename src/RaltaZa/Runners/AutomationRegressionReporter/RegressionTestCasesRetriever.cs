@@ -63,7 +63,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
             }
             else
             {
-                query = "Select [State], [Title] From WorkItems Where [ID] = '" + ids[0] + "'";
+                query = "Select [State], [Title] From WorkItems Where [ID] = '" + ids.FirstOrDefault() + "'";
             }
 
             return witems.Query(query);
