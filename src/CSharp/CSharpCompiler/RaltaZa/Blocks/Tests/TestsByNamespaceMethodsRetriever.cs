@@ -30,7 +30,7 @@ namespace RaltaZa.Blocks.Tests
             foreach (var testNamespace in testNamespaces)
             {
                 var testClassTypes = allTypes.Where(t => 
-                        t.Namespace != null && (t.Namespace == testNamespace || t.Namespace.StartsWith(testNamespace + "."))).ToList();
+                        !t.IsAbstract && t.Namespace != null && (t.Namespace == testNamespace || t.Namespace.StartsWith(testNamespace + "."))).ToList();
 
                 if (!testClassTypes.Any())
                 {
