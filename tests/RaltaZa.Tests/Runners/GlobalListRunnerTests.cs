@@ -35,8 +35,10 @@ namespace RaltaZa.Tests.Runners
 
             RunManager.GetRunner(args, typeof(AddVersionRunner)).Execute();
             RunManager.GetRunner(args, typeof(AddVersionRunner)).Execute();
+            args.Version = "1.2.5";
+            RunManager.GetRunner(args, typeof(AddVersionRunner)).Execute();
 
-            Assert.Equal(new[] { "Suite 1.2.3.0001", "Suite 1.2.3.0004" }, ReadVersions());
+            Assert.Equal(new[] { "Suite 1.2.3.0001", "Suite 1.2.3.0004", "Suite 1.2.5.0000" }, ReadVersions());
         }
 
         [Fact]

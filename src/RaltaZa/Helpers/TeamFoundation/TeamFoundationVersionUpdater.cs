@@ -65,7 +65,7 @@ namespace RaltaZa.Helpers.TeamFoundation
         private static string FormatFinalVersion(string suiteVersionToAdd, string versionPrefix)
         {
             var version = Version.Parse(suiteVersionToAdd);
-            var revision = version.Revision.ToString("0000");
+            var revision = Math.Max(version.Revision, 0).ToString("0000");
             var patchVersion = string.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, revision);
             var finalVersion = versionPrefix + patchVersion;
 
