@@ -1,6 +1,4 @@
-using System;
 using RaltaZa.Helpers.TeamCity.Domain;
-using TeamCitySharp;
 using TeamCitySharp.DomainEntities;
 
 namespace RaltaZa.Helpers.TeamCity
@@ -8,17 +6,17 @@ namespace RaltaZa.Helpers.TeamCity
 	public class TeamCityUserRetriever : ITeamCityUserRetriever
 	{
 		private readonly ITeamCityConnectionDetails m_TeamCityConnectionDetails;
+		private readonly ITeamCityClientFactory m_TeamCityClientFactory;
 
-		public TeamCityUserRetriever(ITeamCityConnectionDetails teamCityConnectionDetails)
+		public TeamCityUserRetriever(ITeamCityConnectionDetails teamCityConnectionDetails, ITeamCityClientFactory teamCityClientFactory)
 		{
 			m_TeamCityConnectionDetails = teamCityConnectionDetails;
+			m_TeamCityClientFactory = teamCityClientFactory;
 		}
 
 		public User GetUser(string userName)
 		{
-			var serverUri = new Uri(m_TeamCityConnectionDetails.ServerHost);
-			var tcClient = new TeamCityClient(serverUri.Authority + serverUri.AbsolutePath.TrimEnd('/'), serverUri.Scheme == Uri.UriSchemeHttps);
-			tcClient.Connect(m_TeamCityConnectionDetails.Username, m_TeamCityConnectionDetails.Password);
+			var tcClient = m_TeamCityClientFactory.CreateTeamCityClient(m_TeamCityConnectionDetails);
 			return tcClient.Users.Details(userName);
 		}
 	}
