@@ -53,7 +53,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
         }
 
         private IList<ITrxEntity> RunTestsForChange(IList<ITrxEntity> failedTestResults, string solutionRoot,
-            string[] snapshotDependencyIds, string binariesRoot, Change previousChange)
+            string[] snapshotDependencyIds, string binariesRoot, Change change)
         {
             try
             {
@@ -62,9 +62,9 @@ namespace RaltaZa.Blocks.BuildAnalysis
                     var testNames =
                         string.Join(",\r\n", failedTestResults.Select(t => t.TestName).ToArray());
                     m_Logger.Info("Executing changeset {0} of {1} with {2}: {3}",
-                       previousChange.Version, previousChange.Username, "test".ToQuantity(failedTestResults.Count), testNames);
+                       change.Version, change.Username, "test".ToQuantity(failedTestResults.Count), testNames);
                     return m_TestsExecuterForChange.RunTestsForChange(failedTestResults, solutionRoot,
-                        snapshotDependencyIds, binariesRoot, previousChange.Version);
+                        snapshotDependencyIds, binariesRoot, change.Version);
                 }
             }
             catch (RaltaZa.Helpers.TeamCity.Domain.TeamCityBuildNotFoundException ex)
@@ -83,7 +83,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
             }
         }
 
-        public IList<IBuildAnalysisResult> AnalyzeTestsPerChange(IList<ITrxEntity> failedTestResults, string solutionRoot, string[] ciBuildConfigId, string binariesRoot,  IList<Change> orderedChanges, List<IBuildAnalysisResult> buildAnalysisResults)
+        public IList<IBuildAnalysisResult> AnalyzeTestsPerChange(IList<ITrxEntity> failedTestResults, string solutionRoot, string[] snapshotDependencyIds, string binariesRoot,  IList<Change> orderedChanges, List<IBuildAnalysisResult> buildAnalysisResults)
         {
             var enumerator = orderedChanges.Skip(1).GetEnumerator();
 
@@ -94,7 +94,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
             while (failedTestResults.Any() && enumerator.MoveNext())
             {
                 var currentChange = enumerator.Current;
-                var tempTestResult = RunTestsForChange(failedTestResults, solutionRoot, ciBuildConfigId, binariesRoot, currentChange);
+                var tempTestResult = RunTestsForChange(failedTestResults, solutionRoot, snapshotDependencyIds, binariesRoot, currentChange);
 
                 // tests that passed in the current change.
                 var testsThatPassedInTheCurrentChange = failedTestResults.Except(tempTestResult, new TrxResultByTestNameComparer()).ToList();

@@ -14,7 +14,7 @@ namespace RaltaZa.Blocks.BuildAnalysis
             string[] snapshotDependencyIds, string binariesRoot);
 
         IList<IBuildAnalysisResult> AnalyzeTestsPerChange(IList<ITrxEntity> failedTestResults,
-            string solutionRoot, string[] ciBuildConfigId, string binariesRoot, IList<Change> orderedChanges,
+            string solutionRoot, string[] snapshotDependencyIds, string binariesRoot, IList<Change> orderedChanges,
             List<IBuildAnalysisResult> buildAnalysisResults);
     }
 }
