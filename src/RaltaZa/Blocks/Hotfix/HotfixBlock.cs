@@ -120,18 +120,18 @@ namespace RaltaZa.Blocks.Hotfix
                 var hotfixFilePath = currentFilePath.Replace(currentFilesPath, currentPatchContentPath);
                 var hotfixFileName = m_FileSystem.Path.GetFileName(hotfixFilePath);
                 var hotfixDirectoryName = m_FileSystem.Path.GetDirectoryName(hotfixFilePath);
-                var hotfixDirectoryPath = m_FileSystem.Path.Combine(hotfixDirectoryName, hotfixFileName);
+                var hotfixTargetFilePath = m_FileSystem.Path.Combine(hotfixDirectoryName, hotfixFileName);
 
                 if (m_FileSystem.File.Exists(originalFilePath))
                 {
                     if (!m_FileComparer.CompareFiles(currentFilePath, originalFilePath))
                     {
-                        CopyAndCreateDirectoryIfNeeded(currentFilePath, hotfixDirectoryPath);
+                        CopyAndCreateDirectoryIfNeeded(currentFilePath, hotfixTargetFilePath);
                     }
                 }
                 else
                 {
-                    CopyAndCreateDirectoryIfNeeded(currentFilePath, hotfixDirectoryPath);
+                    CopyAndCreateDirectoryIfNeeded(currentFilePath, hotfixTargetFilePath);
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace RaltaZa.Blocks.Hotfix
     {
         void ValidateArgs(string cloudShellOriginalVersionPath, int hotfix, Version version);
 
-        void CreateHotfixFolders(IBrandedProduct[] shellOriginalVersionPath, string cloudShellOriginalVersionPath,
+        void CreateHotfixFolders(IBrandedProduct[] products, string cloudShellOriginalVersionPath,
             string setupDiskRoot, int hotfix);
     }
 }
