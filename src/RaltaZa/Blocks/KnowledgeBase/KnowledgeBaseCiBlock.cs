@@ -36,15 +36,15 @@ namespace RaltaZa.Blocks.KnowledgeBase
 
         private KnowledgeBaseOutput Export(string solutionRoot, string binariesRoot)
         {
-            var kbSolutionPath = Path.Combine(binariesRoot, "_PublishedWebsites", "KnowledgeBase");
+            var kbSiteRootPath = Path.Combine(binariesRoot, "_PublishedWebsites", "KnowledgeBase");
             var tempKbBinaryPath = Path.Combine(binariesRoot, "KnowledgeBaseTempSites");
             var tempHtmlTestShell = Path.Combine(tempKbBinaryPath, "TempHtmlTestShell");
             var tempHtmlCloudShell = Path.Combine(tempKbBinaryPath, "TempHtmlCloudShell");
             
             CheckForTempFolders(tempHtmlTestShell, tempHtmlCloudShell);
-            if (!Directory.Exists(kbSolutionPath))
-                m_Logger.Info("Path to the folder: " + kbSolutionPath + " doesnt exists.");
-            IPortalIisExpressLauncher iisExpressLauncher = m_PortalIisExpressLauncherFactory.CreateLauncher(kbSolutionPath);
+            if (!Directory.Exists(kbSiteRootPath))
+                m_Logger.Info("Path to the folder: " + kbSiteRootPath + " doesnt exists.");
+            IPortalIisExpressLauncher iisExpressLauncher = m_PortalIisExpressLauncherFactory.CreateLauncher(kbSiteRootPath);
             var tempKbPath = Path.GetTempPath();
 
             iisExpressLauncher.RestartPortalIisExpress(null, sysTempFolder: tempKbPath);
