@@ -20,8 +20,7 @@ namespace RaltaZa.Blocks.Agent
 
         private string[] GetTestsDatabaseNames()
         {
-            var databaseNames = m_SqlDbManager.GetDatabaseNames();
-            return databaseNames;
+            return m_SqlDbManager.GetDatabaseNames();
         }
 
         public ICleanupScope CreateCleanupScope(bool dropDatabasesOnSuccess)

@@ -10,8 +10,7 @@ namespace RaltaZa.Blocks.Agent
 		{
 			try
 			{
-				Dictionary<string, string> variables = variablesString?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary(s => s.Split('=')[0], s => s.Split(new[] { '=' }, 2)[1]);
-				return variables;
+				return variablesString?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary(s => s.Split('=')[0], s => s.Split(new[] { '=' }, 2)[1]);
 			}
 			catch
 			{

@@ -41,8 +41,7 @@ namespace RaltaZa.Blocks.AlveZo
 
         private static string GetSourceFileName(string workingDirectory, string packageName)
         {
-            var sourceFileName = Path.Combine(workingDirectory, GetPackageZipFile(packageName));
-            return sourceFileName;
+            return Path.Combine(workingDirectory, GetPackageZipFile(packageName));
         }
 
         private static string GetWorkingDirectory(string packagePath)

@@ -33,14 +33,13 @@ namespace RaltaZa.Blocks.BuildAnalysis
 
         public IList<ITrxEntity> RunTests(IList<ITrxEntity> testResultsToExecute, string testsResultsPath)
         {
-            var resultTestsResultsToExecute = testResultsToExecute.GroupBy(r => new AssemblyClass(r.AssemblyName, r.ClassName, r.FullClassName))
+            return testResultsToExecute.GroupBy(r => new AssemblyClass(r.AssemblyName, r.ClassName, r.FullClassName))
                                   .SelectMany(
                                       a => ExecuteTestsByChunks(testsResultsPath, a)
                                             .Where(
                                                         b => m_FileSystem.File.Exists(b.ResultsFilePath))
                                             .SelectMany(r => m_TrxFileParser.Parse(r.ResultsFilePath)))
                                   .ToList();
-            return resultTestsResultsToExecute;
         }
 
         private IEnumerable<Blocks.Tests.Domain.IAssemblyTestResult> ExecuteTestsByChunks(string testsResultsPath, IGrouping<AssemblyClass, ITrxEntity> testResultsPerAssemblyClass)

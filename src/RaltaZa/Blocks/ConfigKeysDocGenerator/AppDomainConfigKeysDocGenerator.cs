@@ -33,8 +33,7 @@ namespace RaltaZa.Blocks.ConfigKeysDocGenerator
                     var assemblyTypes = assembly.GetTypes();
                     foreach (var assemblyType in assemblyTypes)
                     {
-                        var type = assemblyType;
-                        loadedTypes.Add(type);
+                        loadedTypes.Add(assemblyType);
                     }
                     messageBuilder.AppendLine(string.Format("File {0} loaded.", file));
                 }
@@ -53,9 +52,8 @@ namespace RaltaZa.Blocks.ConfigKeysDocGenerator
                 }                
             }
 
-            foreach (var assemblyType in loadedTypes)
+            foreach (var type in loadedTypes)
             {
-                var type = assemblyType;
                 string repositoryName = null;
                 bool typeSupported;
 

@@ -84,9 +84,7 @@ namespace RaltaZa.Blocks.DatabaseCompare
             using (var dbConnection = SqlConnectionManager.OpenConnection(sqlServer, database))
             {
                 var dbCommand = m_SqlCommandManager.Create(query, dbConnection);
-                var executeScalar = Convert.ToInt32(dbCommand.ExecuteScalar());
-                
-                return executeScalar;
+                return Convert.ToInt32(dbCommand.ExecuteScalar());
             }
         }
 
