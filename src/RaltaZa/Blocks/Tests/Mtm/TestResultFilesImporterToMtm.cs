@@ -42,10 +42,10 @@ namespace RaltaZa.Blocks.Tests.Mtm
                     using (var file = File.OpenRead(trxFile))
                     using (var compressedStream = new CompressionService().CompressReadStream(file))
                     {
-                        var uncompressedData = CompressionService.ReadFully(compressedStream);
+                        var compressedData = CompressionService.ReadFully(compressedStream);
                         
                         var name = string.IsNullOrEmpty(m_LocalTc.TeamcityBuildTypeId) ? Path.GetFileName(trxFile) : m_LocalTc.TeamcityBuildTypeId + "_" + counter++;
-                        m_MtmResultsStorage.InsertTrx(version, tfsRoot, name, uncompressedData, Environment.MachineName, Environment.UserName);
+                        m_MtmResultsStorage.InsertTrx(version, tfsRoot, name, compressedData, Environment.MachineName, Environment.UserName);
                     }
                 }
                 catch (Exception exception)
