@@ -9,15 +9,15 @@ namespace RaltaZa.Blocks.Tests.Mtm
     public class MtmCustomFieldsUpdater : IMtmCustomFieldsUpdater
     {
         private readonly IRaltaZaLogger m_Logger;
-        public MtmCustomFieldsUpdater(IRaltaZaLogger mLogger)
+        public MtmCustomFieldsUpdater(IRaltaZaLogger logger)
         {
-            m_Logger = mLogger;
+            m_Logger = logger;
         }
 
         public void UpdateTestOutcome(string branchName)
         {
-            var tfsarmuritemp = new Uri("http://tfs.example:8080/tfs"); 
-            TfsTeamProjectCollection tpc = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(tfsarmuritemp);
+            var tfsUri = new Uri("http://tfs.example:8080/tfs"); 
+            TfsTeamProjectCollection tpc = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(tfsUri);
             var service = tpc.GetService<ITestManagementService>();
             var project = service.GetTeamProject("Valralor");
 
