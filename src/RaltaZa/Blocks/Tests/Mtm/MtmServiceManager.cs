@@ -74,8 +74,8 @@ namespace RaltaZa.Blocks.Tests.Mtm
         /// </exception>
         private static TestPlan GetTestPlan(string testPlanName)
         {
-            Uri reg = new Uri("http://tfs.example:8080/tfs");
-            TfsTeamProjectCollection projectCollection = new TfsTeamProjectCollection(reg);
+            Uri tfsUri = new Uri("http://tfs.example:8080/tfs");
+            TfsTeamProjectCollection projectCollection = new TfsTeamProjectCollection(tfsUri);
             ITestManagementService service = projectCollection.GetService<ITestManagementService>();
 
             // Get the work item store, which is integrated with the test store.
