@@ -24,11 +24,11 @@ namespace RaltaZa.Blocks.Tests.Mtm
 
         public BuildDefinition()
         {
-            m_BuildServer = GetTeamProject();
+            m_BuildServer = GetBuildServer();
             m_Definition = GetBuildDefinition();
         }
 
-        private static IBuildServer GetTeamProject()
+        private static IBuildServer GetBuildServer()
         {
             var tpc = new TfsTeamProjectCollection(new Uri("http://tfs.example:8080/tfs"));
             return tpc.GetService<IBuildServer>();
