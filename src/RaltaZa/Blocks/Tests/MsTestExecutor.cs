@@ -91,9 +91,9 @@ namespace RaltaZa.Blocks.Tests
 
             var result = new List<IAssemblyTestResult>();
 
-            foreach (var testAssemblyInfo in testAssemblies)
+            foreach (var testAssembly in testAssemblies)
             {
-                var testAssemblyPath = Path.Combine(m_BuildInfo.BinariesRoot, testAssemblyInfo);
+                var testAssemblyPath = Path.Combine(m_BuildInfo.BinariesRoot, testAssembly);
 
                 result.Add(RunTestAssembly(testAssemblyPath, trxName, useMemoryProfiler, testMethods, testsResultsPath,
                    testCategory, ignoreMissingResultsFile, configurationName, environmentVariables, testSettings));
@@ -189,20 +189,20 @@ namespace RaltaZa.Blocks.Tests
             if (configuration != null)
                 trxName = trxName + "_" + configuration;
             
-            var changesetString = m_VersionHelper.ReadChangesetNumberFromDll(testAssemblyPath, false);
-            if (changesetString == 0)
+            var changesetNumber = m_VersionHelper.ReadChangesetNumberFromDll(testAssemblyPath, false);
+            if (changesetNumber == 0)
             {
-                changesetString =
+                changesetNumber =
                     m_VersionHelper.ReadChangesetNumberFromDll(
                         Path.Combine(Path.GetDirectoryName(testAssemblyPath), "ValraLor.Infrastructure.Common.dll"),
                         false);
-                if (changesetString == 0)
+                if (changesetNumber == 0)
                 {
-                    changesetString = m_Random.Next();
+                    changesetNumber = m_Random.Next();
                 }
             }
 
-            trxName = trxName + "_" + changesetString + "_" + string.Format("{0:yyyy-MM-dd_hh-mm-ss-tt}", DateTime.Now);
+            trxName = trxName + "_" + changesetNumber + "_" + string.Format("{0:yyyy-MM-dd_hh-mm-ss-tt}", DateTime.Now);
             
             var testResultsFilePath = Path.Combine(testsResultsPath, trxName + ".trx");
             m_FileDeleter.DeleteFile(testResultsFilePath);
