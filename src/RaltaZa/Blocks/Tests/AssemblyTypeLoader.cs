@@ -8,8 +8,7 @@ namespace RaltaZa.Blocks.Tests
         public Type[] GetAssemblyTypes(string assemblyFile)
         {
             Assembly asm = Assembly.LoadFrom(assemblyFile);
-            Type[] types = asm.GetTypes();
-            return types;
+            return asm.GetTypes();
         }
     }
 }
