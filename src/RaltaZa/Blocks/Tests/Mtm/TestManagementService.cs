@@ -51,8 +51,7 @@ namespace RaltaZa.Blocks.Tests.Mtm
         {
             var tfs = new TfsTeamProjectCollection(new Uri("http://tfs.example:8080/tfs"));
             var testManagementService = tfs.GetService<ITestManagementService>();
-            var testManagementProject = testManagementService.GetTeamProject(TfsProject);
-            return testManagementProject;
+            return testManagementService.GetTeamProject(TfsProject);
         }
 
         private IStaticTestSuite GetTestSuite()
