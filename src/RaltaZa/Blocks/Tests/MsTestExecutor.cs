@@ -104,7 +104,6 @@ namespace RaltaZa.Blocks.Tests
 
         private IEnumerable<string> PrepareConfigurations(string configurationCatalog, string configurationName)
         {   
-            TestConfigurationCatalogConfiguration currentConfiguration = null;     
             if (!string.IsNullOrEmpty(configurationCatalog))
             {
                 var configurations = m_ConfigurationsRepository.GetTestConfigurations(configurationCatalog, configurationName);
@@ -130,8 +129,7 @@ namespace RaltaZa.Blocks.Tests
                         m_FileSystem.CopyFile(configurationFilePath, destinationConfigurationFilePath);
                         m_FileSystem.RemoveFileAttribute(destinationConfigurationFilePath, FileAttributes.ReadOnly);
 
-                        currentConfiguration = configuration;
-                        yield return currentConfiguration.Name;
+                        yield return configuration.Name;
                     }
                 }
             }
