@@ -35,10 +35,10 @@ namespace RaltaZa.Runners.CopyServerToDrop
             ICopyServerToDropArgs args,
             ICopyFiles2Wrapper copyFiles,
             INetUseBlock netUseBlock,
-            IPitcherBlock mPitcherBlock)
+            IPitcherBlock pitcherBlock)
         {
             this.m_NetUseBlock = netUseBlock;
-            this.m_PitcherBlock = mPitcherBlock;
+            this.m_PitcherBlock = pitcherBlock;
             this.m_Args = args;
             this.m_CopyFiles = copyFiles;
         }

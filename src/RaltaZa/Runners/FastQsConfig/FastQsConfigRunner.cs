@@ -38,11 +38,11 @@ namespace RaltaZa.Runners.FastQsConfig
         /// <summary>
         /// Default Ctor
         /// </summary>
-        public FastQsConfigRunner(IFastQsConfigArgs args, ICopyFiles2Wrapper copyFiles, IConnectVmBlock connectVmBlock, INetUseBlock netUseBlock, ITakePrintScreenBlock mPrintScreenBlock, IFileSystem fileSystem)
+        public FastQsConfigRunner(IFastQsConfigArgs args, ICopyFiles2Wrapper copyFiles, IConnectVmBlock connectVmBlock, INetUseBlock netUseBlock, ITakePrintScreenBlock printScreenBlock, IFileSystem fileSystem)
         {
             this.m_ConnectVmBlock = connectVmBlock;
             this.m_NetUseBlock = netUseBlock;
-            this.m_PrintScreenBlock = mPrintScreenBlock;
+            this.m_PrintScreenBlock = printScreenBlock;
             this.m_FileSystem = fileSystem;
             this.m_Args = args;
             this.m_CopyFiles = copyFiles;
