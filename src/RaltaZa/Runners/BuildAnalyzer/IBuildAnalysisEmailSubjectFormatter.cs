@@ -5,6 +5,6 @@ namespace RaltaZa.Runners.BuildAnalyzer
 {
     public interface IBuildAnalysisEmailSubjectFormatter
     {
-        string FormatSubject(IList<IBuildAnalysisResult> failedTestsCount, bool isStableResults, string buildTypeId);
+        string FormatSubject(IList<IBuildAnalysisResult> buildAnalysisResults, bool isStableResults, string buildTypeId);
     }
 }
