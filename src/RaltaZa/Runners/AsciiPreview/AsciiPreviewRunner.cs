@@ -44,10 +44,10 @@ namespace RaltaZa.Runners.AsciiPreview
 
         }
 
-        private static ConsoleLine[] ToConsoleLines(string[] frames)
+        private static ConsoleLine[] ToConsoleLines(string[] frame)
         {
             var consoleLines = new List<ConsoleLine>();
-            foreach (var line in frames)
+            foreach (var line in frame)
             {
                 consoleLines.Add(new ConsoleLine {Line = line, Color = ConsoleColor.White});
             }
