@@ -58,24 +58,24 @@ namespace RaltaZa.Runners.BuildPerClassCopier
             
             var teamCityClient = m_TeamCityClientFactory.CreateTeamCityClient(m_TeamCityConnectionDetails);
             var testClassFilterByTestegatorType = m_TestClassFilterFactory.CreateTestClassFilter(m_Args.TestegatorTestType);
-            var testClassNames = m_AssemblyTestClassesRetriever.RetrieveTestClasses(Path.Combine(m_Args.BinariesRoot, m_Args.AssemblyName), testClassFilterByTestegatorType);
+            var testClasses = m_AssemblyTestClassesRetriever.RetrieveTestClasses(Path.Combine(m_Args.BinariesRoot, m_Args.AssemblyName), testClassFilterByTestegatorType);
 
             // run all tests without Stabilization test category on Green
-            foreach (var testClassName in testClassNames)
+            foreach (var testClass in testClasses)
             {
-                var shouldRun = m_ExecuteTestsByCategoryDecider.ShouldRunOnlyWithoutCategory(testClassName, StabilizationTestCategory);
-                var newConfigurationName = NewConfigurationName(testClassName);
-                CreateAndTriggerBuild(teamCityClient, newConfigurationName, testClassName, greenBuildConfigId, $"!{StabilizationTestCategory}&!{Reservoir}", shouldRun, true);
+                var shouldRun = m_ExecuteTestsByCategoryDecider.ShouldRunOnlyWithoutCategory(testClass, StabilizationTestCategory);
+                var newConfigurationName = NewConfigurationName(testClass);
+                CreateAndTriggerBuild(teamCityClient, newConfigurationName, testClass, greenBuildConfigId, $"!{StabilizationTestCategory}&!{Reservoir}", shouldRun, true);
             }
 
             // run only tests with Stabilization test category on Red
             if (!string.IsNullOrEmpty(redBuildConfigId))
             {
-                foreach (var testClassName in testClassNames)
+                foreach (var testClass in testClasses)
                 {
-                    var shouldRun = m_ExecuteTestsByCategoryDecider.ShouldRunOnlyWithCategory(testClassName, StabilizationTestCategory);
-                    var newConfigurationName = NewConfigurationName(testClassName);
-                    CreateAndTriggerBuild(teamCityClient, newConfigurationName, testClassName, redBuildConfigId, StabilizationTestCategory, shouldRun, false);
+                    var shouldRun = m_ExecuteTestsByCategoryDecider.ShouldRunOnlyWithCategory(testClass, StabilizationTestCategory);
+                    var newConfigurationName = NewConfigurationName(testClass);
+                    CreateAndTriggerBuild(teamCityClient, newConfigurationName, testClass, redBuildConfigId, StabilizationTestCategory, shouldRun, false);
                 }
             }
         }
@@ -83,9 +83,7 @@ namespace RaltaZa.Runners.BuildPerClassCopier
         private string NewConfigurationName(Type testClass)
         {
             var testegatorType = m_TestegatorTypeExtractor.GetTestegatorType(testClass);
-            var newConfigurationName = $"{testegatorType} Tests Template_{testClass.Name}";
-
-            return newConfigurationName;
+            return $"{testegatorType} Tests Template_{testClass.Name}";
         }
 
         private void CreateAndTriggerBuild(ITeamCityClient teamCityClient, string newConfigurationName, Type testClass, 
