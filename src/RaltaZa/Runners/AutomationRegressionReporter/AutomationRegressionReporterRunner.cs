@@ -100,8 +100,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
 		{
 			var tfs = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(new Uri(HttpTeamTfsTorlatoCollection));
 			var wiStore = tfs.GetService<WorkItemStore>();
-			WorkItem workItem = wiStore.GetWorkItem(id);
-			return workItem;
+			return wiStore.GetWorkItem(id);
 		}
 
 		private static IList<ITestCaseResult> SearchForLastAutomationStatusUpdater(IList<ITestCaseResult> oldTestcasesResults)

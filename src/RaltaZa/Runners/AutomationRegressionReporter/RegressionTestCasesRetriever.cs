@@ -23,7 +23,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
                 }
             }
 
-            level1.Remove(119262);
+            level1.Remove(regressionTestSuitId);
 
             var workitem2 = QueryTfsByIds(level1);
             var level2 = new List<int>();
@@ -43,8 +43,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
                     var relatedLink = link as RelatedLink;
                     if (relatedLink != null)
                     {
-                        var rl = relatedLink;
-                        level3.Add(rl.RelatedWorkItemId);
+                        level3.Add(relatedLink.RelatedWorkItemId);
                     }
                 }
             }
@@ -55,7 +54,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
         {
             var uri = new System.Uri("http://tfs.example:8080/tfs/Torlato-Collection");
             var tc = new TfsTeamProjectCollection(uri);
-            var witems = tc.GetService<WorkItemStore>();
+            var workItemStore = tc.GetService<WorkItemStore>();
             string query;
             if (ids.Count > 1)
             { 
@@ -66,7 +65,7 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
                 query = "Select [State], [Title] From WorkItems Where [ID] = '" + ids.FirstOrDefault() + "'";
             }
 
-            return witems.Query(query);
+            return workItemStore.Query(query);
         }
     }
 }

@@ -11,10 +11,9 @@ namespace RaltaZa.Runners.AutomationRegressionReporter
         public List<WorkItem> QueryTfsWorkItems(string query)
         {
             var tc = new TfsTeamProjectCollection(new Uri(AutomationRegressionReporterRunner.HttpTeamTfsTorlatoCollection));
-            var witems = (WorkItemStore)tc.GetService(typeof(WorkItemStore));
-            WorkItemCollection wItems = witems.Query(query);
-            var g = wItems.Cast<WorkItem>().Select(mItem => mItem).ToList();
-            return g;
+            var workItemStore = (WorkItemStore)tc.GetService(typeof(WorkItemStore));
+            WorkItemCollection wItems = workItemStore.Query(query);
+            return wItems.Cast<WorkItem>().Select(workItem => workItem).ToList();
         }
     }
 }
