@@ -92,27 +92,27 @@ END";
 
                 using (var comm = new SqlCommand(sqlstatement, conn))
                 {
-                    using (var dt = comm.ExecuteReader())
+                    using (var reader = comm.ExecuteReader())
                     {
-                        if (dt.HasRows)
+                        if (reader.HasRows)
                         {
                             
-                            while (dt.Read())
+                            while (reader.Read())
                             {
-                                var id = dt.GetInt32(dt.GetOrdinal("Id"));
-                                var automationDeveloper = dt.GetString(dt.GetOrdinal("AutomationDeveloper"));
-                                var automationState = dt.GetString(dt.GetOrdinal("AutomationState"));
-                                var implementationMethond = dt.GetString(dt.GetOrdinal("ImplementationMethond"));
+                                var id = reader.GetInt32(reader.GetOrdinal("Id"));
+                                var automationDeveloper = reader.GetString(reader.GetOrdinal("AutomationDeveloper"));
+                                var automationState = reader.GetString(reader.GetOrdinal("AutomationState"));
+                                var implementationMethond = reader.GetString(reader.GetOrdinal("ImplementationMethond"));
 
-                                var testLocation = dt.GetString(dt.GetOrdinal("TestLocation"));
-                                var lastOutcome = dt.GetString(dt.GetOrdinal("LastOutcome"));
+                                var testLocation = reader.GetString(reader.GetOrdinal("TestLocation"));
+                                var lastOutcome = reader.GetString(reader.GetOrdinal("LastOutcome"));
                                 var lastTestDate = new DateTime();
-                                if (!dt.IsDBNull(dt.GetOrdinal("LastTestDate")))
+                                if (!reader.IsDBNull(reader.GetOrdinal("LastTestDate")))
                                 {
-                                    lastTestDate = dt.GetDateTime(dt.GetOrdinal("LastTestDate"));
+                                    lastTestDate = reader.GetDateTime(reader.GetOrdinal("LastTestDate"));
                                 }
-                                var tagsa = dt.GetString(dt.GetOrdinal("Tags"));
-                                var tags = tagsa.Split(',');
+                                var tagsText = reader.GetString(reader.GetOrdinal("Tags"));
+                                var tags = tagsText.Split(',');
                                 var testCaseResult = new TestCaseResult(id, automationDeveloper, automationState, implementationMethond, testLocation, lastOutcome, lastTestDate, tags);
                                 testCaseResults.Add(testCaseResult);
                             }
