@@ -31,7 +31,7 @@ namespace RaltaZa.Runners.AllBugs
             {
                 var failedList = ValidateFields(bug);
                 if (failedList.Count <= 0) continue;
-                var mailB = MailBuilder(bug, failedList);
+                var mailBody = MailBuilder(bug, failedList);
                 var email = m_GetTFsUserMailBlock.GetTfsUserEmail(bug.CreatedBy);
 
                 m_RaltaZaLogger.Info("Sending mail to: {0}", email);
@@ -41,7 +41,7 @@ namespace RaltaZa.Runners.AllBugs
                 {
                     try
                     {
-                        m_EmailSender.SendEmail(Subject, mailB, email, false, null, adminEmails);
+                        m_EmailSender.SendEmail(Subject, mailBody, email, false, null, adminEmails);
                     }
                     catch (Exception e)
                     {
