@@ -61,9 +61,7 @@ namespace RaltaZa.Runners.BuildAnalyzer
 			{
 				stringBuilder.AppendLine(m_ObjectFormatter.Format(analysisResult)).AppendLine();
 			}
-			var text = stringBuilder.ToString();
-
-			return text;
+			return stringBuilder.ToString();
 		}
 
 		private string CreateAttachmentFile(string binariesRoot, IBuildAnalysisResult buildAnalysisResult, int attachmentIndex)
