@@ -13,12 +13,12 @@ namespace RaltaZa.Runners.InsertToMtm
         public readonly IMtmCustomFieldsUpdater m_MtmCustomFieldsUpdater;
 
 
-        public InsertToMtmRunner(IInsertTestResultsToMtmBlock insertTestResultsToMtmBlock, IInsertToMtmArgs args, IDeleteFolderBlock deleteFolderBlock, IMtmCustomFieldsUpdater mMtmCustomFieldsUpdater)
+        public InsertToMtmRunner(IInsertTestResultsToMtmBlock insertTestResultsToMtmBlock, IInsertToMtmArgs args, IDeleteFolderBlock deleteFolderBlock, IMtmCustomFieldsUpdater mtmCustomFieldsUpdater)
         {
             m_InsertTestResultsToMtmBlock = insertTestResultsToMtmBlock;
             m_Args = args;
             m_DeleteFolderBlock = deleteFolderBlock;
-            m_MtmCustomFieldsUpdater = mMtmCustomFieldsUpdater;
+            m_MtmCustomFieldsUpdater = mtmCustomFieldsUpdater;
         }
 
         public void Execute()

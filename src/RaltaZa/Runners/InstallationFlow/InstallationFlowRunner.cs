@@ -25,7 +25,7 @@ namespace RaltaZa.Runners.InstallationFlow
 
         private readonly ISetPowershellPolicyBlock m_SetPowershellPolicy;
 
-        private readonly IVmNameRetrieverBlock m_VmNameRetrieverRetriever;
+        private readonly IVmNameRetrieverBlock m_VmNameRetrieverBlock;
         #endregion
 
         #region Constructors and Destructors
@@ -35,17 +35,17 @@ namespace RaltaZa.Runners.InstallationFlow
         public InstallationFlowRunner(
             IInstallationFlowArgs args,
             ICloneVmBlock cloneStartVmBlock,
-            IVmNameRetrieverBlock vmNameRetrieverRetriever,
-            IExecuteInstallationBlock mExecuteInstallationBlock,
-            ISetPowershellPolicyBlock mSetPowershellPolicy,
-            IConnectToVCenterBlock mConnectToVCenterBlock)
+            IVmNameRetrieverBlock vmNameRetrieverBlock,
+            IExecuteInstallationBlock executeInstallationBlock,
+            ISetPowershellPolicyBlock setPowershellPolicy,
+            IConnectToVCenterBlock connectToVCenterBlock)
         {
             this.m_Args = args;
             this.m_CloneStartVmBlock = cloneStartVmBlock;
-            this.m_VmNameRetrieverRetriever = vmNameRetrieverRetriever;
-            this.m_ExecuteInstallationBlock = mExecuteInstallationBlock;
-            this.m_SetPowershellPolicy = mSetPowershellPolicy;
-            this.m_ConnectToVCenterBlock = mConnectToVCenterBlock;
+            this.m_VmNameRetrieverBlock = vmNameRetrieverBlock;
+            this.m_ExecuteInstallationBlock = executeInstallationBlock;
+            this.m_SetPowershellPolicy = setPowershellPolicy;
+            this.m_ConnectToVCenterBlock = connectToVCenterBlock;
         }
         #endregion
 
@@ -71,7 +71,7 @@ namespace RaltaZa.Runners.InstallationFlow
 
             this.m_SetPowershellPolicy.SetPolicyPowershell("Unrestricted");
 
-            var pathVcenter = this.m_VmNameRetrieverRetriever.FullVmPath(
+            var pathVcenter = this.m_VmNameRetrieverBlock.FullVmPath(
                 this.m_Args.vmName,
                 this.m_Args.hostName,
                 this.m_Args.userName,
