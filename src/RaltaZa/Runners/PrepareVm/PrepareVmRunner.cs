@@ -49,7 +49,7 @@ namespace RaltaZa.Runners.PrepareVm
                 }
             }
 
-            if (!ShouldDeleteMachine())
+            if (!ShouldKeepMachine())
             {
                 m_Logger.Info("The following machine will be deleted: " + m_Args.VmName);
                m_DeleteVmBlock.PowerOff_DeleteVm(m_Args.VmName,m_Args.HostName,m_Args.User,m_Args.Password);
@@ -80,7 +80,7 @@ namespace RaltaZa.Runners.PrepareVm
             return !string.IsNullOrEmpty(m_Args.NewVmName);
         }
 
-        private bool ShouldDeleteMachine()
+        private bool ShouldKeepMachine()
         {
             return string.IsNullOrEmpty(m_Args.DeleteVm);
         }
