@@ -118,15 +118,15 @@ namespace RaltaZa.Runners.Suite
 
         public string FormatSuiteSuccessEmailSubject(System.Version version, int hotfixNumber)
         {
-            return FormatSuiteFailedEmailSubject("SUCCEEDED", version, hotfixNumber);
+            return FormatSuiteEmailSubject("SUCCEEDED", version, hotfixNumber);
         }
 
         public string FormatSuiteFailedEmailSubject(System.Version version, int hotfixNumber)
         {
-            return FormatSuiteFailedEmailSubject("FAILED", version, hotfixNumber);
+            return FormatSuiteEmailSubject("FAILED", version, hotfixNumber);
         }
 
-        private string FormatSuiteFailedEmailSubject(string result, System.Version version, int hotfixNumber)
+        private string FormatSuiteEmailSubject(string result, System.Version version, int hotfixNumber)
         {
             var versionStr = GetVersionString(version);
             var hotifxStr = GetHotfixString(hotfixNumber);
