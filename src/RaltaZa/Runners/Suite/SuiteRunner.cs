@@ -37,7 +37,7 @@ namespace RaltaZa.Runners.Suite
         private readonly IDigitalSignSetupsBlock m_DigitalSignSetupsBlock;
         private readonly ICreateSetupProductInfoBlock m_CreateSetupProductInfoBlock;
         private readonly IBuildOutputDiskBlock m_BuildOutputDiskBlock;
-        private readonly ITeamCityBuildParameterSetter m_CityBuildParameterSetter;
+        private readonly ITeamCityBuildParameterSetter m_TeamCityBuildParameterSetter;
         private readonly IDigitalSignatureProvider m_DigitalSignatureProvider;
         private readonly IConfigKeysDocGeneratorBlock m_ConfigKeysDocGeneratorBlock;
         private readonly IHotfixBlock m_HotfixBlock;
@@ -63,7 +63,7 @@ namespace RaltaZa.Runners.Suite
                            IDigitalSignSetupsBlock digitalSignSetupsBlock,
                            ICreateSetupProductInfoBlock createSetupProductInfoBlock,
                            IBuildOutputDiskBlock buildOutputDiskBlock,
-                           ITeamCityBuildParameterSetter cityBuildParameterSetter,
+                           ITeamCityBuildParameterSetter teamCityBuildParameterSetter,
                            IDigitalSignatureProvider digitalSignatureProvider,
                            IConfigKeysDocGeneratorBlock configKeysDocGeneratorBlock,
                            IHotfixBlock hotfixBlock,
@@ -86,7 +86,7 @@ namespace RaltaZa.Runners.Suite
             m_DigitalSignSetupsBlock = digitalSignSetupsBlock;
             m_CreateSetupProductInfoBlock = createSetupProductInfoBlock;
             m_BuildOutputDiskBlock = buildOutputDiskBlock;
-            m_CityBuildParameterSetter = cityBuildParameterSetter;
+            m_TeamCityBuildParameterSetter = teamCityBuildParameterSetter;
             m_DigitalSignatureProvider = digitalSignatureProvider;
             m_ConfigKeysDocGeneratorBlock = configKeysDocGeneratorBlock;
             m_HotfixBlock = hotfixBlock;
@@ -148,7 +148,7 @@ namespace RaltaZa.Runners.Suite
             var outputDiskRoot = Path.Combine(m_Args.BuildsDiskRoot, FormatInstallFolderName(m_Version, m_Args.BuildName + obfuscateTypeString));
 
             // tell teamcity where build results are
-            m_CityBuildParameterSetter.SetTeamcityBuildParameter("setup.disk.root", outputDiskRoot);
+            m_TeamCityBuildParameterSetter.SetTeamcityBuildParameter("setup.disk.root", outputDiskRoot);
 
             // also create the setup products that we need to install per product.
             var setupBrands = brandedProductsToBeCopied.Select(p => new SetupProductInfo(p, m_Args)).ToList();
