@@ -244,9 +244,9 @@ namespace RaltaZa.Runners.Lazy
             return ex.ToString();
         }
 
-        private static bool IsModeEnabled(LazyMode hasMode, LazyMode[] mode)
+        private static bool IsModeEnabled(LazyMode mode, LazyMode[] modes)
         {
-            return mode.Contains(hasMode);
+            return modes.Contains(mode);
         }
 
         /// <summary>
