@@ -10,8 +10,7 @@ namespace RaltaZa.Runners.PermissionTestParser
             using (var webClient = new WebClient())
             {
                 string jsonContent = webClient.DownloadString(artifactPermissionPath);
-                var categories = JObject.Parse(jsonContent);
-                return categories;
+                return JObject.Parse(jsonContent);
             }
         }
     }

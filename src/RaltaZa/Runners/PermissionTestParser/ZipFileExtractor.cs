@@ -23,8 +23,7 @@ namespace RaltaZa.Runners.PermissionTestParser
             var directoryInfo = m_DirectoryInfoFactory.CreateDirectoryInfo(tempPath);
             directoryInfo.Create();
             m_ZipExtractor.ExtractZipFile(artifactPermissionPath, tempPath, null);
-            string[] files = Directory.GetFiles(tempPath, "*.*", SearchOption.AllDirectories);
-            return files;
+            return Directory.GetFiles(tempPath, "*.*", SearchOption.AllDirectories);
         }
     }
 }

@@ -230,8 +230,7 @@ namespace RaltaZa.Runners.Suite
         private string GetSuiteBuildUrl()
         {
             var id = m_TeamCityLocalTcFactory.CreateLocalTc().TeamcityBuildId;
-            var url = m_GenerateTeamCityUrl.ToBuild(id);
-            return url;
+            return m_GenerateTeamCityUrl.ToBuild(id);
         }
 
         private string GetEmailRecipients()

@@ -187,12 +187,10 @@ namespace RaltaZa.Runners.TestsPipeline
 
         private List<ITrxEntity> ExecuteTestMethods(string assemblyPath, string testsResultsPath, string[] testsToBeExecuted, string testCategory, string testSettings = null)
         {
-            var trxEntities = ExecuteTestsByChunks(assemblyPath, testsResultsPath, testsToBeExecuted, testCategory, testSettings)
+            return ExecuteTestsByChunks(assemblyPath, testsResultsPath, testsToBeExecuted, testCategory, testSettings)
                 .Where(FileExists)
                 .SelectMany(ParseTestResults)
                 .ToList();
-
-            return trxEntities;
         }
 
         private IEnumerable<IAssemblyTestResult> ExecuteTestsByChunks(string assemblyPath, string testsResultsPath, string[] testsToBeExecuted, string testCategory, string testSettings = null)

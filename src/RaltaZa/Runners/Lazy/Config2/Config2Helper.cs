@@ -56,10 +56,9 @@ namespace RaltaZa.Runners.Lazy.Config2
         private Process FindQsConfigServiceProcess()
         {
             var processPath = QsConfigServiceExePath.ToLower();
-            var process = Process
+            return Process
                 .GetProcessesByName("QsConfigService")
                 .FirstOrDefault(x => Path.GetFullPath(x.MainWindowTitle).ToLower() == processPath);
-            return process;
         }
 
         public void KillService()
