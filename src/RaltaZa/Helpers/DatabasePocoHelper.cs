@@ -11,9 +11,9 @@ namespace RaltaZa.Helpers
     {
         private readonly IRaltaZaLogger m_Logger;
 
-        public DatabasePocoHelper(IRaltaZaLogger mLogger)
+        public DatabasePocoHelper(IRaltaZaLogger logger)
         {
-            m_Logger = mLogger;
+            m_Logger = logger;
         }
 
         public IEnumerable<T> Query<T>(string connectionString, string queryString, object[] paramsObjects = null, int timeout = 300)

@@ -14,15 +14,15 @@ namespace RaltaZa.Helpers.Vm
 
         private readonly IIpRetriever m_IpRetriever;
 
-        private readonly IDeployFile m_deployFile;
+        private readonly IDeployFile m_DeployFile;
 
         public CloneVmBlock(IProcessRunnerHelper processRunnerHelper, IRaltaZaLogger logger,
-            IIpRetriever ipRetriever, IDeployFile mDeployFile)
+            IIpRetriever ipRetriever, IDeployFile deployFile)
         {
             this.m_ProcessRunnerHelper = processRunnerHelper;
             this.m_Logger = logger;
             this.m_IpRetriever = ipRetriever;
-            this.m_deployFile = mDeployFile;
+            this.m_DeployFile = deployFile;
         }
 
         public string CloneStartVm(string vmname, string vmHostName, string vmUsername, string vmPassword,
@@ -42,8 +42,8 @@ namespace RaltaZa.Helpers.Vm
             var vmUsarnameParam = " -viServerLogin " + vmUsername;
             var vmPasswordParam = " -viServerPasword " + vmPassword;
 
-            var deployFile = m_deployFile.DeployScriptFile("CloneStartVM.ps1");
-            this.m_deployFile.DeployScriptFile("ViServer.Connect.ps1");
+            var deployFile = m_DeployFile.DeployScriptFile("CloneStartVM.ps1");
+            this.m_DeployFile.DeployScriptFile("ViServer.Connect.ps1");
 
             var script = deployFile + vmNameParam + cloneNameParam + snapshotNameParam +
                          vmHostParam + vmUsarnameParam + vmPasswordParam;

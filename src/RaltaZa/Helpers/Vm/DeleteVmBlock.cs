@@ -5,17 +5,17 @@ namespace RaltaZa.Helpers.Vm
 {
     public class DeleteVmBlock : IDeleteVmBlock
     {
-        private readonly IDeployFile m_deployFile;
+        private readonly IDeployFile m_DeployFile;
 
         private readonly IRaltaZaLogger m_Logger;
 
         private readonly IProcessRunnerHelper m_ProcessRunnerHelper;
 
-        public DeleteVmBlock(IProcessRunnerHelper processRunnerHelper, IRaltaZaLogger logger, IDeployFile mDeployFile)
+        public DeleteVmBlock(IProcessRunnerHelper processRunnerHelper, IRaltaZaLogger logger, IDeployFile deployFile)
         {
             this.m_ProcessRunnerHelper = processRunnerHelper;
             this.m_Logger = logger;
-            this.m_deployFile = mDeployFile;
+            this.m_DeployFile = deployFile;
         }
 
         public void PowerOff_DeleteVm(string vmname, string vmHostName, string vmUsername, string vmPassword)
@@ -26,8 +26,8 @@ namespace RaltaZa.Helpers.Vm
             vmPassword = PowerShellArgument.Quote(vmPassword);
             var vmNameParam = " -cloneNamePattern " + vmname;
             var viSeverDataParam = $" -viServerData {vmHostName},{vmUsername},{vmPassword}";
-            var deployFile = m_deployFile.DeployScriptFile("StopDeleteVM.ps1");
-            this.m_deployFile.DeployScriptFile("ViServer.Connect.ps1");
+            var deployFile = m_DeployFile.DeployScriptFile("StopDeleteVM.ps1");
+            this.m_DeployFile.DeployScriptFile("ViServer.Connect.ps1");
 
             var script = deployFile + vmNameParam + viSeverDataParam;
 

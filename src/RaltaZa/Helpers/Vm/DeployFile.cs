@@ -10,9 +10,9 @@ namespace RaltaZa.Helpers.Vm
     {
         private readonly IFileSystem m_FileSystem;
 
-        public DeployFile(IFileSystem mFileSystem)
+        public DeployFile(IFileSystem fileSystem)
         {
-            this.m_FileSystem = mFileSystem;
+            this.m_FileSystem = fileSystem;
         }
 
         public string DeployScriptFile(string filename)

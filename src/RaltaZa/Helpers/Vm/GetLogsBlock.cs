@@ -10,9 +10,9 @@ namespace RaltaZa.Helpers.Vm
     {
         private readonly IRaltaZaLogger m_Logger;
 
-        public GetLogsBlock(IRaltaZaLogger mLogger)
+        public GetLogsBlock(IRaltaZaLogger logger)
         {
-            this.m_Logger = mLogger;
+            this.m_Logger = logger;
         }
 
         public void GetLogs(string PathToReadLogs)

@@ -13,9 +13,9 @@ namespace RaltaZa.Helpers.Vm
     {
         private readonly IRaltaZaLogger m_Logger;
 
-        public TakePrintScreenBlock(IRaltaZaLogger mLogger)
+        public TakePrintScreenBlock(IRaltaZaLogger logger)
         {
-            this.m_Logger = mLogger;
+            this.m_Logger = logger;
         }
 
         public void TakePrintScreen(IConnectedVm connectedVm, string pathToSavePrintScreen)
