@@ -42,10 +42,10 @@ namespace RaltaZa.Helpers.Vm
             var vmUsarnameParam = " -viServerLogin " + vmUsername;
             var vmPasswordParam = " -viServerPasword " + vmPassword;
 
-            var deployFile = m_DeployFile.DeployScriptFile("CloneStartVM.ps1");
+            var scriptFilePath = m_DeployFile.DeployScriptFile("CloneStartVM.ps1");
             this.m_DeployFile.DeployScriptFile("ViServer.Connect.ps1");
 
-            var script = deployFile + vmNameParam + cloneNameParam + snapshotNameParam +
+            var script = scriptFilePath + vmNameParam + cloneNameParam + snapshotNameParam +
                          vmHostParam + vmUsarnameParam + vmPasswordParam;
 
             var r = this.m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);

@@ -26,10 +26,10 @@ namespace RaltaZa.Helpers.Vm
             vmPassword = PowerShellArgument.Quote(vmPassword);
             var vmNameParam = " -cloneNamePattern " + vmname;
             var viSeverDataParam = $" -viServerData {vmHostName},{vmUsername},{vmPassword}";
-            var deployFile = m_DeployFile.DeployScriptFile("StopDeleteVM.ps1");
+            var scriptFilePath = m_DeployFile.DeployScriptFile("StopDeleteVM.ps1");
             this.m_DeployFile.DeployScriptFile("ViServer.Connect.ps1");
 
-            var script = deployFile + vmNameParam + viSeverDataParam;
+            var script = scriptFilePath + vmNameParam + viSeverDataParam;
 
             this.m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);
         }

@@ -17,10 +17,10 @@ namespace RaltaZa.Helpers.Vm
 
         public string DeployScriptFile(string filename)
         {
-            string script = this.GetType().Namespace + ".Scripts." + filename;
-            string workingDir = AssemblyHelper.GetStringFromResource(script, Assembly.GetExecutingAssembly());
+            string resourceName = this.GetType().Namespace + ".Scripts." + filename;
+            string scriptText = AssemblyHelper.GetStringFromResource(resourceName, Assembly.GetExecutingAssembly());
 
-            if (workingDir == null)
+            if (scriptText == null)
             {
                 throw new RaltaZaFailedException("Script file not found: " + filename);
             }
@@ -31,7 +31,7 @@ namespace RaltaZa.Helpers.Vm
             this.m_FileSystem.Directory.CreateDirectory(vmScriptsPath);
 
             string scriptFilePath = Path.Combine(vmScriptsPath, filename);
-            this.m_FileSystem.File.WriteAllText(scriptFilePath, workingDir);
+            this.m_FileSystem.File.WriteAllText(scriptFilePath, scriptText);
 
             return scriptFilePath;
         }

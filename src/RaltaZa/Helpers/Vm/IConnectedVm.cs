@@ -10,7 +10,7 @@ namespace RaltaZa.Helpers.Vm
         void Shutdown();
         void RevertToSnapshot(string vmSnapshotName);
         void LoginInGuest(string vmUser, string vmPassword);
-        void RunProgramInGuest(string cTempQsconfigExeSilent, TimeSpan timeout,string commandLineArgs=null);
+        void RunProgramInGuest(string guestProgramName, TimeSpan timeout,string commandLineArgs=null);
         void RunProgramInGuest(string guestProgramName, string commandLineArgs = null);
         Bitmap CaptureScreenImage();
     }

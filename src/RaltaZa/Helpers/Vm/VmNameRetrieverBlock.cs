@@ -36,9 +36,9 @@ namespace RaltaZa.Helpers.Vm
             var vmUsarnameParam = " -viServerLogin " + vmUsername;
             var vmPasswordParam = " -viServerPasword " + vmPassword;
 
-            var deployFile = DeployScriptFile("VmNamePath.ps1");
+            var scriptFilePath = DeployScriptFile("VmNamePath.ps1");
             var script =
-                deployFile +
+                scriptFilePath +
                 vmNameParam +
                 vmHostParam +
                 vmUsarnameParam +
@@ -55,10 +55,10 @@ namespace RaltaZa.Helpers.Vm
 
         private string DeployScriptFile(string filename)
         {
-            string script = this.GetType().Namespace + ".Scripts." + filename;
-            string workingDir = AssemblyHelper.GetStringFromResource(script, Assembly.GetExecutingAssembly());
+            string resourceName = this.GetType().Namespace + ".Scripts." + filename;
+            string scriptText = AssemblyHelper.GetStringFromResource(resourceName, Assembly.GetExecutingAssembly());
 
-            if (workingDir == null)
+            if (scriptText == null)
             {
                 throw new RaltaZaFailedException("Script file not found: " + filename);
             }
@@ -69,7 +69,7 @@ namespace RaltaZa.Helpers.Vm
             this.m_FileSystem.Directory.CreateDirectory(vmScriptsPath);
 
             string scriptFilePath = Path.Combine(vmScriptsPath, filename);
-            this.m_FileSystem.File.WriteAllText(scriptFilePath, workingDir);
+            this.m_FileSystem.File.WriteAllText(scriptFilePath, scriptText);
 
             return scriptFilePath;
         }
