@@ -46,14 +46,14 @@ namespace RaltaZa.Helpers
         private readonly IProcess m_Process;
         private readonly ProcessLifeCycleManager m_ProcessLifeCycleManager;
 
-        public IisExpressProcessManager(string iisExpressExe, string appHostConfigFileTemplate, IRaltaZaLogger logger)
+        public IisExpressProcessManager(string iisExpressExe, string appHostConfigFile, IRaltaZaLogger logger)
         {
             m_Launchers.Add(this);
 
             iisExpressExe = '"' + iisExpressExe.Trim('"') + '"';
 
             // This overrides the configPath setting in the config file.
-            string arguments = string.Format("/systray:false /config:\"{0}\"", appHostConfigFileTemplate);
+            string arguments = string.Format("/systray:false /config:\"{0}\"", appHostConfigFile);
             logger.Info(string.Format("Starting IIS Express: {0} {1}", iisExpressExe, arguments));
 
             var processJob = new ProcessJob(true);

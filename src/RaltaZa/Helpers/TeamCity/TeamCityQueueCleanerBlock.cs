@@ -22,11 +22,11 @@ namespace RaltaZa.Helpers.TeamCity
 
         public void RemoveBuildsFromQueueByPartialConfigurationId(string partOfBuildConfigurationId, bool removeFromQueue)
         {
-            var connectToRemoteTc = m_RemoteTcFactory.ConnectToRemoteTc();
+            var remoteTc = m_RemoteTcFactory.ConnectToRemoteTc();
 
-            var buildsQueue = connectToRemoteTc.GetBuildsQueue();
+            var buildsQueue = remoteTc.GetBuildsQueue();
             var buildsToRemove = buildsQueue.Where(c => c.BuildConfiguration.Id.Contains(partOfBuildConfigurationId, StringComparison.InvariantCultureIgnoreCase));
-            buildsToRemove.ForEach(b => RemoveFromQueue(b, connectToRemoteTc, removeFromQueue));
+            buildsToRemove.ForEach(b => RemoveFromQueue(b, remoteTc, removeFromQueue));
         }
 
         private void RemoveFromQueue(IBuild build, IConnectedTc remoteTc, bool removeFromQueue)

@@ -6,16 +6,16 @@ namespace RaltaZa.Helpers.TeamCity
 {
     public class TestNameGeneralParser : ITestNameGeneralParser
     {
-        private readonly ITestNameParser[] m_TestTestNameParsers;
+        private readonly ITestNameParser[] m_TestNameParsers;
 
-        public TestNameGeneralParser(IEnumerable<ITestNameParser> testTestNameParsers)
+        public TestNameGeneralParser(IEnumerable<ITestNameParser> testNameParsers)
         {
-            m_TestTestNameParsers = testTestNameParsers.ToArray();
+            m_TestNameParsers = testNameParsers.ToArray();
         }
 
         public IMethodDetails ParseMethod(string testName)
         {
-            var testParser = m_TestTestNameParsers.FirstOrDefault(p => p.CanParse(testName));  
+            var testParser = m_TestNameParsers.FirstOrDefault(p => p.CanParse(testName));  
             
             if (testParser == null)
                 throw new Exception(string.Format("There is no ITestNameParser that can parse test name: '{0}'", testName));
