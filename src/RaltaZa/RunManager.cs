@@ -8,8 +8,7 @@ namespace RaltaZa
 		public static IRunner GetRunner(IBuildInfo buildInfo, System.Type runnerType, params object[] overrides)
 		{
 			var bootStrapper = new Bootstrapper(buildInfo, runnerType, overrides);
-			var runner = bootStrapper.GetRunner();
-			return runner;
+			return bootStrapper.GetRunner();
 		}
 	}
 }

@@ -43,8 +43,7 @@ namespace RaltaZa.Helpers
 
             lines.Sort();
 
-            var result = string.Join(System.Environment.NewLine, lines);
-            return result;
+            return string.Join(System.Environment.NewLine, lines);
         }
 
         internal static string PrintValue(string containerName, string name, object value)

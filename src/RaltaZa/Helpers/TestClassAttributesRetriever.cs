@@ -20,9 +20,7 @@ namespace RaltaZa.Helpers
                        .Distinct(m => CreateKey(m))
                        .ToDictionary(CreateKey, m => m);
 
-            var result = extendedTestNames.Select(testClass => CreateResult(methodInfos, testClass)).ToList();
-
-            return result;
+            return extendedTestNames.Select(testClass => CreateResult(methodInfos, testClass)).ToList();
         }
 
         private static string CreateKey(MethodInfo m)

@@ -54,8 +54,7 @@ namespace RaltaZa.Helpers.MsTest
             var xTestDefinitions = xdoc.Descendants(defaultNs + "TestDefinitions").Select(data => data).Descendants(defaultNs + "UnitTest").ToList();
             var testDefinitions = xTestDefinitions.Select(n => CreateTestDefinition(n, defaultNs)).ToDictionary(r => r.TestId, r => r);
 
-            var testResultsSet = testRecords.Select(r => CreateTrxEntity(r, testDefinitions)).Cast<ITrxEntity>().ToList();
-            return testResultsSet;
+            return testRecords.Select(r => CreateTrxEntity(r, testDefinitions)).Cast<ITrxEntity>().ToList();
         }
 
         private static string GetAttribute(XElement element, string name, string defaultValue)
@@ -70,7 +69,7 @@ namespace RaltaZa.Helpers.MsTest
             var classNameParsed = ClassNameRegex.Match(testDefinition.ClassName).Groups["className"].Value;
             var className = classNameParsed.Substring(classNameParsed.LastIndexOf(".", StringComparison.Ordinal) + 1);
 
-            var result = new TrxEntity(record.TestRunId,
+            return new TrxEntity(record.TestRunId,
                 record.TestName,
                 record.Duration,
                 record.StartTime,
@@ -85,15 +84,13 @@ namespace RaltaZa.Helpers.MsTest
                 string.IsNullOrEmpty(testDefinition.Storage) ? string.Empty : m_FileSystem.Path.GetFileName(testDefinition.Storage),
                 record.StdOutElements.Select(i => i.Value).FirstOrDefault(),
                 record.TrxFilePath);
-            return result;
         }
 
         private static TestDefinition CreateTestDefinition(XElement n, XNamespace defaultNs)
         {
             var storage = n.Attribute("storage")?.Value;
-            var result = new TestDefinition(n.Attribute("id").Value, storage ?? string.Empty, 
+            return new TestDefinition(n.Attribute("id").Value, storage ?? string.Empty, 
                 n.Descendants(defaultNs + "TestMethod").Single().Attribute("className").Value);
-            return result;
         }
 
         private static string GetAttributeValue(XElement src, string attributeName)

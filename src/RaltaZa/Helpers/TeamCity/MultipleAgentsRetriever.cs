@@ -12,8 +12,7 @@ namespace RaltaZa.Helpers.TeamCity
             var serverUri = new Uri(teamCityUrl);
             var teamCity = new TeamCityClient(serverUri.Authority + serverUri.AbsolutePath.TrimEnd('/'), serverUri.Scheme == Uri.UriSchemeHttps);
             teamCity.Connect(userName, password);
-            var agents = teamCity.Agents.All();
-            return agents;
+            return teamCity.Agents.All();
         }
     }
 }

@@ -33,8 +33,7 @@ namespace RaltaZa.Helpers.TeamFoundation
     	private static VersionControlServer CreateVersionControlServer()
     	{
     		var tfs = new TfsTeamProjectCollection(new System.Uri("http://tfs.example:8080/tfs"));
-    		var versionControlServer = tfs.GetService<VersionControlServer>();
-    		return versionControlServer;
+    		return tfs.GetService<VersionControlServer>();
     	}
     }
 }

@@ -67,9 +67,7 @@ namespace RaltaZa.Helpers.TeamFoundation
             var version = Version.Parse(suiteVersionToAdd);
             var revision = Math.Max(version.Revision, 0).ToString("0000");
             var patchVersion = string.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, revision);
-            var finalVersion = versionPrefix + patchVersion;
-
-            return finalVersion;
+            return versionPrefix + patchVersion;
         }
     }
 }

@@ -111,8 +111,7 @@ namespace RaltaZa.Helpers.TeamFoundation
                 sb.AppendLine();
             }
 
-            var exception = new Exception(sb.ToString());
-            return exception;
+            return new Exception(sb.ToString());
         }
     }
 }

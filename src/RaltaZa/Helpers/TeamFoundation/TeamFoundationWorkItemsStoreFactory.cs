@@ -9,7 +9,7 @@ namespace RaltaZa.Helpers.TeamFoundation
         public ITeamFoundationWorkItemsStore GetWorkItemStoreWrapper()
         {
             var teamProjCol = new TfsTeamProjectCollection(new Uri("http://tfs-server.example:8080/tfs"));
-            var workItemStore = (WorkItemStore)teamProjCol.GetService<WorkItemStore>();
+            var workItemStore = teamProjCol.GetService<WorkItemStore>();
 
             return new TeamFoundationWorkItemsStore(workItemStore);
         }

@@ -49,9 +49,7 @@ namespace RaltaZa.Helpers.Vm
                          vmHostParam + vmUsarnameParam + vmPasswordParam;
 
             var r = this.m_ProcessRunnerHelper.Run("powershell", script, null, 0, true);
-            string parsedIp = m_IpRetriever.ExtractIp(r.Output);
-
-            return parsedIp;
+            return m_IpRetriever.ExtractIp(r.Output);
         }
     }
 }

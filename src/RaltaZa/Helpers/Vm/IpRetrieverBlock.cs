@@ -10,8 +10,7 @@ namespace RaltaZa.Helpers.Vm
             string ipAndDescription = result.ToString();
 
             Match matchIp = Regex.Match(ipAndDescription, @"(\d+\.\d+\.\d+\.\d+)");
-            string ip = matchIp.ToString();
-            return ip;
+            return matchIp.ToString();
         }
     }
 }

@@ -48,9 +48,7 @@ namespace RaltaZa.Helpers.Vm
             var processOutput = r.Output;
             var processOutputArray = processOutput.Split(new[] { "\n" }, StringSplitOptions.None);
             string vmPath = processOutputArray[processOutputArray.Length - 1];
-            var fullVmPath = vmPath.Replace("] ", "]");
-
-            return fullVmPath;
+            return vmPath.Replace("] ", "]");
         }
 
         private string DeployScriptFile(string filename)
