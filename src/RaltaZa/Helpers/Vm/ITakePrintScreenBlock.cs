@@ -5,6 +5,6 @@ namespace RaltaZa.Helpers.Vm
     [InterceptAttribute("LoggingInterceptor")]
     public interface ITakePrintScreenBlock
     {
-        void TakePrintScreen(IConnectedVm connectedVm, string mode);
+        void TakePrintScreen(IConnectedVm connectedVm, string pathToSavePrintScreen);
     }
 }
