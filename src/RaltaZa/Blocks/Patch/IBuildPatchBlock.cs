@@ -8,6 +8,6 @@ namespace RaltaZa.Blocks.Patch
     public interface IBuildPatchBlock
     {
         void Build(Version version, Version patchVersion,
-            BrandName[] brands, string oldSuiteRoot, string newSuiteRoot, string patchOutputRoot, bool verberusWix);
+            BrandName[] brands, string oldSuiteRoot, string newSuiteRoot, string patchOutputRoot, bool verboseWix);
     }
 }

@@ -25,7 +25,7 @@ namespace RaltaZa.Blocks.Patch
 
         public string Build(SetupProductInfo setupProductInfo, WixProductInfo oldWixProductInfo
                             , WixProductInfo newWixProductInfo, string patchWxsFile, Version patchVersion
-                            , bool verberusWix)
+                            , bool verboseWix)
         {
             var msiName = setupProductInfo.BrandedProduct.MsiName;
             var mspFolder = setupProductInfo.MspFolder;
@@ -42,40 +42,40 @@ namespace RaltaZa.Blocks.Patch
 
             
             m_Logger.Info("Run the Torch");
-            string diffResultPath = TorchThePdbs(mspFolder, pathToReplacedSourcePdb, pathToReplacedTargetPdb, verberusWix);
+            string diffResultPath = TorchThePdbs(mspFolder, pathToReplacedSourcePdb, pathToReplacedTargetPdb, verboseWix);
             m_Logger.Info("Candle and light the patch.wxs");
-            var wixmsp = CandleAndLight(mspFolder, patchWxsFile, patchVersion, verberusWix);
+            var wixmsp = CandleAndLight(mspFolder, patchWxsFile, patchVersion, verboseWix);
             m_Logger.Info("Run the Pyro");
             var mspFilePath = Path.Combine(mspFolder, setupProductInfo.BrandedProduct.MsiName + ".msp");
-            string finalmsp = PyroTheDiff(mspFilePath, diffResultPath, wixmsp, verberusWix);
+            string finalmsp = PyroTheDiff(mspFilePath, diffResultPath, wixmsp, verboseWix);
             return finalmsp;
         }
 
-        private string CandleAndLight(string mspFolder, string patchWxsFile, Version patchVersion,  bool verberusWix)
+        private string CandleAndLight(string mspFolder, string patchWxsFile, Version patchVersion,  bool verboseWix)
         {
             var wixObjFile = Path.Combine(mspFolder, "Patch.wixobj");
             ExecuteWixCommand(CandlePath, string.Format("-dProductVersion={0} -dVersionWithPatch={1} \"{2}\" -out \"{3}\""
-                , patchVersion, patchVersion, patchWxsFile, wixObjFile), verberusWix);
+                , patchVersion, patchVersion, patchWxsFile, wixObjFile), verboseWix);
             var wixmsp = Path.Combine(mspFolder, "Patch.wixmsp");
-            ExecuteWixCommand(LightPath, string.Format("-notidy \"{0}\" -out \"{1}\"", wixObjFile, wixmsp), verberusWix);
+            ExecuteWixCommand(LightPath, string.Format("-notidy \"{0}\" -out \"{1}\"", wixObjFile, wixmsp), verboseWix);
             return wixmsp;
         }
 
-        private string TorchThePdbs(string mspFolder, string pathToReplacedSourcePdb, string pathToReplacedTargetPdb, bool verberusWix)
+        private string TorchThePdbs(string mspFolder, string pathToReplacedSourcePdb, string pathToReplacedTargetPdb, bool verboseWix)
         {
             var diffWixmstFile = Path.Combine(mspFolder, "diff.wixmst");
             var torchArguments = string.Format("-notidy -p -xi \"{0}\" \"{1}\" -out \"{2}\"", pathToReplacedSourcePdb, pathToReplacedTargetPdb, diffWixmstFile);
             
-            ExecuteWixCommand(TorchPath, torchArguments, verberusWix);            
+            ExecuteWixCommand(TorchPath, torchArguments, verboseWix);            
             return diffWixmstFile;
         }
 
-        private string PyroTheDiff(string mspFilePath, string pathToDiffFile, string patchWixmsp, bool verberusWix)
+        private string PyroTheDiff(string mspFilePath, string pathToDiffFile, string patchWixmsp, bool verboseWix)
         {
             var pyroArguments = string.Format("-notidy \"{0}\" -out \"{1}\" -t RTM \"{2}\"", patchWixmsp, mspFilePath, pathToDiffFile);
             try
             {
-                ExecuteWixCommand(PyroPath, pyroArguments, verberusWix);
+                ExecuteWixCommand(PyroPath, pyroArguments, verboseWix);
             }
             catch (InvalidOperationException ex)
             {
@@ -103,11 +103,11 @@ namespace RaltaZa.Blocks.Patch
             return mspFilePath;
         }
 
-        private void ExecuteWixCommand(string exePath, string exeArguments, bool verberusWix)
+        private void ExecuteWixCommand(string exePath, string exeArguments, bool verboseWix)
         {
             m_Logger.Info("ExecuteWixCommand: {0} {1}", exePath, exeArguments);
             var process = new RunProcessThread(exePath, true);
-            process.StartInfo.Arguments = exeArguments + (verberusWix ? " -v " : ""); 
+            process.StartInfo.Arguments = exeArguments + (verboseWix ? " -v " : ""); 
             process.Start();
             process.Join();
             if (process.ExitCode != 0)
