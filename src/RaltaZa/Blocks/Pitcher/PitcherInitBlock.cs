@@ -13,12 +13,12 @@ namespace RaltaZa.Blocks.Pitcher
         private readonly IPitcherGitBlock m_PitcherGitBlock;
         private readonly IBuildInfo m_BuildInfo;
 
-        public PitcherInitBlock(IRaltaZaLogger logger, IFileSystem fileSystem, IPitcherGitBlock pitcherGitBlock, IBuildInfo mBuildInfo)
+        public PitcherInitBlock(IRaltaZaLogger logger, IFileSystem fileSystem, IPitcherGitBlock pitcherGitBlock, IBuildInfo buildInfo)
         {
             m_Logger = logger;
             m_FileSystem = fileSystem;
             m_PitcherGitBlock = pitcherGitBlock;
-            m_BuildInfo = mBuildInfo;
+            m_BuildInfo = buildInfo;
         }
 
         public string Init(string repo)
