@@ -17,12 +17,12 @@ namespace RaltaZa.Blocks.TestStatistics
         private readonly IInsertTestResultsToStatsDbBlock m_insertTestResultsToStatsDbBlock;
         private readonly IDatabasePocoHelper m_DatabasePocoHelper;
 
-        public ReportableTestCasesStatistics(IInsertTestResultsToStatsDbBlock mInsertTestResultsToStatsDbBlock, IDatabasePocoHelper mDatabasePocoHelper, IFileSystem fileSystem)
+        public ReportableTestCasesStatistics(IInsertTestResultsToStatsDbBlock insertTestResultsToStatsDbBlock, IDatabasePocoHelper databasePocoHelper, IFileSystem fileSystem)
         {
             m_FileSystem = fileSystem;
             m_version = null;
-            m_insertTestResultsToStatsDbBlock = mInsertTestResultsToStatsDbBlock;
-            m_DatabasePocoHelper = mDatabasePocoHelper;
+            m_insertTestResultsToStatsDbBlock = insertTestResultsToStatsDbBlock;
+            m_DatabasePocoHelper = databasePocoHelper;
             m_reportableStatisticsItems = new List<ReportableStatisticsItem>();
             m_now = DateTime.Now;
         }

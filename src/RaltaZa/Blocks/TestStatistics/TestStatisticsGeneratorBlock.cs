@@ -39,22 +39,22 @@ namespace RaltaZa.Blocks.TestStatistics
         public TestStatisticsGeneratorBlock(ITeamCityClientFactory teamCityClientFactory,
             IInsertTestResultsToStatsDbBlock insertTestResultsToStatsDbBlock,
             IRaltaZaLogger logger, ITeamCityConnectionDetails teamCityConnectionDetails,
-            IRemoteTcFactory remoteTcFactory, IAssemblyTypeInNewDomainLoader mAssemblyTypeInNewDomainLoader,
-            IBuildInfo mBuildInfo, ITeamFoundationWorkItemsRetriever mTeamFoundationWorkItemsRetriever,
-            IEmailSender mEmailSender,IDatabasePocoHelper databasePocoHelper,
-            IReportableTestCasesStatistics mReportableTestCasesStatistics)
+            IRemoteTcFactory remoteTcFactory, IAssemblyTypeInNewDomainLoader assemblyTypeInNewDomainLoader,
+            IBuildInfo buildInfo, ITeamFoundationWorkItemsRetriever teamFoundationWorkItemsRetriever,
+            IEmailSender emailSender,IDatabasePocoHelper databasePocoHelper,
+            IReportableTestCasesStatistics reportableTestCasesStatistics)
         {
             m_TeamCityClientFactory = teamCityClientFactory;
             m_InsertTestResultsToStatsDbBlock = insertTestResultsToStatsDbBlock;
             m_Logger = logger;
             m_TeamCityConnectionDetails = teamCityConnectionDetails;
             m_RemoteTcFactory = remoteTcFactory;
-            m_AssemblyTypeInNewDomainLoader = mAssemblyTypeInNewDomainLoader;
-            m_BuildInfo = mBuildInfo;
-            m_TeamFoundationWorkItemsRetriever = mTeamFoundationWorkItemsRetriever;
-            m_EmailSender = mEmailSender;
+            m_AssemblyTypeInNewDomainLoader = assemblyTypeInNewDomainLoader;
+            m_BuildInfo = buildInfo;
+            m_TeamFoundationWorkItemsRetriever = teamFoundationWorkItemsRetriever;
+            m_EmailSender = emailSender;
             m_DatabasePocoHelper = databasePocoHelper;
-            m_ReportableTestCasesStatistics = mReportableTestCasesStatistics;
+            m_ReportableTestCasesStatistics = reportableTestCasesStatistics;
         }
 
 
