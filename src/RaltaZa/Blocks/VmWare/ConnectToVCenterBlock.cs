@@ -16,14 +16,14 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mArgs">
+        /// <param name="args">
         /// The m args.
         /// </param>
-        /// <param name="mConnectVmBlock"></param>
-        public ConnectToVCenterBlock(IInstallationFlowArgs mArgs, IConnectVmBlock mConnectVmBlock)
+        /// <param name="connectVmBlock"></param>
+        public ConnectToVCenterBlock(IInstallationFlowArgs args, IConnectVmBlock connectVmBlock)
         {
-            this.m_Args = mArgs;
-            this.m_ConnectVmBlock = mConnectVmBlock;
+            this.m_Args = args;
+            this.m_ConnectVmBlock = connectVmBlock;
         }
 
         public IConnectedVm ConnectedToHost(string pathVm)

@@ -11,7 +11,7 @@ namespace RaltaZa.Blocks.VmWare
     /// </summary>
     public class ExecuteInstallationBlock : IExecuteInstallationBlock
     {
-        private readonly IDeleteVmBlock m_IDeleteVmBlock;
+        private readonly IDeleteVmBlock m_DeleteVmBlock;
 
         private readonly ISetPowershellPolicyBlock m_SetPowershellPolicy;
 
@@ -37,44 +37,44 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mArgs">
+        /// <param name="args">
         /// The m args.
         /// </param>
-        /// <param name="mNetUseBlock">
+        /// <param name="netUseBlock">
         /// The m net use block.
         /// </param>
-        /// <param name="mInstallationFlowRunnerArgsFormatter">
+        /// <param name="installationFlowRunnerArgsFormatter">
         /// The m installation flow runner args formatter.
         /// </param>
-        /// <param name="mVmNameRetrieverBlock"></param>
-        /// <param name="mConnectToVCenterBlock"></param>
-        /// <param name="mKillQsBlock"></param>
-        /// <param name="mIDeleteVmBlock"></param>
-        /// <param name="mSetPowershellPolicy"></param>
-        /// <param name="mGetLogsBlock"></param>
-        /// <param name="mPrintScreenBlock"></param>
+        /// <param name="vmNameRetrieverBlock"></param>
+        /// <param name="connectToVCenterBlock"></param>
+        /// <param name="killQsBlock"></param>
+        /// <param name="deleteVmBlock"></param>
+        /// <param name="setPowershellPolicy"></param>
+        /// <param name="getLogsBlock"></param>
+        /// <param name="printScreenBlock"></param>
         public ExecuteInstallationBlock(
-            IInstallationFlowArgs mArgs,
-            INetUseBlock mNetUseBlock,
-            IInstallationFlowRunnerArgsFormatter mInstallationFlowRunnerArgsFormatter,
-            IVmNameRetrieverBlock mVmNameRetrieverBlock,
-            IConnectToVCenterBlock mConnectToVCenterBlock,
-            IKillQsBlock mKillQsBlock,
-            IDeleteVmBlock mIDeleteVmBlock,
-            ISetPowershellPolicyBlock mSetPowershellPolicy,
-            IGetLogsBlock mGetLogsBlock,
-            ITakePrintScreenBlock mPrintScreenBlock)
+            IInstallationFlowArgs args,
+            INetUseBlock netUseBlock,
+            IInstallationFlowRunnerArgsFormatter installationFlowRunnerArgsFormatter,
+            IVmNameRetrieverBlock vmNameRetrieverBlock,
+            IConnectToVCenterBlock connectToVCenterBlock,
+            IKillQsBlock killQsBlock,
+            IDeleteVmBlock deleteVmBlock,
+            ISetPowershellPolicyBlock setPowershellPolicy,
+            IGetLogsBlock getLogsBlock,
+            ITakePrintScreenBlock printScreenBlock)
         {
-            this.m_Args = mArgs;
-            this.m_NetUseBlock = mNetUseBlock;
-            this.m_InstallationFlowRunnerArgsFormatter = mInstallationFlowRunnerArgsFormatter;
-            this.m_VmNameRetrieverBlock = mVmNameRetrieverBlock;
-            this.m_ConnectToVCenterBlock = mConnectToVCenterBlock;
-            this.m_killQsBlock = mKillQsBlock;
-            this.m_IDeleteVmBlock = mIDeleteVmBlock;
-            this.m_SetPowershellPolicy = mSetPowershellPolicy;
-            this.m_GetLogsBlock = mGetLogsBlock;
-            this.m_PrintScreenBlock = mPrintScreenBlock;
+            this.m_Args = args;
+            this.m_NetUseBlock = netUseBlock;
+            this.m_InstallationFlowRunnerArgsFormatter = installationFlowRunnerArgsFormatter;
+            this.m_VmNameRetrieverBlock = vmNameRetrieverBlock;
+            this.m_ConnectToVCenterBlock = connectToVCenterBlock;
+            this.m_killQsBlock = killQsBlock;
+            this.m_DeleteVmBlock = deleteVmBlock;
+            this.m_SetPowershellPolicy = setPowershellPolicy;
+            this.m_GetLogsBlock = getLogsBlock;
+            this.m_PrintScreenBlock = printScreenBlock;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace RaltaZa.Blocks.VmWare
                     this.m_killQsBlock.KillQsProcess(ipAddress);
                     this.m_GetLogsBlock.GetLogs(@"\\"+ipAddress +@"\C$\Program Files (x86)\QualiSystems\CloudShell\Server\Logs\QsConfig.log.txt");
                     this.m_PrintScreenBlock.TakePrintScreen(connectedVm, @"\\nas1.example\Shared\TestingAutomation\SetupAutomation\PS\NewInstallationFlow\ScreenShotsInstalaltionFlow");
-                    this.m_IDeleteVmBlock.PowerOff_DeleteVm(this.m_Args.vmFilename, this.m_Args.hostName, this.m_Args.userName, this.m_Args.password);
+                    this.m_DeleteVmBlock.PowerOff_DeleteVm(this.m_Args.vmFilename, this.m_Args.hostName, this.m_Args.userName, this.m_Args.password);
                     this.m_SetPowershellPolicy.SetPolicyPowershell("Restricted");
                 }
             }

@@ -23,12 +23,12 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mArgs">
+        /// <param name="args">
         /// The m args.
         /// </param>
-        public InstallationFlowRunnerArgsFormatterBlock(IInstallationFlowArgs mArgs)
+        public InstallationFlowRunnerArgsFormatterBlock(IInstallationFlowArgs args)
         {
-            this.m_Args = mArgs;
+            this.m_Args = args;
         }
 
         /// <summary>

@@ -29,20 +29,20 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mArgs">
+        /// <param name="args">
         /// The m args.
         /// </param>
-        /// <param name="mLogger">
+        /// <param name="logger">
         /// The m logger.
         /// </param>
-        /// <param name="mHelper">
+        /// <param name="helper">
         /// The m helper.
         /// </param>
-        public KillQsBlock(IInstallationFlowArgs mArgs, IRaltaZaLogger mLogger, IProcessRunnerHelper mHelper)
+        public KillQsBlock(IInstallationFlowArgs args, IRaltaZaLogger logger, IProcessRunnerHelper helper)
         {
-            this.m_Args = mArgs;
-            this.m_Logger = mLogger;
-            this.m_Helper = mHelper;
+            this.m_Args = args;
+            this.m_Logger = logger;
+            this.m_Helper = helper;
         }
 
         /// <summary>

@@ -21,16 +21,16 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mLogger">
+        /// <param name="logger">
         /// The m logger.
         /// </param>
-        /// <param name="mProcessRunnerHelper">
+        /// <param name="processRunnerHelper">
         /// The m process runner helper.
         /// </param>
-        public SetPowershellPowershellPolicyBlock(IRaltaZaLogger mLogger, IProcessRunnerHelper mProcessRunnerHelper)
+        public SetPowershellPowershellPolicyBlock(IRaltaZaLogger logger, IProcessRunnerHelper processRunnerHelper)
         {
-            this.m_Logger = mLogger;
-            this.m_ProcessRunnerHelper = mProcessRunnerHelper;
+            this.m_Logger = logger;
+            this.m_ProcessRunnerHelper = processRunnerHelper;
         }
 
         /// <summary>
