@@ -5,9 +5,9 @@ namespace RaltaZa.Blocks.TestStatistics
 {
     public interface ITestStatisticsGeneratorBlock
     {
-        void GenerateTestStatisticses(string[] buildConfigId, string[] projectConfigId, int days, RunCondition runCondition);
+        void GenerateTestStatisticses(string[] buildConfigIds, string[] projectConfigIds, int days, RunCondition runCondition);
         void GenerateTestInfo(string[] assemblies, string version);
-        void GenerateMtmTestsResult(string branchName, string version);
+        void GenerateMtmTestsResult(string testPlanName, string version);
         void GenerateMtmStatisticsMail(string subject, string sendTo, string version);
     }
 }

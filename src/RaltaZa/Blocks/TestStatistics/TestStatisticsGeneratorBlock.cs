@@ -134,10 +134,10 @@ namespace RaltaZa.Blocks.TestStatistics
            var mtmServiceManager = new MtmServiceManager(testPlanName, m_Logger);
            var testPlanStructure =  mtmServiceManager.GetAllTestCasesIdsFromCache();
 
-            var automatedTestCasesFromXForTestPlanY = allAutomatedTestCasesFromMtm.Where(workItem => testPlanStructure.Contains(workItem.Id)).ToList();
-            List<MtmTestCaseInfo> testCaseNameToInfo = new List<MtmTestCaseInfo>();
+            var automatedTestCasesOfTestPlan = allAutomatedTestCasesFromMtm.Where(workItem => testPlanStructure.Contains(workItem.Id)).ToList();
+            List<MtmTestCaseInfo> testCaseInfos = new List<MtmTestCaseInfo>();
 
-            foreach (var workItem in automatedTestCasesFromXForTestPlanY)
+            foreach (var workItem in automatedTestCasesOfTestPlan)
             {
                 var testInfo = new MtmTestCaseInfo()
                 {
@@ -148,16 +148,16 @@ namespace RaltaZa.Blocks.TestStatistics
                     LastTestOutcome = workItem.Fields["LastTestOutcome"].Value.ToString()
                 };
 
-                testCaseNameToInfo.Add(testInfo);
+                testCaseInfos.Add(testInfo);
             }
 
-            if (automatedTestCasesFromXForTestPlanY.Count > 0)
+            if (automatedTestCasesOfTestPlan.Count > 0)
             {
                 var whereClause = "WHERE Branch = '" + (version ?? string.Empty).Replace("'", "''") + "'";
                 m_InsertTestResultsToStatsDbBlock.DeleteTableContent("MtmTestCaseInfo", whereClause);
 
                 DateTime insertionDate = DateTime.Now;
-                foreach (MtmTestCaseInfo testInfo in testCaseNameToInfo)
+                foreach (MtmTestCaseInfo testInfo in testCaseInfos)
                 {
                     testInfo.InsertionDate = insertionDate;
                     testInfo.Branch = version;
@@ -183,11 +183,11 @@ namespace RaltaZa.Blocks.TestStatistics
 
         }
 
-        private void SendStatisticsMail(string subject, string bodyBuilder, string to)
+        private void SendStatisticsMail(string subject, string body, string to)
         {
             try
             {
-                m_EmailSender.SendEmail(subject,bodyBuilder,to,true,null,null);
+                m_EmailSender.SendEmail(subject,body,to,true,null,null);
             }
             catch (Exception e)
             {
@@ -205,7 +205,7 @@ namespace RaltaZa.Blocks.TestStatistics
                 if (lastBuild == null)
                     return;
 
-                if (StatusTextContains(lastBuild))
+                if (StatusTextContainsLogsArchiveError(lastBuild))
                     return;
 
                 List<TestOccurrence> testOccurrences = teamCityClient.TestOccurrences.TestOccurrencesByBuildId(lastBuild.Id, 0, int.MaxValue);
@@ -264,7 +264,7 @@ namespace RaltaZa.Blocks.TestStatistics
 
                 Build build = GetBuild(teamCityClient, buildId);
 
-                if (build != null && build.BuildTypeId == buildConfigId && FilterOutOldBuilds(build, days))
+                if (build != null && build.BuildTypeId == buildConfigId && IsRecentBuild(build, days))
                 {
                     try
                     {
@@ -276,11 +276,11 @@ namespace RaltaZa.Blocks.TestStatistics
                         }
                         else
                         {
-                            var tcx = m_RemoteTcFactory.ConnectToRemoteTc();
-                            FluentTc.Domain.Investigation x = tcx.
+                            var remoteTc = m_RemoteTcFactory.ConnectToRemoteTc();
+                            FluentTc.Domain.Investigation buildConfigInvestigation = remoteTc.
                                 GetInvestigation(a => a.Id(build.BuildConfig.Id));
-                            if (x != null && x.Assignee != null)
-                                investigatorName = x.Assignee.Name;
+                            if (buildConfigInvestigation != null && buildConfigInvestigation.Assignee != null)
+                                investigatorName = buildConfigInvestigation.Assignee.Name;
                         }
                         m_InsertTestResultsToStatsDbBlock.Handle(investigatorName, testOccurrence.Id, testOccurrence.Status,
                             testOccurrence.Name, build.BuildTypeId, build.Id, build.BuildConfig.ProjectId,
@@ -328,7 +328,7 @@ namespace RaltaZa.Blocks.TestStatistics
             return build;
         }
 
-        private static bool FilterOutOldBuilds(Build build, int days)
+        private static bool IsRecentBuild(Build build, int days)
         {
             if ((DateTime.Now - build.StartDate).Days > days)
             {
@@ -337,7 +337,7 @@ namespace RaltaZa.Blocks.TestStatistics
             return true;
         }
 
-        private static bool StatusTextContains(Build build)
+        private static bool StatusTextContainsLogsArchiveError(Build build)
         {
             bool bSkip = false;
             if (build.StatusText != null)
