@@ -21,11 +21,11 @@ namespace RaltaZa.Blocks.Pitcher
         public void Pull(string repo)
         {
             var folder = m_PitcherInitBlock.Init(repo);
-            string exitString;
-            var exit = m_PitcherGitBlock.RunGit("pull origin master", folder, out exitString);
+            string output;
+            var exit = m_PitcherGitBlock.RunGit("pull origin master", folder, out output);
             if (exit != 0)
             {
-                m_Logger.Error(exitString);
+                m_Logger.Error(output);
                 throw new RaltaZaFailedException("Pull exited: " + exit);
             }
         }
@@ -43,12 +43,12 @@ namespace RaltaZa.Blocks.Pitcher
 
         private void RunGit(string arguments, string pitcherFolder, params string[] ignoreOutputs)
         {
-            string exitString;
-            var exit = m_PitcherGitBlock.RunGit(arguments, pitcherFolder, out exitString);
-            var ignore = !string.IsNullOrEmpty(exitString) && ignoreOutputs.Any(exitString.Contains);
-            if (exit != 0 && !string.IsNullOrEmpty(exitString) && !ignore)
+            string output;
+            var exit = m_PitcherGitBlock.RunGit(arguments, pitcherFolder, out output);
+            var ignore = !string.IsNullOrEmpty(output) && ignoreOutputs.Any(output.Contains);
+            if (exit != 0 && !string.IsNullOrEmpty(output) && !ignore)
             {
-                m_Logger.Error(exitString);
+                m_Logger.Error(output);
                 throw new RaltaZaFailedException("git exit code: " + exit);
             }
         }

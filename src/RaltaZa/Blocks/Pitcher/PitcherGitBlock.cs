@@ -20,8 +20,8 @@ namespace RaltaZa.Blocks.Pitcher
 
         public int RunGit(string arguments, string workingDirectory)
         {
-            string exit;
-            return RunGit(arguments, workingDirectory, out exit);
+            string output;
+            return RunGit(arguments, workingDirectory, out output);
         }
     }
 }

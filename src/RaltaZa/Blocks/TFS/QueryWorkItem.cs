@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Q = Microsoft.TeamFoundation.WorkItemTracking.Client.WorkItem;
 
 namespace RaltaZa.Blocks.TFS
 {
@@ -19,13 +18,13 @@ namespace RaltaZa.Blocks.TFS
         /// <param name="tfsTeamProjectCollection">TFS team project collection.</param>
         /// <param name="context">context of the query.</param>
         /// <returns>list of work item that qill be return from TFS query.</returns>
-        public List<Q> QueryForWorkItems(string query, string tfsTeamProjectCollection = null, Dictionary<string, string> context = null)
+        public List<WorkItem> QueryForWorkItems(string query, string tfsTeamProjectCollection = null, Dictionary<string, string> context = null)
         {
             var defaultTfsTeamProjectCollection = tfsTeamProjectCollection ?? "http://tfs.example:8080/tfs/Torlato-Collection";
             var team = new TfsTeamProjectCollection(new Uri(defaultTfsTeamProjectCollection));
             var service = (WorkItemStore)team.GetService(typeof(WorkItemStore));
             var items = service.Query(query, context);
-            return items.Cast<Q>().Select(mItem => mItem).ToList();
+            return items.Cast<WorkItem>().Select(workItem => workItem).ToList();
         }
     }
 }

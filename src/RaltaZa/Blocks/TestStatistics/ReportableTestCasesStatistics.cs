@@ -112,8 +112,8 @@ System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"
 
         private List<SummaryStatisticsItem> GetStatisticsItemsFromDatabase()
         {
-            var data2 = $"SELECT *  FROM ReportableStatisticsLastTwoDays WHERE Version = '{m_version?.Replace("'", "''")}'";
-            var rows = m_DatabasePocoHelper.Query<ReportableStatisticsItem>(ConnectionString, data2, null, 300).ToList();
+            var query = $"SELECT *  FROM ReportableStatisticsLastTwoDays WHERE Version = '{m_version?.Replace("'", "''")}'";
+            var rows = m_DatabasePocoHelper.Query<ReportableStatisticsItem>(ConnectionString, query, null, 300).ToList();
             var sortedRows = rows.OrderByDescending(o => o.Date);
             var groupedData = sortedRows.GroupBy(x => x.Name);
             var summaryItems = new List<SummaryStatisticsItem>();

@@ -53,9 +53,9 @@ namespace RaltaZa.Blocks.VerifyAllCss
 
         private void VerifyFileInProject(string portalProjectFilePath, string filename)
         {
-            var z = System.IO.File.ReadAllLines(portalProjectFilePath).SingleOrDefault(x => x.Contains($"\"Content\\{filename}\"") && x.Contains("<Content"));
+            var contentEntry = System.IO.File.ReadAllLines(portalProjectFilePath).SingleOrDefault(x => x.Contains($"\"Content\\{filename}\"") && x.Contains("<Content"));
 
-            if (z == null)
+            if (contentEntry == null)
             {
                 m_Logger.ErrorFormat("Could not find entry '{0}' in '<Content Include=\"Content\\{1}\" />: " + HowToFix, portalProjectFilePath, filename);
                 throw new RaltaZaFailedException($"{filename} is missing from QS.Portal.csproj.");

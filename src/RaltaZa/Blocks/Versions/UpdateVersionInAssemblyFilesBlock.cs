@@ -37,17 +37,17 @@ namespace RaltaZa.Blocks.Versions
 
         private void UpdateAssemblyInformationalVersionAttribute(string file, Version version, int hotfix, int changeset)
         {
-            const string fileVersionAttributePattern = @"AssemblyInformationalVersion\(.*\)|AssemblyInformationalVersionAttribute\(.*\)";
-            var attributeRegex = new Regex(fileVersionAttributePattern);
+            const string informationalVersionAttributePattern = @"AssemblyInformationalVersion\(.*\)|AssemblyInformationalVersionAttribute\(.*\)";
+            var attributeRegex = new Regex(informationalVersionAttributePattern);
 
             var text = m_File.ReadAllText(file);
 
             var match = attributeRegex.Match(text);
-            var fileVersionAttribute = string.Format(@"AssemblyInformationalVersionAttribute(""v{0}-{1}, c{2}"")", version, hotfix, changeset);
+            var informationalVersionAttribute = string.Format(@"AssemblyInformationalVersionAttribute(""v{0}-{1}, c{2}"")", version, hotfix, changeset);
 
             if (!match.Success) return;
 
-            var replaced = text.Replace(match.Value, fileVersionAttribute);
+            var replaced = text.Replace(match.Value, informationalVersionAttribute);
             m_File.WriteAllText(file, replaced);
         }
 
@@ -91,17 +91,17 @@ namespace RaltaZa.Blocks.Versions
 
         private void UpdateProductVersion(string file, Version fileVersion)
         {
-            var fileVersionAttributePattern = @"""ProductVersion"", .*";
-            var attributeRegex = new Regex(fileVersionAttributePattern);
+            var productVersionPattern = @"""ProductVersion"", .*";
+            var attributeRegex = new Regex(productVersionPattern);
 
             var text = m_File.ReadAllText(file);
 
             var match = attributeRegex.Match(text);
-            var fileVersionAttribute = string.Format(@"""ProductVersion"", ""{0}""", fileVersion);
+            var productVersionEntry = string.Format(@"""ProductVersion"", ""{0}""", fileVersion);
 
             if (match.Success)
             {
-                var replaced = text.Replace(match.Value, fileVersionAttribute);
+                var replaced = text.Replace(match.Value, productVersionEntry);
                 m_File.WriteAllText(file, replaced);
             }
         }

@@ -17,7 +17,7 @@ namespace RaltaZa.Blocks.XmlToHtml
 
         public void Convert(string xsltPath, string sourceXml, string targetHtml)
         {
-            var myStyleSheet = new System.Xml.XPath.XPathDocument(sourceXml);
+            var sourceDocument = new System.Xml.XPath.XPathDocument(sourceXml);
             var myXslTransform = new XslCompiledTransform();
             myXslTransform.Load(xsltPath);
 
@@ -31,7 +31,7 @@ namespace RaltaZa.Blocks.XmlToHtml
             
             try
             {
-                myXslTransform.Transform(myStyleSheet, null, myWriter);
+                myXslTransform.Transform(sourceDocument, null, myWriter);
             }
             finally
             {

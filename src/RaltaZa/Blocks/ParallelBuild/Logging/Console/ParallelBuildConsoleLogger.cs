@@ -138,8 +138,8 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console
                 var lines = new List<string>();
                 foreach (ProjectInfo buildingProject in m_BuildingProjects.Values)
                 {
-                    string t = GetTimespanString(buildingProject.BuildStartTime);
-                    lines.Add(string.Format("[{0}] {1}", t, buildingProject.Name));
+                    string buildTime = GetTimespanString(buildingProject.BuildStartTime);
+                    lines.Add(string.Format("[{0}] {1}", buildTime, buildingProject.Name));
                 }
 
                 // Set third line
