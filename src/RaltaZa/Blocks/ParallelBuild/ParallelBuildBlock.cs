@@ -223,8 +223,7 @@ namespace RaltaZa.Blocks.ParallelBuild
                     projects.Add(path);
             }
 
-            string[] result = projects.ToArray();
-            return result;
+            return projects.ToArray();
         }
 
         /// <summary>

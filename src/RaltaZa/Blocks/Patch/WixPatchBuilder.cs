@@ -47,8 +47,7 @@ namespace RaltaZa.Blocks.Patch
             var wixmsp = CandleAndLight(mspFolder, patchWxsFile, patchVersion, verboseWix);
             m_Logger.Info("Run the Pyro");
             var mspFilePath = Path.Combine(mspFolder, setupProductInfo.BrandedProduct.MsiName + ".msp");
-            string finalmsp = PyroTheDiff(mspFilePath, diffResultPath, wixmsp, verboseWix);
-            return finalmsp;
+            return PyroTheDiff(mspFilePath, diffResultPath, wixmsp, verboseWix);
         }
 
         private string CandleAndLight(string mspFolder, string patchWxsFile, Version patchVersion,  bool verboseWix)

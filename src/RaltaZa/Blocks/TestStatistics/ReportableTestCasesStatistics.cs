@@ -105,9 +105,7 @@ System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"
                     emailTable += "<tr><td>" + item.Name + "</td><td>" + item.Yestrday + "</td><td bgcolor=\"#ffd700\">" + item.Today + "(-" + (item.Yestrday - item.Today) + ")</td></tr>";
             }
 
-            var result = html.Replace("{{{TableContent}}}", emailTable);
-
-            return result;
+            return html.Replace("{{{TableContent}}}", emailTable);
         }
 
         private List<SummaryStatisticsItem> GetStatisticsItemsFromDatabase()

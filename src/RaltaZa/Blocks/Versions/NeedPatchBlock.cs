@@ -102,9 +102,7 @@ namespace RaltaZa.Blocks.Versions
         private static string ReplaceVersionPatchNumber(string versionString, int patchNumber)
         {
             var version = Version.Parse(versionString);
-            var resultVersion = string.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, patchNumber);
-
-            return resultVersion;
+            return string.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, patchNumber);
         }
     }
 }

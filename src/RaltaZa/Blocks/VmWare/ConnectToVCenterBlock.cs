@@ -29,9 +29,7 @@ namespace RaltaZa.Blocks.VmWare
         public IConnectedVm ConnectedToHost(string pathVm)
         {
 
-            var connectedHost = this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathVm);
-
-              return connectedHost;
+            return this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathVm);
 
         }
 

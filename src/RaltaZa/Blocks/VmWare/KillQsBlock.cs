@@ -51,7 +51,7 @@ namespace RaltaZa.Blocks.VmWare
         public void KillQsProcess(string ipAddress)
         {
             var processArguments = string.Format("/c taskkill /s {0}  /u {1} /p {2} /IM Bravebex*", EscapeForCmd(ipAddress), EscapeForCmd(this.m_Args.VmUser), EscapeForCmd(this.m_Args.VmPassword));     
-            var result = this.m_Helper.Run(@"C:\Windows\System32\cmd.exe", processArguments);
+            this.m_Helper.Run(@"C:\Windows\System32\cmd.exe", processArguments);
 
         }
 

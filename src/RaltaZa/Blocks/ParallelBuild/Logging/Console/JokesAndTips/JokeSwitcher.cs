@@ -49,10 +49,9 @@ namespace RaltaZa.Blocks.ParallelBuild.Logging.Console.JokesAndTips
         {
             if (m_QsJokes == null)
                 return false;
-            var l = m_QsJokes.Length;
-            var randomValue = m_Random.Next(0, 500 + l);
-            var result = randomValue < l;
-            return result;
+            var jokesCount = m_QsJokes.Length;
+            var randomValue = m_Random.Next(0, 500 + jokesCount);
+            return randomValue < jokesCount;
         }
 
         private string GetRandomJokeFromFile()
