@@ -17,12 +17,12 @@ namespace RaltaZa.Blocks.TestStatistics
         private readonly IInsertTestResultsToStatsDbBlock m_insertTestResultsToStatsDbBlock;
         private readonly IDatabasePocoHelper m_DatabasePocoHelper;
 
-        public ReportableTestCasesStatistics(IInsertTestResultsToStatsDbBlock mInsertTestResultsToStatsDbBlock, IDatabasePocoHelper mDatabasePocoHelper, IFileSystem fileSystem)
+        public ReportableTestCasesStatistics(IInsertTestResultsToStatsDbBlock insertTestResultsToStatsDbBlock, IDatabasePocoHelper databasePocoHelper, IFileSystem fileSystem)
         {
             m_FileSystem = fileSystem;
             m_version = null;
-            m_insertTestResultsToStatsDbBlock = mInsertTestResultsToStatsDbBlock;
-            m_DatabasePocoHelper = mDatabasePocoHelper;
+            m_insertTestResultsToStatsDbBlock = insertTestResultsToStatsDbBlock;
+            m_DatabasePocoHelper = databasePocoHelper;
             m_reportableStatisticsItems = new List<ReportableStatisticsItem>();
             m_now = DateTime.Now;
         }
@@ -105,15 +105,13 @@ System.Configuration.ConfigurationManager.ConnectionStrings["TeamCityStatistics"
                     emailTable += "<tr><td>" + item.Name + "</td><td>" + item.Yestrday + "</td><td bgcolor=\"#ffd700\">" + item.Today + "(-" + (item.Yestrday - item.Today) + ")</td></tr>";
             }
 
-            var result = html.Replace("{{{TableContent}}}", emailTable);
-
-            return result;
+            return html.Replace("{{{TableContent}}}", emailTable);
         }
 
         private List<SummaryStatisticsItem> GetStatisticsItemsFromDatabase()
         {
-            var data2 = $"SELECT *  FROM ReportableStatisticsLastTwoDays WHERE Version = '{m_version?.Replace("'", "''")}'";
-            var rows = m_DatabasePocoHelper.Query<ReportableStatisticsItem>(ConnectionString, data2, null, 300).ToList();
+            var query = $"SELECT *  FROM ReportableStatisticsLastTwoDays WHERE Version = '{m_version?.Replace("'", "''")}'";
+            var rows = m_DatabasePocoHelper.Query<ReportableStatisticsItem>(ConnectionString, query, null, 300).ToList();
             var sortedRows = rows.OrderByDescending(o => o.Date);
             var groupedData = sortedRows.GroupBy(x => x.Name);
             var summaryItems = new List<SummaryStatisticsItem>();

@@ -16,22 +16,20 @@ namespace RaltaZa.Blocks.VmWare
         /// <summary>
         /// Default Ctor
         /// </summary>
-        /// <param name="mArgs">
+        /// <param name="args">
         /// The m args.
         /// </param>
-        /// <param name="mConnectVmBlock"></param>
-        public ConnectToVCenterBlock(IInstallationFlowArgs mArgs, IConnectVmBlock mConnectVmBlock)
+        /// <param name="connectVmBlock"></param>
+        public ConnectToVCenterBlock(IInstallationFlowArgs args, IConnectVmBlock connectVmBlock)
         {
-            this.m_Args = mArgs;
-            this.m_ConnectVmBlock = mConnectVmBlock;
+            this.m_Args = args;
+            this.m_ConnectVmBlock = connectVmBlock;
         }
 
         public IConnectedVm ConnectedToHost(string pathVm)
         {
 
-            var connectedHost = this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathVm);
-
-              return connectedHost;
+            return this.m_ConnectVmBlock.ConnectVm(this.m_Args.hostName, this.m_Args.userName, this.m_Args.password, pathVm);
 
         }
 
