@@ -6,7 +6,7 @@ namespace RaltaZa.Blocks.VmWare
     /// <summary>
     /// Set Powershel policy block
     /// </summary>
-    public class SetPowershellPowershellPolicyBlock : ISetPowershellPolicyBlock
+    public class SetPowershellPolicyBlock : ISetPowershellPolicyBlock
     {
         /// <summary>
         /// The m _ logger.
@@ -27,7 +27,7 @@ namespace RaltaZa.Blocks.VmWare
         /// <param name="processRunnerHelper">
         /// The m process runner helper.
         /// </param>
-        public SetPowershellPowershellPolicyBlock(IRaltaZaLogger logger, IProcessRunnerHelper processRunnerHelper)
+        public SetPowershellPolicyBlock(IRaltaZaLogger logger, IProcessRunnerHelper processRunnerHelper)
         {
             this.m_Logger = logger;
             this.m_ProcessRunnerHelper = processRunnerHelper;
