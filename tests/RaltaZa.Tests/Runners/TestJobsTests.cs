@@ -156,6 +156,28 @@ namespace RaltaZa.Tests.Runners
         }
 
         [Fact]
+        public void CustomTests_RunsEachConfigurationOfTheConfigurationCatalogBesideTheCatalog()
+        {
+            using (new SqlServerStandIn())
+            using (var solution = new MsTestSolution())
+            {
+                var catalog = Directory.CreateDirectory(Path.Combine(solution.Path, "Testing", "IntegrationTests")).FullName;
+                File.WriteAllText(Path.Combine(catalog, "BuildTestsCatalog.xml"),
+                    @"<UnitTestsCatalog xmlns=""http://schemas.valralor.com/UnitTestsCatalog.xsd""><UnitTests><UnitTest Assembly=""Calc.Tests.dll"" ConfigurationCatalog=""browsers.xml"" /></UnitTests></UnitTestsCatalog>");
+                File.WriteAllText(Path.Combine(catalog, "browsers.xml"), @"<TestConfigurationCatalog xmlns=""http://schemas.valralor.com/TestConfigurationCatalog.xsd""><Configurations>
+                    <Configuration Name=""Chrome"" Filename=""chrome.settings"" /><Configuration Name=""Edge"" Filename=""edge.settings"" /></Configurations></TestConfigurationCatalog>");
+                File.WriteAllText(Path.Combine(catalog, "chrome.settings"), "chrome");
+                File.WriteAllText(Path.Combine(catalog, "edge.settings"), "edge");
+                var args = new CustomTestsArgs { SolutionRoot = solution.Path, BuildFlavor = BuildFlavor.Debug, TfsRoot = "$/P/Main", TestProjects = new[] { "Calc.Tests" }, TestCategory = "smoke" };
+
+                RunManager.GetRunner(args, typeof(CustomTestsRunner)).Execute();
+
+                Assert.Equal(new[] { "Adds:Passed" }, solution.Outcomes("UnitTestResults", "Calc.Tests_Chrome_42_"));
+                Assert.Equal(new[] { "Adds:Passed" }, solution.Outcomes("UnitTestResults", "Calc.Tests_Edge_42_"));
+            }
+        }
+
+        [Fact]
         public void TestegatorTests_RunsTheTestsOfTheTestegatorTypeByChunks_AndStoresTheTrxInTheMtmDatabase()
         {
             using (var sql = new SqlServerStandIn())

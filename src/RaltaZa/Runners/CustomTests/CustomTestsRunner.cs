@@ -51,7 +51,7 @@ namespace RaltaZa.Runners.CustomTests
 
         private string TestCatalog
         {
-            get { return Path.Combine(m_Args.SolutionRoot, @"Testing\IntegrationTests\BuildTestsCatalog.xml"); }
+            get { return Path.Combine(m_Args.SolutionRoot, "Testing", "IntegrationTests", "BuildTestsCatalog.xml"); }
         }
 
         private string TestsResultsPath
